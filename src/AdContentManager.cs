@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AdContentManager
+{
+
+    private static List<AdContent> randomedList = new List<AdContent>();
+
+    public static AdContent randomAdContent(AdContent[] adContents) {
+
+        if(randomedList.Count > 0){
+            randomedList.Clear();
+        }
+        foreach (AdContent item in adContents)
+        {
+            if (!Reg.PlatformAPI.IsAppInstalled(item.pkg))
+            {
+                randomedList.Add(item);
+            }
+        }
+
+        float totolWeight = 0;
+
+        foreach (AdContent item in randomedList)
+        {
+            if (!Reg.PlatformAPI.IsAppInstalled(item.pkg))
+            {
+                totolWeight += item.weight;
+            }
+        }
+
+        if (totolWeight == 0) return null;
+
+        int randomIndex = -1;
+        float subRand = Random.Range(0, totolWeight);
+        for (int adConIndex = 0; adConIndex < randomedList.Count; adConIndex++){
+            AdContent ac = randomedList[adConIndex];
+            if (subRand < ac.weight){
+                randomIndex = adConIndex;
+                break;
+            }
+            subRand -= ac.weight;
+        }
+
+        if (randomIndex >= 0 && randomIndex < randomedList.Count)
+        {
+            return randomedList[randomIndex];
+        }
+        return null;
+    }
+
+    public static string GetTestAds(){
+
+        return @"{""offers"":[{""priority"":1,""weight"":90,""appId"":192,""adType"":2,""pkg"":""com.puzzles.game.fd.two"",""iconUrl"":""http:\/\/promo.example\/img\/192_icon.png"",""videoUrl"":""http:\/\/promo.example\/video\/192_20181109.mp4"",""imgUrl"":""http:\/\/promo.example\/img\/192_image.png"",""indexImgUrl"":"""",""title"":""Husband is Back"",""desc"":""I'm sure you can't catch the 5th cheater"",""callToAction"":""Play Now"",""link"":""market:\/\/details?id=com.puzzles.game.fd.two&referrer=utm_source%3Dtrans%26utm_medium%3Dcpa%26utm_term%3DCats%26utm_content%3Dlogolink%26utm_campaign%3D192-ALL-ALL-0831-online-v1""},{""priority"":1,""weight"":10,""appId"":172,""adType"":2,""pkg"":""com.physics.sim.game.cat"",""iconUrl"":""http:\/\/promo.example\/img\/172_icon.png"",""videoUrl"":""http:\/\/promo.example\/video\/36949049_192933011374435_6835209510403308741_n.mp4"",""imgUrl"":""https:\/\/beebom-redkapmedia.netdna-ssl.com\/wp-content\/uploads\/2016\/01\/Reverse-Image-Search-Engines-Apps-And-Its-Uses-2016.jpg"",""indexImgUrl"":"""",""title"":""Hello Cats"",""desc"":""Free Funny Puzzle Game for Android"",""callToAction"":""Play Now"",""link"":""market:\/\/details?id=com.physics.sim.game.cat&referrer=utm_source%3Dtrans%26utm_medium%3Dcpa%26utm_term%3DCats%26utm_content%3Dlogolink%26utm_campaign%3D172-ALL-ALL-0831-online-v1""}]}";
+        }
+	
+    
+}

@@ -1,0 +1,6 @@
+public struct AdMultipleInfo
+{
+	public int level;
+
+	public int times;
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// Carries three typed values along with an event type; they are set once at construction and are
+/// read-only from outside.
+/// </summary>
+public class AppEvent<T, U, X> : AppEvent
+{
+    public T First { get; protected set; }
+
+    public U Second { get; protected set; }
+
+    public X Third { get; protected set; }
+
+    public AppEvent(AppEventType type, T first, U second, X third) : base(type)
+    {
+        First = first;
+        Second = second;
+        Third = third;
+    }
+}

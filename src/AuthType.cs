@@ -1,0 +1,6 @@
+public enum AuthType
+{
+	Facebook = 1,
+	Google,
+	Guest
+}

@@ -1,0 +1,8 @@
+public enum ColorState
+{
+	None,
+	GRAY,
+	BLUE,
+	YELLOW,
+	HINT
+}

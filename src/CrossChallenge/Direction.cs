@@ -1,0 +1,3 @@
+namespace CrossChallenge {
+    public enum Direction { None, Horizontal, Vertical, }
+}

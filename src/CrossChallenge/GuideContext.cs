@@ -1,0 +1,6 @@
+namespace CrossChallenge
+{
+	public class GuideContext
+	{
+	}
+}

@@ -1,0 +1,3 @@
+namespace CrossChallenge {
+    public enum GuideType { SwipeToFormAWord, }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+namespace CrossChallenge {
+    public enum LetterEffectType
+    {
+        Unknown,
+        None,
+    }
+}

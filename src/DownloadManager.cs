@@ -1,0 +1,100 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using UnityEngine;
+
+public class DownloadManager
+{
+    public static string PREFIX = "vdad_";
+    public static string TMP = ".tmp";
+
+    public static int MAX_CACHE_NUM = 20;
+
+    string localFile;
+    Action<bool> onCompletedAction;
+
+    string url;
+    public void DownloadFile(string url, Action<bool> onCompletedAction) {
+
+        if (string.IsNullOrEmpty(url))
+        {
+            return;
+        }
+
+        this.url = url;
+
+        localFile = GetLocalFile(url);
+        this.onCompletedAction = onCompletedAction;
+        if (File.Exists(localFile))
+        {
+            //已下载该文件
+            NotifyCompleted(false);
+            return;
+        }
+
+        DeleteOldFiles();
+        DoDownload();
+
+    }
+
+    void DoDownload() {
+        WebClient wc = new WebClient();
+        wc.DownloadFileCompleted += new AsyncCompletedEventHandler(OnDownloadCompleted);
+        wc.DownloadFileAsync(new System.Uri(url), localFile + TMP);
+    }
+
+    public void OnDownloadCompleted(System.Object sender, AsyncCompletedEventArgs e)
+    {
+        if (e == null || e.Error == null)
+        {
+            File.Move(localFile + TMP, localFile);
+            NotifyCompleted(true);
+        }
+    }
+
+    public static string GetLocalFile(string url)
+    { 
+        string extension = Path.GetExtension (url);
+        string name = Convert.ToBase64String (Encoding.UTF8.GetBytes (url));
+        return Application.persistentDataPath + "/" + PREFIX + name + extension;
+    }
+
+    public static bool IsFileExit(string url) {
+        return File.Exists(GetLocalFile(url));
+    }
+
+    public void NotifyCompleted(bool isDownload)
+
+    {
+        if (onCompletedAction != null)
+            onCompletedAction(isDownload);
+    }
+
+    public void DeleteOldFiles()
+    {
+        DirectoryInfo Dir = new DirectoryInfo(Application.persistentDataPath);
+
+        if (Dir.Exists)
+        {
+            FileInfo[] files = Dir.GetFiles(PREFIX + "*");
+
+            if (files.Length > MAX_CACHE_NUM)
+            {
+                var orderedFiles = files.OrderBy(f => f.LastWriteTime);
+
+                var item = orderedFiles.GetEnumerator();
+
+                for (var i = 0; i < orderedFiles.Count() - MAX_CACHE_NUM; i++)
+                {
+                    if (item.MoveNext())
+                    {
+                        item.Current.Delete();
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public enum ELinkShopType
+{
+	BuyHammer,
+	BuyHint,
+	BuyDisco,
+	BuySkip,
+	Null
+}

@@ -1,0 +1,21 @@
+using DG.Tweening;
+using GameFramework.Localization;
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class GiftCodeResponse
+{
+    public enum Status
+    {
+        Ok,
+        NoCode,
+        Invalid,
+        Failed,
+        Expired,
+        Unknown,
+    }
+
+    public GiftCodeResponse.Status status;
+    public string message;
+    public int diamond;
+}

@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct GuideStepVO
+{
+    public int Id;
+    public int ResetId;
+    public bool IsEnd;
+}

@@ -1,0 +1,329 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+public class HowToPlayDialog : DialogBase<DialogContext>
+{
+    [SerializeField]
+    GameObject[] letterImages;
+    [SerializeField]
+    GameObject[] wrongLetterImages;
+    [SerializeField]
+    GameObject[] recallImages;
+    [SerializeField]
+    GameObject[] writeCurrectImages;
+    [SerializeField]
+    GameObject[] greenCurrectImages;
+    [SerializeField]
+    GameObject finger1;
+    [SerializeField]
+    GameObject finger3;
+    [SerializeField]
+    ParticleSystem bombParticle;
+    [SerializeField]
+    RectTransform grayImage;
+    [SerializeField]
+    BombExplosion bombExplosion;
+
+    public override DialogType DialogType { get { return DialogType.HowToPlayDialog; } }
+
+    public void OnCloseClicked()
+    {
+        Close();
+    }
+
+    Sequence tweenerOne;
+    Sequence tweenerTwo;
+    Sequence tweenerThree;
+    int index;
+    public override void Initialize(DialogContext context)
+    {
+        base.Initialize(context);
+        Reg.EventDispatcher.AddEventListener(AppEventType.WhichHowToPlayAnimToPlay, "WhichHowToPlayAnimToPlay", this);
+    }
+
+    protected override void WillClose()
+    {
+        Reg.EventDispatcher.RemoveEventListener(AppEventType.WhichHowToPlayAnimToPlay, "WhichHowToPlayAnimToPlay", this);
+        base.WillClose();
+    }
+
+    protected override void DoOpenAction()
+    {
+        HowToPlayAnimOne(tweenerOne);
+        base.DoOpenAction();
+        tweener.SetUpdate(true);
+    }
+
+    void HowToPlayAnimOne(Sequence sequence)
+    {
+        tweenerOne = DOTween.Sequence();
+
+        tweenerOne.Join(finger1.transform.DOScale(1, 0));
+
+        tweenerOne.Join(finger1.transform.DOLocalMove(new Vector3(-60, -54, 0), 0));
+
+        for (var i = 0; i < 4; i++)
+        {
+            int index = i;
+            tweenerOne.AppendCallback(() =>
+            {
+                wrongLetterImages[index].SetActive(false);
+            });
+            tweenerOne.AppendCallback(() =>
+            {
+                letterImages[index].SetActive(false);
+            });
+        }
+
+        tweenerOne.AppendInterval(0.5f);
+
+        tweenerOne.Append(finger1.transform.DOScale(0.8f, 0.2f));
+
+        tweenerOne.AppendCallback(() =>
+        {
+            letterImages[0].SetActive(true);
+        });
+
+        tweenerOne.Append(finger1.transform.DOScale(1f, 0.2f));
+
+        tweenerOne.Append(finger1.transform.DOLocalMoveY(-135, 0.1f));
+        tweenerOne.Append(finger1.transform.DOLocalMoveX(230, 0.5f));
+        tweenerOne.Append(finger1.transform.DOLocalMoveY(-54, 0.1f));
+        tweenerOne.Append(finger1.transform.DOScale(0.8f, 0.2f));
+
+        tweenerOne.AppendCallback(() =>
+        {
+            letterImages[1].SetActive(true);
+        });
+
+        tweenerOne.Append(finger1.transform.DOScale(1f, 0.2f));
+
+        tweenerOne.Append(finger1.transform.DOLocalMoveY(-135, 0.1f));
+        tweenerOne.Append(finger1.transform.DOLocalMoveX(351, 0.5f));
+        tweenerOne.Append(finger1.transform.DOLocalMoveY(-54, 0.1f));
+        tweenerOne.Append(finger1.transform.DOScale(0.8f, 0.2f));
+
+        tweenerOne.AppendCallback(() =>
+        {
+            letterImages[2].SetActive(true);
+        });
+
+        tweenerOne.Append(finger1.transform.DOScale(1f, 0.2f));
+
+        tweenerOne.Append(finger1.transform.DOLocalMoveY(-135, 0.1f));
+        tweenerOne.Append(finger1.transform.DOLocalMoveX(-209, 0.5f));
+        tweenerOne.Append(finger1.transform.DOLocalMoveY(-54, 0.1f));
+        tweenerOne.Append(finger1.transform.DOScale(0.8f, 0.2f));
+
+        tweenerOne.AppendCallback(() =>
+        {
+            letterImages[3].SetActive(true);
+        });
+
+        tweenerOne.Append(finger1.transform.DOScale(1f, 0.2f));
+
+        tweenerOne.AppendInterval(0.4f);
+
+        for (var i = 0; i < 4; i++)
+        {
+            int index = i;
+            tweenerOne.AppendCallback(() =>
+            {
+                wrongLetterImages[index].SetActive(true);
+            });
+            tweenerOne.AppendCallback(() =>
+            {
+                letterImages[index].SetActive(false);
+            });
+        }
+        tweenerOne.AppendInterval(1f);
+
+        tweenerOne.SetLoops(-1);
+
+        
+    }
+
+    void HowToPlayAnimTwo()
+    {
+        tweenerTwo = DOTween.Sequence();
+
+        tweenerTwo.Join(grayImage.transform.DOScale(1, 0));
+
+        tweenerTwo.AppendCallback(() =>
+        {
+            bombParticle.gameObject.SetActive(false);
+        });
+
+        tweenerTwo.AppendInterval(0.5f);
+
+        tweenerTwo.Append(grayImage.transform.DOScale(1.10f, 0.1f));
+
+        tweenerTwo.Append(grayImage.transform.DOScale(0, 0.5f));
+
+        tweenerTwo.InsertCallback(0.5f, () =>
+        {
+            bombExplosion.PlayExplosionParticle();
+        });
+
+
+        tweenerTwo.AppendInterval(0.5f);
+
+        tweenerTwo.SetLoops(-1);
+
+    }
+
+    void HowToPlayAnimThree()
+    {
+        tweenerThree = DOTween.Sequence();
+
+        tweenerThree.Join(finger3.transform.DOLocalMove(new Vector3(6, 158, 0), 0));
+
+        tweenerThree.Join(finger3.transform.DOScale(1, 0));
+
+        for (var i = 0; i < 3; i++)
+        {
+            int index = i;
+            tweenerThree.AppendCallback(() =>
+            {
+                recallImages[index].SetActive(true);
+            });
+            tweenerThree.AppendCallback(() =>
+            {
+                greenCurrectImages[index + 1].SetActive(false);
+            });
+            tweenerThree.AppendCallback(() =>
+            {
+                greenCurrectImages[0].SetActive(false);
+            });
+            tweenerThree.AppendCallback(() =>
+            {
+                writeCurrectImages[index].SetActive(false);
+            });
+        }
+
+        tweenerThree.AppendCallback(() =>
+        {
+            writeCurrectImages[3].SetActive(false);
+        });
+
+        tweenerThree.AppendInterval(0.9f);
+
+        tweenerThree.Append(finger3.transform.DOScale(0.8f, 0.2f));
+
+        for (var i = 0; i < 3; i++)
+        {
+            int index = i;
+            tweenerThree.AppendCallback(() =>
+            {
+                recallImages[index].SetActive(false);
+            });
+
+        }
+
+        tweenerThree.AppendCallback(() =>
+        {
+            writeCurrectImages[0].SetActive(true);
+        });
+
+        tweenerThree.Append(finger3.transform.DOScale(1f, 0.2f));
+
+
+        tweenerThree.Append(finger3.transform.DOLocalMove(new Vector3(-209, -57, 0), 0.3f));
+
+        tweenerThree.Append(finger3.transform.DOScale(0.8f, 0.2f));
+        tweenerThree.AppendCallback(() =>
+        {
+            writeCurrectImages[1].SetActive(true);
+        });
+        tweenerThree.Append(finger3.transform.DOScale(1f, 0.2f));
+
+        tweenerThree.Append(finger3.transform.DOLocalMoveY(-135, 0.1f));
+        tweenerThree.Append(finger3.transform.DOLocalMoveX(85, 0.5f));
+        tweenerThree.Append(finger3.transform.DOLocalMoveY(-54, 0.1f));
+        tweenerThree.Append(finger3.transform.DOScale(0.8f, 0.2f));
+        tweenerThree.AppendCallback(() =>
+        {
+            writeCurrectImages[2].SetActive(true);
+        });
+        tweenerThree.Append(finger3.transform.DOScale(1f, 0.2f));
+
+        tweenerThree.Append(finger3.transform.DOLocalMoveY(-135, 0.1f));
+        tweenerThree.Append(finger3.transform.DOLocalMoveX(230, 0.5f));
+        tweenerThree.Append(finger3.transform.DOLocalMoveY(-54, 0.1f));
+        tweenerThree.Append(finger3.transform.DOScale(0.8f, 0.2f));
+        tweenerThree.AppendCallback(() =>
+        {
+            writeCurrectImages[3].SetActive(true);
+        });
+        tweenerThree.Append(finger3.transform.DOScale(1f, 0.2f));
+
+        tweenerThree.AppendInterval(0.4f);
+
+        for (var i = 0; i < 4; i++)
+        {
+            int index = i;
+            tweenerThree.AppendCallback(() =>
+            {
+                writeCurrectImages[index].SetActive(false);
+            });
+            tweenerThree.AppendCallback(() =>
+            {
+                greenCurrectImages[index].SetActive(true);
+            });
+        }
+        tweenerThree.AppendInterval(1.3f);
+
+        for (var i = 0; i < 3; i++)
+        {
+            int index = i;
+            tweenerThree.AppendCallback(() =>
+            {
+                recallImages[index].SetActive(true);
+            });
+
+            tweenerThree.AppendCallback(() =>
+            {
+                greenCurrectImages[index + 1].SetActive(false);
+            });
+            tweenerThree.AppendCallback(() =>
+            {
+                greenCurrectImages[0].SetActive(false);
+            });
+        }
+
+        tweenerThree.SetLoops(-1);
+    }
+
+    int animIndex;
+    void WhichHowToPlayAnimToPlay(AppEvent<int> evt)
+    {
+        animIndex = evt.Data;
+        if (animIndex != index)
+        {
+            index = animIndex;
+            if (animIndex == 0)
+            {
+                tweenerThree.Kill();
+                HowToPlayAnimOne(tweenerOne);
+                tweenerTwo.Kill();
+                tweenerThree.Kill();
+            }
+            else if (animIndex == 1)
+            {
+                tweenerTwo.Kill();
+                HowToPlayAnimTwo();
+                tweenerOne.Kill();
+                tweenerThree.Kill();
+            }
+            else
+            {
+                tweenerThree.Kill();
+                HowToPlayAnimThree();
+                tweenerOne.Kill();
+                tweenerTwo.Kill();
+            }
+        }
+    }
+
+    
+}

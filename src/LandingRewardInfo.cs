@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+public struct LandingRewardInfo
+{
+    public LandingRewardType ItemType;
+    public Int32 Count;
+    public Int32 Index;
+}

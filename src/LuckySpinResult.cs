@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public enum LuckySpinResult
+{
+    DiamondPackA,
+    DiamondPackB,
+    DiamondPackC,
+    DiamondPackD,
+    UseHint,
+    WatchAdToHint,
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Flags]
+public enum MultiTesting
+{
+    None = 0 << 1,
+    GamePlay = 1,
+    MaxValue = 1 << 31,
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OpenDoorAnimDialog : DramaDialog
+{
+    public override DialogType DialogType
+    {
+        get { return DialogType.OpenDoorAnimDialog; }
+    }
+}

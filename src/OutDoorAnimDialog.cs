@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OutDoorAnimDialog : DramaDialog
+{
+    public override DialogType DialogType
+    {
+        get { return DialogType.OutDoorAnimDialog; }
+    }
+}

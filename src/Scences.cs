@@ -1,0 +1,10 @@
+public enum Scences
+{
+    Home,
+    Game,
+    Cross,
+    Boggle,
+    HomeNew,
+    MiniGame,
+    LevelFinish
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class ShopVIPItem : MonoBehaviour
+{
+    [SerializeField] private Button itemButton;
+    [SerializeField] private Button buyButton;
+    [SerializeField] private ParticleSystem[] particles;
+
+    private PayableUnit payableUnit;
+
+    public void SetData(PayableUnit unit, UnityAction buyAction)
+    {
+        payableUnit = unit;
+        itemButton.onClick.RemoveAllListeners();
+        buyButton.onClick.RemoveAllListeners();
+        itemButton.onClick.AddListener(buyAction);
+        buyButton.onClick.AddListener(buyAction);
+    }
+
+    public void Dispose()
+    {
+        itemButton.onClick.RemoveAllListeners();
+        buyButton.onClick.RemoveAllListeners();
+        foreach (var particle in particles)
+        {
+            particle.Stop();
+        }
+    }
+}

@@ -1,0 +1,336 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using UnityEngine.Events;
+using System.Text.RegularExpressions;
+
+public class SignInReward : MonoBehaviour
+{
+    [SerializeField]
+    private Image signInBg;
+
+    [SerializeField]
+    private Image progressBarBg;
+
+    [SerializeField]
+    private Image progressImage;
+
+    [SerializeField]
+    private Image icon;
+
+    [SerializeField]
+    private Image giftImage;
+
+    [SerializeField]
+    private Image treeImage;
+
+    [SerializeField]
+    private Text showProgressText;
+
+    [SerializeField]
+    private Text showText;
+
+    [SerializeField]
+    private Text titleText;
+
+    [SerializeField]
+    private InputField mailInputField;
+
+    [SerializeField]
+    private Button submitbutton;
+
+    [SerializeField]
+    private Button dropDownButton;
+
+    [SerializeField]
+    private Sprite normalSprite;
+
+    [SerializeField]
+    private Sprite showSprite;
+
+    [SerializeField]
+    private Sprite normalButtonSprite;
+
+    [SerializeField]
+    private Sprite showButtonSprite;
+
+    private int landingCount;
+
+    private int signInCount;
+
+    private float signInProgress;
+    private int signInEntityCount;
+    private int alreadyReward;
+
+    private string inputMail = string.Empty;
+    private float scale = 1f;
+
+    private bool isDown;
+    private bool isEnterMail;
+    private Sequence tweener;
+
+    private string showStr1 = "Don't miss our Word Story phone shell. Keeping login for two weeks would get this gift!";
+    private string showStr2 = "You got the chance to receive the iPhone shell designed by Word Story! Please enter your email address and we will contact to send you the gift.";
+    private string showStr3 = "We will contact you to send the Word Story iPhone shell.Remember to check your email:";
+    private string mailName = string.Empty;
+    public void Init()
+    {
+        scale = signInBg.rectTransform.localScale.y;
+        signInBg.rectTransform.DOAnchorPosY(0f, 0f);
+
+        signInBg.rectTransform.sizeDelta = new Vector3(1080f, 200f);
+
+        isEnterMail = CPlayerPrefs.GetBool("is_enter_mail", false);
+
+        ChangeSignInProgress(null);
+        progressBarBg.rectTransform.DOAnchorPos(new Vector3(-80f, 85), 0);
+        progressBarBg.rectTransform.localScale = new Vector3(0.85f, 1, 1);
+        giftImage.rectTransform.localScale = giftImage.rectTransform.localScale * 0.6f;
+
+        mailName = CPlayerPrefs.GetString("landing_fourth_mail", string.Empty);
+        if (this.signInCount >= 14)
+        {
+            showProgressText.text = "COMPLETE";
+            titleText.text = "CONGRATULATION";
+            if (isEnterMail)
+            {
+                showText.text = $"{showStr3}\n{mailName}";
+            }
+            else
+            {
+                showText.text = showStr2;
+            }
+
+        }
+        else
+        {
+            showProgressText.text = $"{signInCount} / 14";
+            titleText.text = "MERRY\nCHRISTMAS";
+            showText.text = showStr1;
+        }
+
+        Reg.EventDispatcher.AddEventListener(AppEventType.ChangeSignInProgress, "ChangeSignInProgress", this);
+
+        submitbutton.onClick.AddListener(OnSubmitClicked);
+        dropDownButton.onClick.AddListener(OnDropDownClicked);
+
+        DropAnim();
+
+        if (!CPlayerPrefs.GetBool("is_click_landing_drop_button", false))
+        {
+            //箭头抖动动画
+            iconAnim();
+        }
+    }
+
+    public void Dispose()
+    {
+        if (tweener != null)
+        {
+            tweener.Kill();
+            tweener = null;
+        }
+
+        Reg.EventDispatcher.RemoveEventListener(AppEventType.ChangeSignInProgress, "ChangeSignInProgress", this);
+
+        submitbutton.onClick.RemoveAllListeners();
+        dropDownButton.onClick.RemoveAllListeners();
+    }
+
+    #region ComBtn
+
+    private void OnSubmitClicked()
+    {
+        if (mailInputField.text == null)
+            return;
+
+        bool IsEmail = IsValidEmail(mailInputField.text);
+        if (!IsEmail)
+        {
+            Reg.PlatformAPI.ShowToast("Email format is incorrect。");
+            return;
+        }
+
+        inputMail = mailInputField.text;
+
+        CPlayerPrefs.SetString("landing_fourth_mail", inputMail);
+        Reg.PlatformAPI.ReportRealTimeEvent("phone_shell", inputMail);
+        CPlayerPrefs.SetBool("is_enter_mail", true);
+        CPlayerPrefs.Save();
+        isEnterMail = CPlayerPrefs.GetBool("is_enter_mail", false);
+
+        showText.text = $"{showStr3}\n{inputMail}";
+        signInBg.rectTransform.sizeDelta = new Vector3(1080f, 788f);
+        giftImage.rectTransform.DOAnchorPosY(132f, 0f);
+
+        showText.rectTransform.sizeDelta = new Vector2(700, showText.rectTransform.sizeDelta.y);
+        showText.rectTransform.DOAnchorPosY(0f, 0f);
+        treeImage.rectTransform.DOAnchorPos(new Vector2(-474f, -500f), 0f);
+        progressBarBg.rectTransform.DOAnchorPos(new Vector3(0f, 176f), 0f);
+        submitbutton.gameObject.SetActive(false);
+        mailInputField.gameObject.SetActive(false);
+        tweener.Append(signInBg.rectTransform.DOAnchorPosY(-788f * scale, 0f));
+    }
+
+    private void OnDropDownClicked()
+    {
+        CPlayerPrefs.SetBool("is_click_landing_drop_button", true);
+        SignInRewardAnim();
+        isDown = !isDown;
+    }
+
+    #endregion
+
+    #region Anim
+
+    private void SignInRewardAnim()
+    {
+        if (tweener != null)
+        {
+            tweener.Kill();
+            tweener = null;
+        }
+        tweener = DOTween.Sequence();
+
+        if (isDown)
+        {
+            tweener.Append(signInBg.rectTransform.DOAnchorPosY(0f, 0.4f));
+            dropDownButton.GetComponent<RectTransform>().DOSizeDelta(new Vector3(0f, 600f, 0f), 0f);
+            tweener.AppendCallback(() =>
+            {
+                ArticleOpenOrClose(false, normalSprite, normalButtonSprite);
+                submitbutton.gameObject.SetActive(false);
+                mailInputField.gameObject.SetActive(false);
+                progressBarBg.rectTransform.DOAnchorPos(new Vector3(-80f, 85), 0);
+                progressBarBg.rectTransform.localScale = new Vector3(0.85f, 1, 1);
+
+                signInBg.rectTransform.sizeDelta = new Vector3(1080f, 172f);
+            });
+            tweener.Append(signInBg.rectTransform.DOAnchorPosY(-172f * scale, 0.2f));
+            return;
+        }
+
+        ArticleOpenOrClose(true, showSprite, showButtonSprite);
+        dropDownButton.GetComponent<RectTransform>().DOSizeDelta(new Vector3(0, 1920), 0f);
+        progressBarBg.rectTransform.localScale = new Vector3(1, 1, 1);
+        if (signInCount >= 14)
+        {
+            if (isEnterMail)
+            {
+                signInBg.rectTransform.sizeDelta = new Vector3(1080f, 788f);
+                giftImage.rectTransform.DOAnchorPosY(132f, 0f);
+                showText.rectTransform.sizeDelta = new Vector2(700, showText.rectTransform.sizeDelta.y);
+                treeImage.rectTransform.DOAnchorPos(new Vector2(-474f, -500f), 0f);
+                progressBarBg.rectTransform.DOAnchorPos(new Vector3(0f, 176f), 0f);
+                tweener.Append(signInBg.rectTransform.DOAnchorPosY(-788f * scale, 0.4f));
+            }
+            else
+            {
+                signInBg.rectTransform.sizeDelta = new Vector3(1080f, 1107f);
+                giftImage.rectTransform.DOAnchorPosY(251f, 0f);
+                showText.rectTransform.sizeDelta = new Vector2(703f, showText.rectTransform.sizeDelta.y);
+                showText.rectTransform.DOAnchorPosY(112f, 0f);
+                progressBarBg.rectTransform.DOAnchorPos(new Vector3(0f, 303f), 0f);
+                treeImage.rectTransform.DOAnchorPos(new Vector2(-474f, -820f), 0f);
+
+                submitbutton.gameObject.SetActive(true);
+
+                mailInputField.gameObject.SetActive(true);
+                tweener.Append(signInBg.rectTransform.DOAnchorPosY(-1107f * scale, 0.4f));
+            }
+            return;
+        }
+
+        giftImage.rectTransform.localScale = Vector3.one;
+        signInBg.rectTransform.sizeDelta = new Vector3(1080f, 980f);
+        progressBarBg.rectTransform.DOAnchorPos(new Vector3(0f, 176f), 0f);
+        tweener.Append(signInBg.rectTransform.DOAnchorPosY(-980f * scale, 0.4f));
+    }
+
+    private void ArticleOpenOrClose(bool openItem, Sprite signInBgSprite, Sprite dropDownImageSprite)
+    {
+        giftImage.gameObject.SetActive(openItem);
+        showText.gameObject.SetActive(openItem);
+        titleText.gameObject.SetActive(openItem);
+        icon.gameObject.SetActive(!openItem);
+        signInBg.sprite = signInBgSprite;
+    }
+
+    private bool IsValidEmail(string email)
+    {
+        return Regex.IsMatch(email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+    }
+
+    #endregion
+
+    #region Reward
+
+    private void ChangeSignInProgress(AppEvent evt)
+    {
+        signInEntityCount = CPlayerPrefs.GetInt("landing_entity_reward_count", 1);
+        landingCount = CPlayerPrefs.GetInt("landing_reward_count", 1);
+        if (!CPlayerPrefs.GetBool("is_first_open_reward", false))
+        {
+            CPlayerPrefs.SetBool("is_first_open_reward", true);
+            CPlayerPrefs.SetInt("already_landing_count", landingCount);
+            //如果距离上次记录时间小于1天，且不是第一次进游戏，则减1
+            if ((System.DateTime.Now - CPlayerPrefs.GetDateTime("landing_reward_date_time", System.DateTime.Now)).Days < 1 && !UserStrategy.IsFirstLaunch())
+            {
+                CPlayerPrefs.SetInt("already_landing_count", landingCount - 1);
+            }
+            CPlayerPrefs.Save();
+        }
+        alreadyReward = CPlayerPrefs.GetInt("already_landing_count", 0);
+        signInCount = (signInEntityCount - 1) * 7 + landingCount - alreadyReward;
+        signInCount = signInCount <= 0 ? 1 : signInCount;
+        signInProgress = signInCount / 14f > 1 ? 1 : signInCount / 14f;
+        progressImage.rectTransform.localScale = new Vector3(1 - signInProgress, 1, 1);
+
+        if (this.signInCount >= 14)
+        {
+            showProgressText.text = "COMPLETE";
+            return;
+        }
+        showProgressText.text = $"{signInCount} / 14";
+    }
+    #endregion
+
+    #region IconAnim
+
+    private void iconAnim()
+    {
+        icon.rectTransform.localScale = Vector3.one;
+        Sequence s = DOTween.Sequence();
+        s.AppendInterval(1f);
+        s.AppendCallback(() =>
+        {
+            Sequence seq = DG.Tweening.DOTween.Sequence();
+            seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, 15f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
+            seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, 0f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
+            seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, -15f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
+            seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, 0f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
+            seq.SetLoops(4);
+        });
+        s.AppendCallback(() =>
+        {
+            Sequence seq = DG.Tweening.DOTween.Sequence();
+            seq.Append(icon.rectTransform.DOScale(1.1f, 0.07f));
+            seq.Append(icon.rectTransform.DOScale(1f, 0.07f));
+            seq.Append(icon.rectTransform.DOScale(1.1f, 0.07f));
+            seq.Append(icon.rectTransform.DOScale(1f, 0.07f));
+            seq.SetLoops(4);
+        });
+    }
+
+    #endregion
+
+    #region DropAnim
+
+    private void DropAnim()
+    {
+        DG.Tweening.DOTween.Sequence().Append(signInBg.rectTransform.DOAnchorPosY(-172f * scale, 0.5f)
+        .SetEase(Ease.OutBack));
+    }
+
+    #endregion
+}

@@ -1,0 +1,4 @@
+namespace SimpleJSON
+{
+    public enum JSONTextMode { Compact, Indent }
+}

@@ -1,0 +1,8 @@
+public enum Story
+{
+    stickman,
+    uniform,
+    challenge,
+    cross,
+    nothing,
+}

@@ -1,0 +1,11 @@
+public enum TestingMode
+{
+    None,
+    B,
+    C,
+    D,
+    E,
+	F,
+	G,
+	H,
+}
