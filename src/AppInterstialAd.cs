@@ -1,5 +1,4 @@
 using UnityEngine;
-using Reg.ADSDataAnalysisPlugin;
 
 /// <summary>
 /// c# call android interstitial ad

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Reg;
+using static Reg;
 
 [Serializable]
 public class ButtonStateSprites

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using TapNGoEnglish;
 using UnityEngine;
 using UnityEngine.UI;
 

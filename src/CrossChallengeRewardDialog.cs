@@ -4,7 +4,6 @@ using DG.Tweening;
 using TimeUtil = CrossChallenge.TimeUtil;
 using UnityEngine;
 using UnityEngine.UI;
-using Verse;
 
 public class CrossChallengeRewardDialog : DialogBase<CrossChallengeRewardContext>
 {

@@ -6,7 +6,6 @@
  */
 using DG.Tweening;
 using Spine.Unity;
-using Stickman;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
-using Verse;
 
 public class FeedbackDialogContext : DialogContext
 {

@@ -6,7 +6,6 @@
  * pause.
  */
 using UnityEngine;
-using Stickman;
 using System;
 using DG.Tweening;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using DG.Tweening;
-using Reg;
+using static Reg;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,12 +1,8 @@
 using System;
 using System.Linq;
 using DG.Tweening;
-using Fabric.Crashlytics;
-using Reign;
 using UnityEngine.UI;
-using LitJson;
 using UnityEngine;
-using UnityEngine.SocialPlatforms.Impl;
 
 public class GameViewChallenge : MonoBehaviour
 {

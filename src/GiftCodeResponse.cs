@@ -1,5 +1,4 @@
 using DG.Tweening;
-using GameFramework.Localization;
 using UnityEngine;
 using UnityEngine.Networking;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using GameFramework.Localization;
-using thelab.mvc;
 
 public abstract class GuideObject : MonoBehaviour, IGuideObject
 {

@@ -1,5 +1,5 @@
 using System;
-using Reg;
+using static Reg;
 
 public static class IapEvent
 {

@@ -1,10 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using Reg;
+using static Reg;
 using System;
 using System.Collections.Generic;
-using Reg.Message;
 
 public class LandingRewardDialog : DialogBase<LandingRewardDialogContext>  
 {

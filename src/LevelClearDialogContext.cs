@@ -1,6 +1,5 @@
 using UnityEngine;
-using Reg;
-using Reg.Message;
+using static Reg;
 
 public class LevelClearDialogContext : DialogContext
 {

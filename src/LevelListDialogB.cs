@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using Med;
-using Galnoren;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

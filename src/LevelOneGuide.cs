@@ -1,7 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using GameFramework.Localization;
-using thelab.mvc;
 
 public class LevelOneGuide : GuideObject
 {

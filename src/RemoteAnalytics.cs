@@ -8,7 +8,7 @@
  * counter that LogVideoAdShow2 keeps.
  */
 using UnityEngine;
-using Reg;
+using static Reg;
 
 public static class RemoteAnalytics
 {

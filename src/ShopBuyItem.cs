@@ -1,5 +1,4 @@
 using Extensions;
-using LocalStorage;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -10,8 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Extensions;
-using GameFramework;
-using LocalPushNotification;
 using UnityEngine;
 using UnityEngine.UI;
 

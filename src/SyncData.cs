@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using System.Net.Sockets;
-using Reg;
+using static Reg;
 using SimpleJSON;
 using UnityEngine;
 using Debug = UnityEngine.Debug;

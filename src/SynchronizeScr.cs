@@ -1,11 +1,6 @@
 using System;
-using Reg;
-using Assets.Scripts.ChallengeGame;
-using Assets.Scripts.Common.Utils;
-using Assets.Scripts.Data;
-using JetBrains.Annotations;
+using static Reg;
 using SimpleJSON;
-using Reg.PlatformService;
 public class SynchronizeScr:MonoSingleton<SynchronizeScr>{
     public SynchronizeInfo localInfo;
     /// <summary>

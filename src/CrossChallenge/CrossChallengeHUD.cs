@@ -1,7 +1,6 @@
 using Core;
 using Core.Extensions;
 using DG.Tweening;
-using galderix.Commons;
 using UnityEngine;
 using UnityEngine.UI;
 

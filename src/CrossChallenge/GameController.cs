@@ -4,7 +4,6 @@ using UnityEngine;
 using Extensions;
 using Core.Events;
 using DG.Tweening;
-using UnityUtil.DataManager;
 
 namespace CrossChallenge
 {

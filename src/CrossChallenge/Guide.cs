@@ -1,4 +1,3 @@
-using galderix.Commons;
 using UnityEngine;
 
 namespace CrossChallenge

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.Json;
 using UnityEngine;
 
 namespace CrossChallenge

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using galderix.Commons;
 using UnityEngine;
 using UnityEngine.UI;
 
