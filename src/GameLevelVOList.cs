@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The level list asset (Levels/GameLevels, Levels/HardGameLevels).
+/// </summary>
+public class GameLevelVOList : ScriptableObject
+{
+    public List<LevelVO> Levels;
+}
