@@ -22,7 +22,7 @@ public class AddDiamondsDialogContext : DialogContext
     public int ShowDiamondCount { get; private set; }
 
 
-    public AddDiamondsDialogContext(int diamondCount, Vector3 initPos, int showDiamondCount = -1, TweenCallback callback = null) : base(null)
+    public AddDiamondsDialogContext(int diamondCount, Vector3 initPos, int showDiamondCount = -1, TweenCallback callback = null) : base((MessageTracking)null)
     {
         DiamondCount = diamondCount;
         InitPos = initPos;

@@ -101,5 +101,7 @@ public enum AppEventType
 	MaxCount,
 	SHOW_ALL_BUY_ITEM,
 	PAUSE_TIMER_COUNTDOWN,
-	RESUME_TIMER_COUNTDOWN
+	RESUME_TIMER_COUNTDOWN,
+	GameControllerPointMakeZero,
+	GameControllerMove
 }

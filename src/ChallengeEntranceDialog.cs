@@ -42,7 +42,7 @@ public class ChallengeEntranceDialog : DialogBase
 
         closeButton.onClick.AddListener(OnCloseClicked);
         // 打开挑战赛lobby界面，后台记录一次
-        Reg.PlatformAPI.ReportEvent("play_mode_dialog", "show");
+        Reg.PlatformAPI.ReportEvent("play_mode_dialog", "show", "");
     }
 
     protected override void WillClose()
@@ -97,7 +97,7 @@ public class ChallengeEntranceDialog : DialogBase
     {
         SoundHelper.Button();
         OnClose();
-        Reg.PlatformAPI.ReportEvent("play_mode_dialog", "close");
+        Reg.PlatformAPI.ReportEvent("play_mode_dialog", "close", "");
     }
 
     private void OnChallengeOneClicked()
@@ -110,7 +110,7 @@ public class ChallengeEntranceDialog : DialogBase
         }
         SceneNavigator.GoSideStory(TransitionType.Blind);
         
-        Reg.PlatformAPI.ReportEvent("play_mode_dialog", "sidestory");
+        Reg.PlatformAPI.ReportEvent("play_mode_dialog", "sidestory", "");
         isSceneOpened = true;
         Close();
     }

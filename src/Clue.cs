@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class ClueDialogContext : DialogContext {
     public string Message{ get; private set; }
-    public ClueDialogContext(string message) : base(null) {
+    public ClueDialogContext(string message) : base((MessageTracking)null) {
         Message = message;
     }
 }

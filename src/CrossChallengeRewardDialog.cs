@@ -1,7 +1,7 @@
 using System;
 using CrossChallenge;
 using DG.Tweening;
-using TimeUtil = CrossChallenge.TimeUtil;
+using TimeUtil = global::TimeUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -61,5 +61,7 @@ public enum DialogType
 	MaxCount,
 	VIPDialog,
 	VIPDailyRewardDialog,
-	ShopFreeCoinsDialog
+	ShopFreeCoinsDialog,
+	GuideHowPlayDialog,
+	RunAwayDialog
 }

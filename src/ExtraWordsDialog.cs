@@ -100,7 +100,7 @@ public class ExtraWordsDialog : DialogBase<DialogContext>
 					isCollected = true;
 					Reg.EventDispatcher.DispatchEvent(AppEventType.ExtraRewardCollected);
 				}
-				Reg.PlatformAPI.ReportEvent("extra_panel", "reward");
+				Reg.PlatformAPI.ReportEvent("extra_panel", "reward", "");
 			}
 			else
 			{
@@ -109,7 +109,7 @@ public class ExtraWordsDialog : DialogBase<DialogContext>
 		}
 		else
 		{
-			Reg.PlatformAPI.ReportEvent("extra_panel", "close");
+			Reg.PlatformAPI.ReportEvent("extra_panel", "close", "");
 		}
 		Close();
 	}

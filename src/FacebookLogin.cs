@@ -130,18 +130,18 @@ public class FacebookLogin : BaseLogin
 
     void RequestProfile()
     {
-        FB.API("/me?fields=id,first_name,last_name,name,email,picture", HttpMethod.GET, HandleProfile,
+        FB.API("/me?fields=id,first_name,last_name,name,email,picture", Facebook.Unity.HttpMethod.GET, HandleProfile,
             new Dictionary<string, string>());
     }
 
     void RequestProfilePic()
     {
-        FB.API("/me/picture?type=square&height=128&width=128", HttpMethod.GET, HandleProfilePic);
+        FB.API("/me/picture?type=square&height=128&width=128", Facebook.Unity.HttpMethod.GET, HandleProfilePic);
     }
 
     void RequestFriends()
     {
-        FB.API("/me/friends", HttpMethod.GET, HandleFriends, new Dictionary<string, string>());
+        FB.API("/me/friends", Facebook.Unity.HttpMethod.GET, HandleFriends, new Dictionary<string, string>());
     }
 
     void HandleProfile(IResult result)

@@ -6,7 +6,7 @@ public class GiftRemindDialogContext : DialogContext
 {
     public BoostObject BoostObject { get; set; }
 
-    public GiftRemindDialogContext() : base(null)
+    public GiftRemindDialogContext() : base((MessageTracking)null)
     {
     }
 }

@@ -74,7 +74,7 @@ public class GuideHowPlayDialog : DialogBase<DialogContext>
     private void OnHowPlayButtonClicked()
     {
         Close();
-        DialogManager.ShowDialog(DialogType.HowToPlayDialog, new DialogContext(null), DialogShowOption.STACK);
+        DialogManager.ShowDialog(DialogType.HowToPlayDialog, new DialogContext((MessageTracking)null), DialogShowOption.STACK);
         UserBehaviorUtil.TrackUserBehavior("guide", "how_to_play", true);
     }
     

@@ -5,7 +5,7 @@ public class IAPGuideDialogNewContext:DialogContext{
     public Scences Scenes { get; private set; }
     public PayableUnit PayableUnit { get; private set; }
     public bool IsGuide {get;private set;} = false;
-    public IAPGuideDialogNewContext(Scences scene, PayableUnit payableUnit, bool isGuide = false) : base(null)
+    public IAPGuideDialogNewContext(Scences scene, PayableUnit payableUnit, bool isGuide = false) : base((MessageTracking)null)
     {
         Scenes = scene;
         this.PayableUnit = payableUnit;

@@ -6,7 +6,7 @@ public class InHouseAdDialogContext : DialogContext
 {
     public InHouseAdLargeImg InHouseAdLargeImg { get; set; }
 
-    public InHouseAdDialogContext() : base(null)
+    public InHouseAdDialogContext() : base((MessageTracking)null)
     {
     }
 }

@@ -121,7 +121,7 @@ public class LandingRewardDialog : DialogBase<LandingRewardDialogContext>
 			return;
 		
 		isClaimed = true;
-		if(info.ItemType == LandingRewardItemType.Diamonds)
+		if(info.ItemType == LandingRewardType.Coin)
 		{
 			AddDiamondsDialog.AddDiamonds(info.Count);
 		}

@@ -7,6 +7,7 @@ public class LevelClearDialogContext : DialogContext
 	public bool IsLastLevel { get; private set; }
     public FloatVideoAd FloatVideoAd { get; set; }
     public InHouseAdLargeImg InHouseAdLargeImg { get; set; }
+    public ICollectable PreCollectableObject { get; set; }
 
     public LevelClearDialogContext(int levelOrder, bool isLastLevel,FloatVideoAd floatVideoAd,InHouseAdLargeImg inHouseAdLargeImg, MessageTracking from = null) : base(from)
 	{

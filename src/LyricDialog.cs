@@ -104,7 +104,7 @@ public class LyricDialog : DialogBase<LyricDialogContext>
         this.tweener.Kill(false);
         this.tweener = null;
         this.DidClose();
-		LevelClearDialogContext context = new LevelClearDialogContext(currentLevelOrder, isLastLevel, from: from);
+		LevelClearDialogContext context = new LevelClearDialogContext(currentLevelOrder, isLastLevel, null, null, from: from);
         DialogManager.ShowDialog(DialogType.LevelClearDialog, context, DialogShowOption.STACK);
     }
 }

@@ -52,7 +52,7 @@ public class NextAnimationDialog : DialogBase<NextAnimationDialogContext>
 	void ShowLevelClearDialog()
 	{
 		MessageTracking from = dialogContext.From;
-        LevelClearDialogContext context = new LevelClearDialogContext(currentLevel, GameData.IsLastLevel(currentLevel),from: from);
+        LevelClearDialogContext context = new LevelClearDialogContext(currentLevel, GameData.IsLastLevel(currentLevel), null, null, from: from);
         DialogManager.ShowDialog(DialogType.LevelClearDialog, context, DialogShowOption.STACK);
 		Close();
 	}

@@ -461,7 +461,7 @@ public class OperatingZone : MonoBehaviour
         {
             if (correctLetters.Contains(letter.LetterInfo.Letter))
             {
-                letter.LetterInfo.state = isGreen ? ColorState.Green : ColorState.YELLOW;
+                letter.LetterInfo.state = isGreen ? ColorState.BLUE : ColorState.YELLOW;
                 letter.UpdateUI(false);
             }
         }

@@ -71,13 +71,13 @@ public class SelectProgressDialog : DialogBase<SelectProgressDialogContext>
             OnCloudClick();
         }
 
-        Galnoren.PlatformAPI.ReportEvent("syncProgress", "show", "");
+        Reg.PlatformAPI.ReportEvent("syncProgress", "show", "");
     }
 
     public override void Dispose()
     {
         RemoveButtonEvent();
-        Galnoren.PlatformAPI.ReportEvent("Settings", "close", "");
+        Reg.PlatformAPI.ReportEvent("Settings", "close", "");
         base.Dispose();
     }
 
@@ -125,13 +125,13 @@ public class SelectProgressDialog : DialogBase<SelectProgressDialogContext>
     {
         Close();
         dialogContext.localCallback.Invoke();
-        Galnoren.PlatformAPI.ReportEvent("syncProgress", "local", "");
+        Reg.PlatformAPI.ReportEvent("syncProgress", "local", "");
     }
 
     void OnCloudSelect()
     {
         Close();
         dialogContext.cloudCallback.Invoke();
-        Galnoren.PlatformAPI.ReportEvent("syncProgress", "cloud", "");
+        Reg.PlatformAPI.ReportEvent("syncProgress", "cloud", "");
     }
 }

@@ -154,7 +154,7 @@ public class SignInReward : MonoBehaviour
         inputMail = mailInputField.text;
 
         CPlayerPrefs.SetString("landing_fourth_mail", inputMail);
-        Reg.PlatformAPI.ReportRealTimeEvent("phone_shell", inputMail);
+        Reg.PlatformAPI.ReportRealTimeEvent("phone_shell", inputMail, "");
         CPlayerPrefs.SetBool("is_enter_mail", true);
         CPlayerPrefs.Save();
         isEnterMail = CPlayerPrefs.GetBool("is_enter_mail", false);

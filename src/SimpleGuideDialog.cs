@@ -15,7 +15,7 @@ public class SimpleGuideDialogContext : DialogContext
     public System.Action Callback;
 
     public SimpleGuideDialogContext(string message, IGuideObject target = null)
-        : base(null)
+        : base((MessageTracking)null)
     {
         Message = message;
         Target = target;

@@ -9,7 +9,7 @@ public class UpgradeSucceedDialogContext : DialogContext
 {
     public System.Action callback;
 
-    public UpgradeSucceedDialogContext() : base(null)
+    public UpgradeSucceedDialogContext() : base((MessageTracking)null)
     {
     }
 }

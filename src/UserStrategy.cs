@@ -484,7 +484,7 @@ public class UserStrategy
 
         // Ordinary levels reward one diamond per answer letter; chapter ends use the chapter
         // reward instead.
-        LevelInfo info = GameData.GetLevelInfoByOrder(levelOrder);
+        LevelVO info = GameData.GetLevelInfoByOrder(levelOrder);
         return info.LengthOfAnswer;
     }
 

@@ -9,7 +9,7 @@ public class VIPDailyRewardDialogContext : DialogContext
     public int Hints { get; private set; }
 
     public VIPDailyRewardDialogContext(int coins, int hint)
-        : base(null)
+        : base((MessageTracking)null)
     {
         Coins = coins;
         Hints = hint;

@@ -10,7 +10,7 @@ public class VIPDialogContext : DialogContext
     public string From { get; private set; }
 
     public VIPDialogContext(string from, Action callback)
-        : base(null)
+        : base((MessageTracking)null)
     {
         Callback = callback;
         From = from;
