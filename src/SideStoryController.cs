@@ -201,7 +201,7 @@ public class SideStoryController : SceneBaseController<SceneContext>
             {
                 SceneNavigator.ShowTransation(() =>
                 {
-                    DialogManager.ShowDialog(DialogType.SideStoryCorridorAnimDialog);
+                    DialogManager.ShowDialog(DialogType.SideStoryCorridorAnimDialog, null);
                 }, TransitionType.Blind);
                 
             }

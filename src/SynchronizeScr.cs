@@ -10,7 +10,7 @@ public class SynchronizeScr:MonoSingleton<SynchronizeScr>{
     {
         if (!DialogManager.IsDialogShowing(DialogType.ChooseSyncDialog))
         {
-            DialogManager.ShowDialog(DialogType.ChooseSyncDialog);
+            DialogManager.ShowDialog(DialogType.ChooseSyncDialog, null);
         }
     }
     /// <summary>
