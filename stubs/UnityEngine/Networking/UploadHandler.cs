@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.Networking.UploadHandler / UploadHandlerRaw: the body of a request and its content type.
+using System;
+
+namespace UnityEngine.Networking
+{
+    public class UploadHandler : IDisposable
+    {
+        private readonly byte[] m_Data;
+
+        internal UploadHandler(byte[] data)
+        {
+            m_Data = data;
+        }
+
+        public byte[] data
+        {
+            get { return m_Data; }
+        }
+
+        public string contentType { get; set; }
+
+        public virtual void Dispose()
+        {
+        }
+    }
+
+    public sealed class UploadHandlerRaw : UploadHandler
+    {
+        public UploadHandlerRaw(byte[] data) : base(data)
+        {
+        }
+    }
+}

@@ -1,0 +1,42 @@
+// Stand-in for UnityEngine.UI.LayoutGroup and its grid and vertical kinds: layout settings kept as plain state.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class LayoutGroup : UIBehaviour
+    {
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        private float m_Spacing;
+
+        public float spacing
+        {
+            get { return m_Spacing; }
+            set { m_Spacing = value; }
+        }
+    }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+    }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        private Vector2 m_CellSize = new Vector2(100f, 100f);
+        private Vector2 m_Spacing = Vector2.zero;
+
+        public Vector2 cellSize
+        {
+            get { return m_CellSize; }
+            set { m_CellSize = value; }
+        }
+
+        public Vector2 spacing
+        {
+            get { return m_Spacing; }
+            set { m_Spacing = value; }
+        }
+    }
+}
