@@ -1,0 +1,59 @@
+// Stand-in for UnityEngine.Time: the frame clock, advanced by the engine's frame loop (no wall clock).
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static float s_TimeScale = 1f;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+
+        // Time since start on the frame clock (unscaled), so that runs are repeatable.
+        public static float realtimeSinceStartup => unscaledTime;
+
+        public static float timeScale
+        {
+            get => s_TimeScale;
+            set
+            {
+                if (value < 0f)
+                    throw new System.ArgumentException("Time.timeScale can't be negative");
+                s_TimeScale = value;
+            }
+        }
+
+        // Stand-in only: one frame of dt seconds (called by Engine.Step at the start of each frame).
+        public static void Advance(float dt)
+        {
+            if (dt < 0f)
+                dt = 0f;
+            EngineThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = dt * s_TimeScale;
+            time += deltaTime;
+            FrameStarted?.Invoke();
+        }
+
+        // Stand-in only: back to the state of a fresh start (Engine.Reset).
+        public static void Reset()
+        {
+            time = 0f;
+            deltaTime = 0f;
+            unscaledTime = 0f;
+            unscaledDeltaTime = 0f;
+            frameCount = 0;
+            s_TimeScale = 1f;
+        }
+
+        // Work that must run on the engine's thread at the start of a frame (messages queued from other threads).
+        internal static event System.Action FrameStarted;
+
+        // The thread that runs the frames (-1 before the first frame).
+        internal static int EngineThreadId { get; private set; } = -1;
+    }
+}
