@@ -1,7 +1,6 @@
 using System;
 using CrossChallenge;
 using DG.Tweening;
-using TimeUtil = global::TimeUtil;
 using UnityEngine;
 using UnityEngine.UI;
 
