@@ -1,0 +1,197 @@
+// The start: plays Unity's part for the game's scripts. It builds the scenes from their root
+// components, runs the frame loop and carries out the commands a user types (see README.md).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Player
+{
+    // Each build name that SceneNavigator loads, with the scene's root component.
+    public static readonly Dictionary<string, Type> Scenes = new Dictionary<string, Type>
+    {
+        { "Splash", typeof(SplashController) },
+        { "StoryBg", typeof(StoryBgController) },
+        { "Home", typeof(HomeController) },
+        { "Synopsis", typeof(SynopsisController) },
+        { "DailyChallenge", typeof(DailyChallengeController) },
+        { "CrossChallenge", typeof(CrossChallenge.GameController) },
+        { "SideStory", typeof(SideStoryController) },
+    };
+
+    public static void Boot()
+    {
+        foreach (var scene in Scenes)
+            Engine.RegisterScene(scene.Key, scene.Value);
+        // The Java side of the app, found by AndroidJavaClass through its class names.
+        Assembly.Load("Android");
+        SceneManager.LoadScene("Splash");
+        Engine.Step();
+    }
+
+    // Carries out one command line; false once the player quits.
+    public static bool Execute(string line, TextWriter output)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#"))
+            return true;
+        string[] parts = line.Split(new[] { ' ' }, 2);
+        string arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
+        {
+            case "wait":
+                Engine.RunSeconds(arg.Length > 0 ? float.Parse(arg, CultureInfo.InvariantCulture) : 1f);
+                break;
+            case "screen":
+                output.Write(Screen());
+                break;
+            case "click":
+                Click(arg, output);
+                break;
+            case "type":
+                string[] typed = arg.Split(new[] { ' ' }, 2);
+                Type(typed[0], typed.Length > 1 ? typed[1] : "", output);
+                break;
+            case "key":
+                if (arg != "escape")
+                {
+                    output.WriteLine("unknown key: " + arg);
+                    break;
+                }
+                Input.PressKey(KeyCode.Escape);
+                Engine.Step();
+                Engine.Step();
+                break;
+            case "pause":
+                Engine.ApplicationPause(true);
+                Engine.Step();
+                break;
+            case "resume":
+                Engine.ApplicationPause(false);
+                Engine.Step();
+                break;
+            case "quit":
+                Engine.ApplicationQuit();
+                PlayerPrefs.Save();
+                return false;
+            default:
+                output.WriteLine("unknown command: " + parts[0]);
+                break;
+        }
+        return true;
+    }
+
+    // Every active object that shows something: its path, a Text's or InputField's text, a Button's or
+    // Toggle's state, and the objects that take pointer events.
+    public static string Screen()
+    {
+        var text = new StringBuilder();
+        foreach (GameObject root in Engine.RootGameObjects)
+            Describe(root, text);
+        return text.ToString();
+    }
+
+    static void Describe(GameObject go, StringBuilder text)
+    {
+        if (go == null || !go.activeInHierarchy)
+            return;
+        var shown = new List<string>();
+        foreach (Component component in go.GetComponents<Component>())
+        {
+            var behaviour = component as Behaviour;
+            if (behaviour != null && !behaviour.enabled)
+                continue;
+            if (component is Text label)
+                shown.Add("text \"" + label.text + "\"");
+            else if (component is InputField field)
+                shown.Add("input \"" + field.text + "\"");
+            else if (component is Toggle toggle)
+                shown.Add("toggle " + (toggle.isOn ? "on" : "off") + (toggle.interactable ? "" : " disabled"));
+            else if (component is Button button)
+                shown.Add("button" + (button.interactable ? "" : " disabled"));
+            else if (component is IPointerDownHandler || component is IPointerClickHandler || component is IPointerUpHandler)
+                shown.Add("touch");
+        }
+        if (shown.Count > 0)
+            text.Append(PathOf(go)).Append(": ").AppendLine(string.Join(", ", shown));
+        foreach (Transform child in go.transform)
+            Describe(child.gameObject, text);
+    }
+
+    // Names from the root, '/'-separated, with [i] for the i-th of same-named siblings.
+    public static string PathOf(GameObject go)
+    {
+        var names = new List<string>();
+        for (Transform t = go.transform; t != null; t = t.parent)
+        {
+            IList<GameObject> siblings = t.parent == null
+                ? Engine.RootGameObjects
+                : Enumerable.Range(0, t.parent.childCount).Select(i => t.parent.GetChild(i).gameObject).ToList();
+            var same = siblings.Where(s => s.name == t.name).ToList();
+            names.Insert(0, same.Count > 1 ? t.name + "[" + same.IndexOf(t.gameObject) + "]" : t.name);
+        }
+        return string.Join("/", names);
+    }
+
+    public static GameObject Find(string path)
+    {
+        IList<GameObject> level = Engine.RootGameObjects;
+        GameObject found = null;
+        foreach (string part in path.Split('/'))
+        {
+            string name = part;
+            int index = 0;
+            int open = part.LastIndexOf('[');
+            if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index))
+                name = part.Substring(0, open);
+            else
+                index = 0;
+            found = level.Where(g => g != null && g.name == name).Skip(index).FirstOrDefault();
+            if (found == null)
+                return null;
+            level = Enumerable.Range(0, found.transform.childCount).Select(i => found.transform.GetChild(i).gameObject).ToList();
+        }
+        return found;
+    }
+
+    // Presses the pointer down on the object for one frame, then lifts it there: a tap.
+    static void Click(string path, TextWriter output)
+    {
+        GameObject go = Find(path);
+        if (go == null || !go.activeInHierarchy)
+        {
+            output.WriteLine("nothing to click at " + path);
+            return;
+        }
+        var data = new PointerEventData(EventSystem.current) { pointerPress = go, pointerEnter = go, position = go.transform.position };
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerEnterHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+        Engine.Step();
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+        ExecuteEvents.Execute(go, data, ExecuteEvents.pointerExitHandler);
+        Engine.Step();
+    }
+
+    static void Type(string path, string value, TextWriter output)
+    {
+        GameObject go = Find(path);
+        InputField field = go != null ? go.GetComponent<InputField>() : null;
+        if (field == null)
+        {
+            output.WriteLine("no input field at " + path);
+            return;
+        }
+        field.ActivateInputField();
+        field.text = value;
+        field.DeactivateInputField();
+        Engine.Step();
+    }
+}
