@@ -1,0 +1,113 @@
+// Stand-in only (not Unity API): the driver that plays Unity's player loop. Tests and the player call
+// Step/RunSeconds; nothing waits on the wall clock.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        // Length of one frame in seconds.
+        public static float FrameTime { get; set; } = 1f / 60f;
+
+        // When true, an exception thrown by game code during the frame leaves Step (tests); when false it
+        // is logged with Debug.LogException and the frame goes on, as in Unity.
+        public static bool ThrowExceptions { get; set; }
+
+        // DOTween's hook: (deltaTime, unscaledDeltaTime), once a frame after Update, coroutines and Invoke.
+        public static event Action<float, float> TweenUpdate;
+
+        public static bool InStep { get; private set; }
+
+        // One frame: Time advances; Start for new components; FixedUpdate; Update; coroutines; Invoke
+        // timers; TweenUpdate; LateUpdate; end-of-frame yields; pending destroys; pending scene loads.
+        public static void Step()
+        {
+            if (InStep)
+                throw new InvalidOperationException("Engine.Step called from inside a frame.");
+            InStep = true;
+            try
+            {
+                Time.Advance(FrameTime);
+                Lifecycle.RunFrame(RunTweens);
+                SceneManager.RunPendingLoads();
+            }
+            finally
+            {
+                InStep = false;
+                Input.EndFrame();
+            }
+        }
+
+        static void RunTweens()
+        {
+            Action<float, float> handlers = TweenUpdate;
+            if (handlers == null)
+                return;
+            try
+            {
+                handlers(Time.deltaTime, Time.unscaledDeltaTime);
+            }
+            catch (Exception e)
+            {
+                Lifecycle.Report(e);
+            }
+        }
+
+        // Runs as many frames as fit in s seconds (at least one if s > 0).
+        public static void RunSeconds(float s)
+        {
+            int frames = (int)Math.Round(s / FrameTime);
+            if (frames == 0 && s > 0f)
+                frames = 1;
+            for (int i = 0; i < frames; i++)
+                Step();
+        }
+
+        // Adds a scene to the build settings: loading it builds a root object named after the scene carrying
+        // rootComponentType (serialized fields filled with placeholders), plus one root per extra type.
+        public static void RegisterScene(string name, Type rootComponentType, params Type[] moreRootComponentTypes)
+        {
+            var types = new List<Type> { rootComponentType };
+            if (moreRootComponentTypes != null)
+                types.AddRange(moreRootComponentTypes);
+            SceneManager.Register(name, types.ToArray());
+        }
+
+        // Every root object of every loaded scene (DontDestroyOnLoad ones included), in hierarchy order.
+        public static GameObject[] RootGameObjects => Lifecycle.AllRoots().ToArray();
+
+        // Sends OnApplicationPause(paused) to every active script.
+        public static void ApplicationPause(bool paused) =>
+            Lifecycle.SendToAll(m => m.OnApplicationPause, new object[] { paused });
+
+        // Sends OnApplicationFocus(focused) to every active script.
+        public static void ApplicationFocus(bool focused) =>
+            Lifecycle.SendToAll(m => m.OnApplicationFocus, new object[] { focused });
+
+        // Sends OnApplicationQuit to every active script.
+        public static void ApplicationQuit() => Lifecycle.SendToAll(m => m.OnApplicationQuit, null);
+
+        // Tests: destroys every object and clears scene, time, input and loaded-resource state
+        // (scene registrations stay).
+        public static void Reset()
+        {
+            bool wasThrowing = ThrowExceptions;
+            ThrowExceptions = false;
+            try
+            {
+                Lifecycle.ResetAll();
+            }
+            finally
+            {
+                ThrowExceptions = wasThrowing;
+            }
+            SceneManager.ResetState();
+            Resources.ClearCache();
+            Placeholders.ResetState();
+            Time.Reset();
+            Input.Reset();
+        }
+    }
+}

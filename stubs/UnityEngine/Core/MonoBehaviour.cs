@@ -1,0 +1,99 @@
+// Stand-in for UnityEngine.MonoBehaviour: the base of game scripts (coroutines, Invoke timers, print).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
+
+        public bool useGUILayout { get; set; } = true;
+
+        public static void print(object message) => Debug.Log(message);
+
+        // ---- Coroutines ----------------------------------------------------------------------
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null)
+                throw new NullReferenceException("routine is null");
+            return StartCoroutineCore(routine, null);
+        }
+
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            MethodInfo m = Messages.FindMethod(GetType(), methodName, value != null ? 1 : 0);
+            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            object[] args = m.GetParameters().Length == 1 ? new[] { value } : null;
+            var routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
+            return StartCoroutineCore(routine, methodName);
+        }
+
+        Coroutine StartCoroutineCore(IEnumerator routine, string methodName)
+        {
+            if (m_Destroyed || ReferenceEquals(m_GameObject, null) || !m_GameObject.activeInHierarchy || m_GameObject.m_Destroyed)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine(this, routine, methodName);
+            m_Coroutines.Add(co);
+            Lifecycle.StartCoroutine(co);
+            return co;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            if (routine == null)
+                return;
+            foreach (Coroutine co in m_Coroutines.ToArray())
+                if (ReferenceEquals(co.m_Root, routine))
+                    co.Stop();
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine == null)
+                return;
+            if (ReferenceEquals(routine.m_Owner, this))
+                routine.Stop();
+        }
+
+        public void StopCoroutine(string methodName)
+        {
+            foreach (Coroutine co in m_Coroutines.ToArray())
+                if (co.m_MethodName == methodName)
+                    co.Stop();
+        }
+
+        public void StopAllCoroutines()
+        {
+            foreach (Coroutine co in m_Coroutines.ToArray())
+                co.Stop();
+        }
+
+        // ---- Invoke --------------------------------------------------------------------------
+
+        public void Invoke(string methodName, float time) => Lifecycle.AddInvoke(this, methodName, time, -1f);
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
+            Lifecycle.AddInvoke(this, methodName, time, repeatRate > 0f ? repeatRate : -1f);
+
+        public void CancelInvoke() => Lifecycle.CancelInvoke(this, null);
+
+        public void CancelInvoke(string methodName) => Lifecycle.CancelInvoke(this, methodName);
+
+        public bool IsInvoking() => Lifecycle.IsInvoking(this, null);
+
+        public bool IsInvoking(string methodName) => Lifecycle.IsInvoking(this, methodName);
+    }
+}

@@ -1,0 +1,321 @@
+// Stand-in machinery for Unity's scene and prefab files (none are written): builds a scene or prefab root of
+// a component type and gives every unset serialized field of an engine-object type a placeholder - a child
+// GameObject named after the field carrying the field's component type, or a blank asset.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text.RegularExpressions;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        // Game components on placeholders are filled in turn, down to this depth.
+        internal const int MaxDepth = 3;
+
+        static readonly Dictionary<(Type, string), int> s_Lengths = new Dictionary<(Type, string), int>();
+        static readonly Dictionary<string, Type> s_TypesByName = new Dictionary<string, Type>();
+        static readonly Dictionary<Type, Type> s_Concrete = new Dictionary<Type, Type>();
+
+        // Fields holding a prefab (by the game's naming) get a prefab asset of their own, not a child.
+        static readonly Regex s_PrefabName = new Regex("(Prefab|prefab|Prefeb|Template|template|Pre)$");
+
+        internal static void SetLength(Type type, string field, int length)
+        {
+            lock (s_Lengths)
+                s_Lengths[(type, field)] = length;
+        }
+
+        internal static void ResetState() { }
+
+        // ---- Types ---------------------------------------------------------------------------
+
+        static IEnumerable<Type> AllTypes()
+        {
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (a.IsDynamic)
+                    continue;
+                Type[] types;
+                try
+                {
+                    types = a.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types;
+                }
+                foreach (Type t in types)
+                    if (t != null)
+                        yield return t;
+            }
+        }
+
+        // A type with this simple name deriving from baseType; game types before stand-in ones.
+        internal static Type FindTypeByName(string name, Type baseType)
+        {
+            if (string.IsNullOrEmpty(name))
+                return null;
+            string key = baseType.FullName + ":" + name;
+            lock (s_TypesByName)
+            {
+                if (s_TypesByName.TryGetValue(key, out Type found))
+                    return found;
+                foreach (Type t in AllTypes())
+                {
+                    if (t.Name != name || !baseType.IsAssignableFrom(t) || t.IsGenericTypeDefinition)
+                        continue;
+                    if (found == null || SerializedState.IsStandIn(found) && !SerializedState.IsStandIn(t))
+                        found = t;
+                }
+                s_TypesByName[key] = found;
+                return found;
+            }
+        }
+
+        // The type itself if it can be made, else a concrete subclass (one whose name contains hint first).
+        internal static Type Concrete(Type type, string hint = null)
+        {
+            if (!type.IsAbstract && !type.IsInterface && !type.IsGenericTypeDefinition)
+                return type;
+            lock (s_Concrete)
+            {
+                if (hint == null && s_Concrete.TryGetValue(type, out Type cached))
+                    return cached;
+                var candidates = new List<Type>();
+                foreach (Type t in AllTypes())
+                    if (type.IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters)
+                        candidates.Add(t);
+                candidates.Sort((a, b) => string.CompareOrdinal(a.Name, b.Name));
+                Type pick = null;
+                if (hint != null)
+                    pick = candidates.Find(t => t.Name.IndexOf(hint, StringComparison.OrdinalIgnoreCase) >= 0);
+                pick ??= candidates.Find(t => !SerializedState.IsStandIn(t) || SerializedState.IsStandIn(type));
+                pick ??= candidates.Count > 0 ? candidates[0] : null;
+                if (hint == null)
+                    s_Concrete[type] = pick;
+                return pick;
+            }
+        }
+
+        // ---- Objects -------------------------------------------------------------------------
+
+        static GameObject NewObject(string name, int depth)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.m_IsPlaceholder = true;
+            go.m_PlaceholderDepth = depth;
+            return go;
+        }
+
+        // A prefab asset: a root of the given component type (or none), filled, with no object life.
+        internal static GameObject BuildPrefab(string name, Type rootType)
+        {
+            Lifecycle.s_Suspend++;
+            try
+            {
+                GameObject go = NewObject(name, 0);
+                Lifecycle.MakeAsset(go);
+                if (rootType != null)
+                {
+                    Component c = go.AddComponent(rootType);
+                    if (c != null)
+                        Fill(c, 0);
+                }
+                return go;
+            }
+            finally
+            {
+                Lifecycle.s_Suspend--;
+            }
+        }
+
+        // The objects of a scene: a root named after the scene with the first type, one root for each other.
+        internal static void BuildScene(string name, Type[] rootTypes, int sceneHandle)
+        {
+            var roots = new List<GameObject>();
+            Lifecycle.s_Suspend++;
+            try
+            {
+                for (int i = 0; i < rootTypes.Length; i++)
+                {
+                    Type t = rootTypes[i];
+                    GameObject go = NewObject(i == 0 ? name : t?.Name ?? name, 0);
+                    Lifecycle.AddRoot(go, sceneHandle);
+                    roots.Add(go);
+                    if (t == null)
+                        continue;
+                    Component c = go.AddComponent(t);
+                    if (c != null)
+                        Fill(c, 0);
+                }
+            }
+            finally
+            {
+                Lifecycle.s_Suspend--;
+            }
+            if (Lifecycle.s_Suspend == 0)
+                foreach (GameObject go in roots)
+                    Lifecycle.ActivateTree(go);
+        }
+
+        // GetComponent on a placeholder object: the prefab it stands for would hold the component.
+        internal static Component AddAskedComponent(GameObject go, Type type)
+        {
+            if (go.m_Destroyed || !typeof(Component).IsAssignableFrom(type) || type == typeof(Transform))
+                return null;
+            Type concrete = Concrete(type);
+            if (concrete == null)
+                return null;
+            Component c;
+            Lifecycle.s_Suspend++;
+            try
+            {
+                c = go.AddComponent(concrete);
+                if (c != null && !(c is Transform))
+                    Fill(c, go.m_PlaceholderDepth);
+            }
+            finally
+            {
+                Lifecycle.s_Suspend--;
+            }
+            if (Lifecycle.s_Suspend == 0)
+                Lifecycle.ActivateTree(go);
+            return c;
+        }
+
+        // ---- Fields --------------------------------------------------------------------------
+
+        // Gives c's unset serialized fields their placeholders (engine-object fields), and, for game types,
+        // empty strings, lists and arrays and new serializable objects, as Unity's deserialization leaves them.
+        internal static void Fill(Component c, int depth)
+        {
+            if (depth >= MaxDepth)
+                return;
+            bool game = !SerializedState.IsStandIn(c.GetType());
+            FillFields(c, c.GetType(), c.m_GameObject, depth, game, 0);
+        }
+
+        static void FillFields(object target, Type type, GameObject host, int depth, bool game, int nesting)
+        {
+            FieldInfo[] fields = game ? SerializedState.SerializedFields(type) : SerializedState.DataFields(type);
+            foreach (FieldInfo f in fields)
+            {
+                Type ft = f.FieldType;
+                object value = f.GetValue(target);
+                if (SerializedState.IsObjectType(ft))
+                {
+                    if (value is Object o && !ReferenceEquals(o, null))
+                        continue;
+                    if (!game && ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft))
+                        continue;
+                    Object ph = Make(host, f.Name, ft, depth + 1);
+                    if (ph != null)
+                        f.SetValue(target, ph);
+                    continue;
+                }
+                if (!game)
+                    continue;
+                if (ft == typeof(string))
+                {
+                    if (value == null)
+                        f.SetValue(target, "");
+                    continue;
+                }
+                Type element = SerializedState.ElementType(ft);
+                if (element != null)
+                {
+                    if (value == null)
+                        f.SetValue(target, MakeCollection(ft, element, host, f, depth));
+                    continue;
+                }
+                if (!ft.IsValueType && nesting < 5)
+                {
+                    if (value == null)
+                    {
+                        value = SerializedState.New(ft);
+                        f.SetValue(target, value);
+                    }
+                    FillFields(value, ft, host, depth, true, nesting + 1);
+                }
+            }
+        }
+
+        static object MakeCollection(Type ft, Type element, GameObject host, FieldInfo f, int depth)
+        {
+            int length;
+            lock (s_Lengths)
+                if (!s_Lengths.TryGetValue((f.DeclaringType, f.Name), out length))
+                    length = 0;
+            var items = new List<object>();
+            for (int i = 0; i < length; i++)
+            {
+                if (SerializedState.IsObjectType(element))
+                    items.Add(Make(host, f.Name, element, depth + 1));
+                else if (element == typeof(string))
+                    items.Add("");
+                else if (element.IsValueType)
+                    items.Add(Activator.CreateInstance(element));
+                else
+                {
+                    object item = SerializedState.New(element);
+                    FillFields(item, element, host, depth, true, 1);
+                    items.Add(item);
+                }
+            }
+            if (ft.IsArray)
+            {
+                Array array = Array.CreateInstance(element, items.Count);
+                for (int i = 0; i < items.Count; i++)
+                    array.SetValue(items[i], i);
+                return array;
+            }
+            var list = (IList)Activator.CreateInstance(ft);
+            foreach (object item in items)
+                list.Add(item);
+            return list;
+        }
+
+        // A placeholder for a field named name of type ft, held by host.
+        static Object Make(GameObject host, string name, Type ft, int depth)
+        {
+            string objectName = CleanName(name);
+            if (ft == typeof(GameObject))
+                return NewChild(host, objectName, depth);
+            if (typeof(Component).IsAssignableFrom(ft))
+            {
+                Type concrete = Concrete(ft);
+                if (concrete == null)
+                    return null;
+                GameObject go = NewChild(host, objectName, depth);
+                if (typeof(Transform).IsAssignableFrom(concrete))
+                    return go.m_Transform;
+                Component c = go.AddComponent(concrete);
+                if (c != null)
+                    Fill(c, depth);
+                return c;
+            }
+            if (ft == typeof(Object))
+                return null;
+            return Resources.BlankAsset(ft, objectName);
+        }
+
+        static string CleanName(string fieldName)
+        {
+            if (fieldName.StartsWith("<", StringComparison.Ordinal) && fieldName.IndexOf('>') > 0)
+                return fieldName.Substring(1, fieldName.IndexOf('>') - 1);
+            return fieldName;
+        }
+
+        static GameObject NewChild(GameObject host, string name, int depth)
+        {
+            GameObject go = NewObject(name, depth);
+            if (s_PrefabName.IsMatch(name))
+                Lifecycle.MakeAsset(go);
+            else
+                go.m_Transform.SetParent(host.m_Transform, false);
+            return go;
+        }
+    }
+}
