@@ -66,7 +66,7 @@ namespace UnityEngine
         {
             Transform st = src.m_Transform;
             Transform ct = st is RectTransform ? new RectTransform() : new Transform();
-            var go = new GameObject(src.m_Name, ct)
+            var go = new GameObject(ct, src.m_Name)
             {
                 m_ActiveSelf = src.m_ActiveSelf,
                 m_Tag = src.m_Tag,

@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, null) { }
+        public GameObject(string name) : this(name, (Type[])null) { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -41,7 +41,7 @@ namespace UnityEngine
         }
 
         // Bare object for the cloner and builders: no scene registration, no components but its transform.
-        internal GameObject(string name, Transform transform)
+        internal GameObject(Transform transform, string name)
         {
             m_Name = name;
             AttachTransform(transform);

@@ -519,6 +519,7 @@ namespace UnityEngine
                 if (co.m_Stack.Count == 0)
                 {
                     co.Stop();
+                    ResumeWaitersOf(co);
                     return;
                 }
                 IEnumerator top = co.m_Stack.Peek();
@@ -554,6 +555,14 @@ namespace UnityEngine
                     s_EndOfFrame.Add(co);
                 return;
             }
+        }
+
+        // Coroutines waiting on a finished one go on at once (those that yielded in an earlier frame).
+        static void ResumeWaitersOf(Coroutine done)
+        {
+            foreach (Coroutine co in s_Coroutines.ToArray())
+                if (!co.m_Done && ReferenceEquals(co.m_Waiting, done) && co.m_YieldFrame < s_Frame && OwnerCanRun(co))
+                    StepCoroutine(co);
         }
 
         static bool IsReady(Coroutine co)
