@@ -75,6 +75,11 @@ namespace UnityEngine
             SceneManager.Register(name, types.ToArray());
         }
 
+        // Placeholders for the array or list field `field` of `componentType` get this many elements
+        // (where the game fixes a length, e.g. seven days); others stay empty.
+        public static void SetPlaceholderLength(Type componentType, string field, int length) =>
+            Placeholders.SetLength(componentType, field, length);
+
         // Every root object of every loaded scene (DontDestroyOnLoad ones included), in hierarchy order.
         public static GameObject[] RootGameObjects => Lifecycle.AllRoots().ToArray();
 
@@ -105,7 +110,6 @@ namespace UnityEngine
             }
             SceneManager.ResetState();
             Resources.ClearCache();
-            Placeholders.ResetState();
             Time.Reset();
             Input.Reset();
         }

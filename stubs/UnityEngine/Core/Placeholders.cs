@@ -27,8 +27,6 @@ namespace UnityEngine
                 s_Lengths[(type, field)] = length;
         }
 
-        internal static void ResetState() { }
-
         // ---- Types ---------------------------------------------------------------------------
 
         static IEnumerable<Type> AllTypes()
@@ -227,7 +225,7 @@ namespace UnityEngine
                 if (element != null)
                 {
                     if (value == null)
-                        f.SetValue(target, MakeCollection(ft, element, host, f, depth));
+                        f.SetValue(target, MakeCollection(ft, element, host, f, type, depth));
                     continue;
                 }
                 if (!ft.IsValueType && nesting < 5)
@@ -242,12 +240,13 @@ namespace UnityEngine
             }
         }
 
-        static object MakeCollection(Type ft, Type element, GameObject host, FieldInfo f, int depth)
+        static object MakeCollection(Type ft, Type element, GameObject host, FieldInfo f, Type owner, int depth)
         {
-            int length;
+            int length = 0;
             lock (s_Lengths)
-                if (!s_Lengths.TryGetValue((f.DeclaringType, f.Name), out length))
-                    length = 0;
+                foreach (KeyValuePair<(Type, string), int> kv in s_Lengths)
+                    if (kv.Key.Item2 == f.Name && kv.Key.Item1.IsAssignableFrom(owner))
+                        length = kv.Value;
             var items = new List<object>();
             for (int i = 0; i < length; i++)
             {

@@ -155,7 +155,14 @@ namespace UnityEngine
             if (rootType != null && type != typeof(GameObject) && !type.IsAssignableFrom(rootType))
                 rootType = null;
             if (rootType == null && type != typeof(GameObject))
-                rootType = Placeholders.Concrete(type, last);
+            {
+                // A base type (Transitions/Blind as a TransitionBase): the type itself, or a subclass the path names.
+                Type concrete = Placeholders.Concrete(type, last);
+                if (concrete != null && (concrete == type || concrete.Name.IndexOf(last, StringComparison.OrdinalIgnoreCase) >= 0))
+                    rootType = concrete;
+                else
+                    return null;
+            }
             if (rootType != null && (rootType.IsAbstract || typeof(Transform).IsAssignableFrom(rootType)))
                 rootType = null;
             GameObject go = Placeholders.BuildPrefab(last, rootType);
