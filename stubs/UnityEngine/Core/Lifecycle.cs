@@ -365,8 +365,6 @@ namespace UnityEngine
         // go has stopped being active in the scene: OnDisable, coroutines stop.
         internal static void DeactivateTree(GameObject go)
         {
-            if (IsInAssetTree(go))
-                return;
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (c.m_EnableCalled)

@@ -41,7 +41,7 @@ namespace UnityEngine
             Vector3 worldPos = position;
             Quaternion worldRot = rotation;
             Vector3 worldScale = lossyScale;
-            bool wasActive = m_GameObject.activeInHierarchy;
+            bool wasActive = Lifecycle.LiveActive(m_GameObject);
             Lifecycle.Reparent(this, p);
             if (worldPositionStays)
             {
@@ -50,7 +50,7 @@ namespace UnityEngine
                 Vector3 ps = ReferenceEquals(m_Parent, null) ? Vector3.one : m_Parent.lossyScale;
                 m_LocalScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
             }
-            bool nowActive = m_GameObject.activeInHierarchy;
+            bool nowActive = Lifecycle.LiveActive(m_GameObject);
             if (wasActive != nowActive)
             {
                 if (nowActive)
