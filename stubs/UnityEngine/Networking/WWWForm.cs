@@ -32,11 +32,11 @@ namespace UnityEngine
             get
             {
                 var sb = new StringBuilder();
-                foreach (KeyValuePair<string, string> field in fields)
+                foreach (KeyValuePair<string, string> pair in fields)
                 {
                     if (sb.Length > 0)
                         sb.Append('&');
-                    sb.Append(WWWTranscoder.DataEncode(field.Key)).Append('=').Append(WWWTranscoder.DataEncode(field.Value));
+                    sb.Append(WWWTranscoder.DataEncode(pair.Key)).Append('=').Append(WWWTranscoder.DataEncode(pair.Value));
                 }
                 return Encoding.UTF8.GetBytes(sb.ToString());
             }
