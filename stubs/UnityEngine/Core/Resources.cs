@@ -129,8 +129,8 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
                 return LoadPrefab(last, type);
             string file = FindFile(path);
-            if (type.Name == "TextAsset")
-                return file == null ? null : LoadTextAsset(type, file, last);
+            if (type == typeof(TextAsset))
+                return file == null ? null : LoadTextAsset(file, last);
             if (typeof(ScriptableObject).IsAssignableFrom(type))
                 return file == null ? null : LoadData(type, file, last);
             if (type == typeof(Object))
@@ -141,8 +141,7 @@ namespace UnityEngine
                 Type data = Placeholders.FindTypeByName(last, typeof(ScriptableObject));
                 if (data != null && file != null && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                     return LoadData(data, file, last);
-                Type text = Placeholders.FindTypeByName("TextAsset", typeof(Object));
-                return file == null || text == null ? null : LoadTextAsset(text, file, last);
+                return file == null ? null : LoadTextAsset(file, last);
             }
             if (file != null && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                 return LoadData(type, file, last);
@@ -210,12 +209,10 @@ namespace UnityEngine
             }
         }
 
-        static Object LoadTextAsset(Type type, string file, string last)
+        static Object LoadTextAsset(string file, string last)
         {
-            Object asset = (Object)SerializedState.New(type);
+            var asset = new TextAsset(File.ReadAllBytes(file));
             asset.m_Name = last;
-            byte[] bytes = File.ReadAllBytes(file);
-            TextAssets.Set(asset, bytes);
             return asset;
         }
 
