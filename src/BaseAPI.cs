@@ -11,9 +11,9 @@ using UnityEngine.Networking;
 /// given GameObject and reports the answer text through OnSuccess, or the error text and HTTP
 /// status through OnError (status 0 when the server was not reached).
 /// With IsSaveCache (the default) each successful answer is kept in a file under
-/// Application.persistentDataPath, keyed by method, URL and body. When such an answer is kept,
-/// OnCacheRestore is set and ForceRequest is not, the kept answer goes to OnCacheRestore on the
-/// next frame instead of a new request.
+/// Application.persistentDataPath, keyed by method, URL and body. When the server cannot be
+/// reached and such an answer is kept, it goes to OnCacheRestore instead of OnError, unless
+/// ForceRequest is set (the answer must come from the server) or OnCacheRestore is not.
 /// </summary>
 public class BaseAPI
 {
@@ -50,19 +50,7 @@ public class BaseAPI
             return;
         }
 
-        if (IsSaveCache && !ForceRequest && OnCacheRestore != null && File.Exists(cacheFile))
-        {
-            request.Dispose();
-            runner.StartCoroutine(RestoreCache(File.ReadAllText(cacheFile)));
-            return;
-        }
         runner.StartCoroutine(DoRequest(request, cacheFile));
-    }
-
-    private IEnumerator RestoreCache(string text)
-    {
-        yield return null;
-        OnCacheRestore(text);
     }
 
     private IEnumerator DoRequest(UnityWebRequest request, string cacheFile)
@@ -83,7 +71,11 @@ public class BaseAPI
                     text = request.error;
                 }
                 Debug.Log("BaseAPI: " + request.url + " failed: " + request.responseCode + " " + request.error);
-                if (OnError != null)
+                if (request.isNetworkError && IsSaveCache && !ForceRequest && OnCacheRestore != null && File.Exists(cacheFile))
+                {
+                    OnCacheRestore(File.ReadAllText(cacheFile));
+                }
+                else if (OnError != null)
                 {
                     OnError(text, (int)request.responseCode);
                 }
