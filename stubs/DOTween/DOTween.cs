@@ -11,6 +11,12 @@ namespace DG.Tweening
             return new Sequence();
         }
 
+        // Kills every tween (tests call it between runs); returns how many.
+        public static int KillAll(bool complete = false)
+        {
+            return TweenManager.KillAll(complete);
+        }
+
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             float start = 0f;

@@ -1,5 +1,6 @@
 // Stand-in for DOTween's Tween: the common state of tweens and sequences (delay, loops, ease, callbacks, playing/complete/killed).
 using System;
+using System.Runtime.ExceptionServices;
 
 namespace DG.Tweening
 {
@@ -75,6 +76,7 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
+                    failed = true;
                     LogSafeModeError("a tween's start values could not be read", e);
                     ok = false;
                 }
@@ -160,8 +162,11 @@ namespace DG.Tweening
             }
         }
 
+        // With Engine.ThrowExceptions (tests) the error leaves the frame, as the engine's own errors do.
         internal static void LogSafeModeError(string what, Exception e)
         {
+            if (UnityEngine.Engine.ThrowExceptions)
+                ExceptionDispatchInfo.Capture(e).Throw();
             UnityEngine.Debug.LogWarning("DOTween: " + what + ": " + e);
         }
     }

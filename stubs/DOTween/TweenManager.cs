@@ -23,6 +23,18 @@ namespace DG.Tweening
 
         private static void Update(float deltaTime, float unscaledDeltaTime)
         {
+            try
+            {
+                UpdateAll(deltaTime, unscaledDeltaTime);
+            }
+            finally
+            {
+                activeTweens.RemoveAll(t => !t.active || t.isSequenced);
+            }
+        }
+
+        private static void UpdateAll(float deltaTime, float unscaledDeltaTime)
+        {
             Tween[] snapshot = activeTweens.ToArray();
             foreach (Tween t in snapshot)
             {
@@ -57,7 +69,6 @@ namespace DG.Tweening
                         Kill(t);
                 }
             }
-            activeTweens.RemoveAll(t => !t.active || t.isSequenced);
         }
 
         internal static void Kill(Tween t)
@@ -82,6 +93,22 @@ namespace DG.Tweening
             t.isPlaying = false;
             if (t.failed || t.autoKill)
                 Kill(t);
+        }
+
+        internal static int KillAll(bool complete)
+        {
+            int count = 0;
+            foreach (Tween t in activeTweens.ToArray())
+            {
+                if (!t.active || t.isSequenced)
+                    continue;
+                if (complete)
+                    Complete(t, false);
+                Kill(t);
+                count++;
+            }
+            activeTweens.Clear();
+            return count;
         }
 
         internal static int KillByTarget(object target, bool complete)

@@ -57,8 +57,8 @@ namespace DG.Tweening
             }
             catch (Exception e)
             {
-                LogSafeModeError("a tween's target could not be set and the tween was stopped", e);
                 failed = true;
+                LogSafeModeError("a tween's target could not be set and the tween was stopped", e);
             }
         }
     }
