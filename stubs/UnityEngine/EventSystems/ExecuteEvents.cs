@@ -59,7 +59,7 @@ namespace UnityEngine.EventSystems
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e);
+                    Lifecycle.Report(e);
                 }
             }
             return handlers.Count > 0;

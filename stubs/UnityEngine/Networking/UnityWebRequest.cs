@@ -349,7 +349,14 @@ namespace UnityEngine.Networking
                 if (!request.m_Task.IsCompleted)
                     continue;
                 s_Pending.Remove(request);
-                request.Complete(request.m_Task.Result);
+                try
+                {
+                    request.Complete(request.m_Task.Result);
+                }
+                catch (Exception e)
+                {
+                    Lifecycle.Report(e);
+                }
             }
         }
 

@@ -161,8 +161,16 @@ namespace UnityEngine.Video
                     s_Playing.Remove(player);
                     continue;
                 }
-                if (player.isActiveAndEnabled)
+                if (!player.isActiveAndEnabled)
+                    continue;
+                try
+                {
                     player.Advance(deltaTime);
+                }
+                catch (Exception e)
+                {
+                    Lifecycle.Report(e);
+                }
             }
         }
 
