@@ -114,7 +114,7 @@ namespace UnityEngine
             m_Version++;
             if (ReferenceEquals(m_Controller, null))
                 return;
-            AnimatorState state = m_Controller.FindState(m_Controller.m_DefaultState);
+            AnimatorState state = m_Controller.DefaultState;
             if (state != null)
                 Begin(state, 0f);
         }
@@ -161,7 +161,7 @@ namespace UnityEngine
         // switched the state or disabled the animator.
         private bool FireOnce(AnimatorState state, float from, float to, bool includeStart, int version)
         {
-            foreach (AnimationEvent e in state.events.ToArray())
+            foreach (AnimationEvent e in state.SortedEvents())
             {
                 float t = System.Math.Min(e.time, state.length > 0f ? state.length : 0f);
                 if ((t > from || includeStart && t >= from) && t <= to)
@@ -181,10 +181,11 @@ namespace UnityEngine
             int lastCycle = (int)System.Math.Floor(to / length);
             if (lastCycle - firstCycle > 1000)
                 firstCycle = lastCycle - 1000;
+            AnimationEvent[] events = state.SortedEvents();
             for (int cycle = firstCycle; cycle <= lastCycle; cycle++)
             {
                 float offset = cycle * length;
-                foreach (AnimationEvent e in state.events.ToArray())
+                foreach (AnimationEvent e in events)
                 {
                     float t = offset + System.Math.Min(e.time, length);
                     if ((t > from || includeStart && t >= from) && t <= to)

@@ -9,8 +9,9 @@ namespace UnityEngine
 {
     public class RuntimeAnimatorController : Object
     {
-        internal readonly List<AnimatorState> m_States = new List<AnimatorState>();
-        internal string m_DefaultState;
+        // Named as the JSON keys, so that the engine's data loader fills them too.
+        internal List<AnimatorState> states = new List<AnimatorState>();
+        internal string defaultState;
 
         // Stand-in only: a controller with no states (placeholders).
         public RuntimeAnimatorController()
@@ -35,24 +36,32 @@ namespace UnityEngine
                 if (root.TryGetProperty("states", out JsonElement states) && states.ValueKind == JsonValueKind.Array)
                 {
                     foreach (JsonElement s in states.EnumerateArray())
-                        controller.m_States.Add(ReadState(s));
+                        controller.states.Add(ReadState(s));
                 }
-                controller.m_DefaultState = Text(root, "defaultState");
-                if (controller.m_DefaultState == null && controller.m_States.Count > 0)
-                    controller.m_DefaultState = controller.m_States[0].name;
+                controller.defaultState = Text(root, "defaultState");
             }
             return controller;
         }
 
+        internal AnimatorState DefaultState
+        {
+            get
+            {
+                if (states == null || states.Count == 0)
+                    return null;
+                return string.IsNullOrEmpty(defaultState) ? states[0] : FindState(defaultState);
+            }
+        }
+
         internal AnimatorState FindState(string stateName)
         {
-            if (stateName == null)
+            if (stateName == null || states == null)
                 return null;
             // "Layer.State" names the state too.
             int dot = stateName.LastIndexOf('.');
             string shortName = dot >= 0 ? stateName.Substring(dot + 1) : stateName;
-            foreach (AnimatorState s in m_States)
-                if (s.name == stateName || s.name == shortName)
+            foreach (AnimatorState s in states)
+                if (s != null && (s.name == stateName || s.name == shortName))
                     return s;
             return null;
         }
@@ -79,7 +88,6 @@ namespace UnityEngine
                         floatParameter = Number(ev, "floatParameter", 0f),
                     });
                 }
-                state.events.Sort((a, b) => a.time.CompareTo(b.time));
             }
             return state;
         }
@@ -110,11 +118,21 @@ namespace UnityEngine
     // One state of a stand-in controller.
     internal sealed class AnimatorState
     {
-        public string name;
-        public float length;
+        public string name = string.Empty;
+        public float length = 1f;
         public bool loop;
         public string next;
-        public readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public List<AnimationEvent> events = new List<AnimationEvent>();
+
+        // The events in time order.
+        internal AnimationEvent[] SortedEvents()
+        {
+            if (events == null)
+                return new AnimationEvent[0];
+            var sorted = events.ToArray();
+            System.Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time));
+            return sorted;
+        }
     }
 
     // Stand-in for UnityEngine.AnimationEvent: a function sent to the animated GameObject at a time in its clip.
