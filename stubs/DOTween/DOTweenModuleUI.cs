@@ -8,12 +8,10 @@ namespace DG.Tweening
 {
     public static class DOTweenModuleUI
     {
-#if HAS_CANVASGROUP
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return TweenFactory.Float(target, () => target.alpha, v => target.alpha = v, endValue, duration);
         }
-#endif
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
