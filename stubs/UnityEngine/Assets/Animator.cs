@@ -127,6 +127,10 @@ namespace UnityEngine
             m_Version++;
         }
 
+        // Event times within this of the clock count as reached, so that frame sums that round a little
+        // short of a time (60 x 1/60 s) still reach it; windows stay contiguous, so nothing fires twice.
+        private const float Tolerance = 1E-04f;
+
         private void Advance(float dt)
         {
             // A chain of states that end at once is bounded, so that a loop of empty states cannot hang.
@@ -145,26 +149,26 @@ namespace UnityEngine
                     return;
                 }
                 float length = state.length > 0f ? state.length : 0f;
-                if (!FireOnce(state, from, System.Math.Min(to, length), includeStart, version))
+                if (!FireOnce(state, from, to, includeStart, version))
                     return;
-                if (to < length || from >= length && !includeStart || state.next == null)
+                if (to + Tolerance < length || from + Tolerance >= length && !includeStart || state.next == null)
                     return;
                 AnimatorState next = m_Controller?.FindState(state.next);
                 if (next == null)
                     return;
-                dt = to - length;
+                dt = System.Math.Max(0f, to - length);
                 Begin(next, 0f);
             }
         }
 
-        // Events with time in (from, to], or [from, to] when the state has just begun; false if a handler
-        // switched the state or disabled the animator.
+        // Events with time in (from, to] (shifted by the tolerance), or from from itself when the state has
+        // just begun; false if a handler switched the state or disabled the animator.
         private bool FireOnce(AnimatorState state, float from, float to, bool includeStart, int version)
         {
             foreach (AnimationEvent e in state.SortedEvents())
             {
                 float t = System.Math.Min(e.time, state.length > 0f ? state.length : 0f);
-                if ((t > from || includeStart && t >= from) && t <= to)
+                if (Due(t, from, to, includeStart))
                 {
                     Send(state, e);
                     if (!StillRunning(version))
@@ -178,7 +182,7 @@ namespace UnityEngine
         {
             float length = state.length;
             int firstCycle = (int)System.Math.Floor(from / length);
-            int lastCycle = (int)System.Math.Floor(to / length);
+            int lastCycle = (int)System.Math.Floor((to + Tolerance) / length);
             if (lastCycle - firstCycle > 1000)
                 firstCycle = lastCycle - 1000;
             AnimationEvent[] events = state.SortedEvents();
@@ -188,7 +192,7 @@ namespace UnityEngine
                 foreach (AnimationEvent e in events)
                 {
                     float t = offset + System.Math.Min(e.time, length);
-                    if ((t > from || includeStart && t >= from) && t <= to)
+                    if (Due(t, from, to, includeStart))
                     {
                         Send(state, e);
                         if (!StillRunning(version))
@@ -196,6 +200,11 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        private static bool Due(float t, float from, float to, bool includeStart)
+        {
+            return (t > from + Tolerance || includeStart && t >= from) && t <= to + Tolerance;
         }
 
         private bool StillRunning(int version) => version == m_Version && !m_Destroyed && isActiveAndEnabled;

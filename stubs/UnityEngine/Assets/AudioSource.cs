@@ -34,7 +34,8 @@ namespace UnityEngine
                     return true;
                 if (!m_Playing || m_Paused || ReferenceEquals(clip, null))
                     return false;
-                return loop || Position() < clip.length;
+                // A clip counts as over within a hair of its length (frame sums round a little short).
+                return loop || Position() < clip.length - 1E-04f;
             }
         }
 

@@ -5,9 +5,13 @@ namespace UnityEngine
     {
         private static float s_TimeScale = 1f;
 
-        public static float time { get; private set; }
+        // Sums are kept in double so that long runs do not drift.
+        private static double s_Time;
+        private static double s_UnscaledTime;
+
+        public static float time => (float)s_Time;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
+        public static float unscaledTime => (float)s_UnscaledTime;
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
 
@@ -33,18 +37,18 @@ namespace UnityEngine
             EngineThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
             frameCount++;
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
+            s_UnscaledTime += dt;
             deltaTime = dt * s_TimeScale;
-            time += deltaTime;
+            s_Time += deltaTime;
             FrameStarted?.Invoke();
         }
 
         // Stand-in only: back to the state of a fresh start (Engine.Reset).
         public static void Reset()
         {
-            time = 0f;
+            s_Time = 0;
             deltaTime = 0f;
-            unscaledTime = 0f;
+            s_UnscaledTime = 0;
             unscaledDeltaTime = 0f;
             frameCount = 0;
             s_TimeScale = 1f;
