@@ -11,6 +11,7 @@ namespace UnityEngine
         public const string DataDirVariable = "GAME_DATA_DIR";
 
         private static readonly List<string> s_OpenedUrls = new List<string>();
+        private static string s_CreatedDir;
 
         public static event Action<string, string, LogType> logMessageReceived;
         public static event Action quitting;
@@ -23,7 +24,11 @@ namespace UnityEngine
                 if (string.IsNullOrEmpty(dir))
                     dir = "PlayerData";
                 dir = Path.GetFullPath(dir);
-                Directory.CreateDirectory(dir);
+                if (dir != s_CreatedDir || !Directory.Exists(dir))
+                {
+                    Directory.CreateDirectory(dir);
+                    s_CreatedDir = dir;
+                }
                 return dir;
             }
         }

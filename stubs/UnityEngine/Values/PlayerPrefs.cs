@@ -190,6 +190,7 @@ namespace UnityEngine
                 root[pair.Key] = item;
             }
             string path = s_LoadedFrom ?? FilePath;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             string temp = path + ".tmp";
             File.WriteAllText(temp, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));
             File.Move(temp, path, true);
