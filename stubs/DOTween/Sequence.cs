@@ -36,7 +36,7 @@ namespace DG.Tweening
             return s != null && s.CanAdd && t != null && t.active && !t.isSequenced && !ReferenceEquals(s, t);
         }
 
-        internal void Insert(float atPosition, Tween t)
+        internal void AddTween(float atPosition, Tween t)
         {
             TweenManager.RemoveActiveTween(t);
             atPosition += t.delay;
@@ -54,19 +54,11 @@ namespace DG.Tweening
                 duration = end;
         }
 
-        internal void InsertCallback(float atPosition, TweenCallback callback)
+        internal void AddCallback(float atPosition, TweenCallback callback)
         {
             items.Add(new Item { time = atPosition, callback = callback });
             if (atPosition > duration)
                 duration = atPosition;
-        }
-
-        internal void Shift(float amount)
-        {
-            foreach (Item item in items)
-                item.time += amount;
-            duration += amount;
-            lastTweenInsertTime += amount;
         }
 
         internal override bool Startup()

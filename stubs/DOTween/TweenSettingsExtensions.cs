@@ -79,21 +79,21 @@ namespace DG.Tweening
         public static Sequence Append(this Sequence s, Tween t)
         {
             if (Sequence.CanNest(s, t))
-                s.Insert(s.duration, t);
+                s.AddTween(s.duration, t);
             return s;
         }
 
         public static Sequence Join(this Sequence s, Tween t)
         {
             if (Sequence.CanNest(s, t))
-                s.Insert(s.lastTweenInsertTime, t);
+                s.AddTween(s.lastTweenInsertTime, t);
             return s;
         }
 
         public static Sequence Insert(this Sequence s, float atPosition, Tween t)
         {
             if (Sequence.CanNest(s, t))
-                s.Insert(atPosition, t);
+                s.AddTween(atPosition, t);
             return s;
         }
 
@@ -107,14 +107,14 @@ namespace DG.Tweening
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
             if (s != null && s.CanAdd && callback != null)
-                s.InsertCallback(s.duration, callback);
+                s.AddCallback(s.duration, callback);
             return s;
         }
 
         public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
         {
             if (s != null && s.CanAdd && callback != null)
-                s.InsertCallback(atPosition, callback);
+                s.AddCallback(atPosition, callback);
             return s;
         }
     }
