@@ -65,7 +65,7 @@ namespace UnityEngine
                 var list = new List<FieldInfo>();
                 foreach (FieldInfo f in AllFields(type))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsLiteral || (f.Attributes & FieldAttributes.NotSerialized) != 0)
                         continue;
                     if (!f.IsPublic && !HasAttribute(f, "SerializeField") && !HasAttribute(f, "SerializeReference"))
                         continue;
@@ -90,7 +90,7 @@ namespace UnityEngine
                     return fields;
                 var list = new List<FieldInfo>();
                 foreach (FieldInfo f in AllFields(type))
-                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized &&
+                    if (!f.IsInitOnly && !f.IsLiteral && (f.Attributes & FieldAttributes.NotSerialized) == 0 &&
                         (f.IsPublic || HasAttribute(f, "SerializeField") || HasAttribute(f, "SerializeReference")))
                         list.Add(f);
                 fields = list.ToArray();
