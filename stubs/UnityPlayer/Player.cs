@@ -85,6 +85,12 @@ public static class Player
                 output.WriteLine("unknown command: " + parts[0]);
                 break;
         }
+        // The game's own quit (the quit dialog) ends the player as it ends the app.
+        if (Application.QuitRequested)
+        {
+            Engine.ApplicationQuit();
+            return false;
+        }
         return true;
     }
 
