@@ -16,6 +16,7 @@ public sealed class GameRun : IDisposable
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         Engine.Reset();
+        DG.Tweening.DOTween.KillAll();
         Application.Reset();
         PlayerPrefs.Reload();
         Player.Boot();
@@ -36,6 +37,7 @@ public sealed class GameRun : IDisposable
     {
         Player.Execute("quit", TextWriter.Null);
         Engine.Reset();
+        DG.Tweening.DOTween.KillAll();
     }
 }
 
