@@ -145,6 +145,9 @@ namespace UnityEngine
             }
             if (file != null && file.EndsWith(".json", StringComparison.OrdinalIgnoreCase))
                 return LoadData(type, file, last);
+            // An animator controller is data (its states); art and sound are blank placeholders.
+            if (typeof(RuntimeAnimatorController).IsAssignableFrom(type))
+                return null;
             return BlankAsset(type, last);
         }
 
