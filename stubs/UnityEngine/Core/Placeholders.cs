@@ -12,7 +12,7 @@ namespace UnityEngine
     internal static class Placeholders
     {
         // Game components on placeholders are filled in turn, down to this depth.
-        internal const int MaxDepth = 3;
+        internal const int MaxDepth = 5;
 
         static readonly Dictionary<(Type, string), int> s_Lengths = new Dictionary<(Type, string), int>();
         static readonly Dictionary<string, Type> s_TypesByName = new Dictionary<string, Type>();
