@@ -40,7 +40,7 @@ namespace UnityEngine
 
         Coroutine StartCoroutineCore(IEnumerator routine, string methodName)
         {
-            if (m_Destroyed || ReferenceEquals(m_GameObject, null) || !m_GameObject.activeInHierarchy || m_GameObject.m_Destroyed)
+            if (m_Destroyed || ReferenceEquals(m_GameObject, null) || !Lifecycle.LiveActive(m_GameObject))
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;

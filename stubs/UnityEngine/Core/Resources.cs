@@ -168,15 +168,20 @@ namespace UnityEngine
             if (rootType != null && (rootType.IsAbstract || typeof(Transform).IsAssignableFrom(rootType)))
                 rootType = null;
             GameObject go = Placeholders.BuildPrefab(last, rootType);
-            if (type == typeof(GameObject))
-                return go;
             Component c = null;
             foreach (Component existing in go.m_Components)
-                if (type.IsInstanceOfType(existing))
+                if (rootType != null && rootType.IsInstanceOfType(existing))
                 {
                     c = existing;
                     break;
                 }
+            // The path names a kind of the root (Transitions/Blind): its enum fields of that kind say so.
+            if (c != null && rootType.Name != last)
+                foreach (System.Reflection.FieldInfo f in SerializedState.SerializedFields(rootType))
+                    if (f.FieldType.IsEnum && Enum.IsDefined(f.FieldType, last))
+                        f.SetValue(c, Enum.Parse(f.FieldType, last));
+            if (type == typeof(GameObject))
+                return go;
             if (c == null)
                 Object.DestroyImmediate(go);
             return c;
