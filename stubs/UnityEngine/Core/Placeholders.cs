@@ -89,7 +89,8 @@ namespace UnityEngine
                 Type pick = null;
                 if (hint != null)
                     pick = candidates.Find(t => t.Name.IndexOf(hint, StringComparison.OrdinalIgnoreCase) >= 0);
-                pick ??= candidates.Find(t => !SerializedState.IsStandIn(t) || SerializedState.IsStandIn(type));
+                // An engine base type (Graphic) stands for an engine component, a game base type for a game one.
+                pick ??= candidates.Find(t => SerializedState.IsStandIn(t) == SerializedState.IsStandIn(type));
                 pick ??= candidates.Count > 0 ? candidates[0] : null;
                 if (hint == null)
                     s_Concrete[type] = pick;
