@@ -61,7 +61,8 @@ namespace CrossChallenge
 		}
 
 		/// <summary>
-		/// 进度不是当前关卡的（或与关卡数据不符）时，生成当前关卡的新进度
+		/// 进度不是当前关卡的（或与关卡数据不符）时，生成当前关卡的新进度；
+		/// 格子已全部显示却没记录通关（通关动画结束前离开）时，本关重新开始
 		/// </summary>
 		public static void TryUpdateProgress ()
 		{
@@ -71,7 +72,8 @@ namespace CrossChallenge
 			    || progressInfo.Letters != levelInfo.Letters
 			    || progressInfo.NumX != levelInfo.NumX
 			    || progressInfo.NumY != levelInfo.NumY
-			    || !progressInfo.CheckValidity ())
+			    || !progressInfo.CheckValidity ()
+			    || progressInfo.IsAllShown ())
 			{
 				progressInfo = LevelProgressInfo.CreateWith (currentLevel, levelInfo);
 				SaveProgress ();

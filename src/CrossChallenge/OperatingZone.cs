@@ -14,7 +14,7 @@ namespace CrossChallenge
     /// </summary>
     public class OperatingZone : MonoBehaviour
     {
-        public RectTransform myRectTransform;
+        private RectTransform myRectTransform;
         [SerializeField] private float radius = 220f;
         [SerializeField] private Vector2 letterSize = new Vector2(150f, 150f);
 
@@ -44,10 +44,7 @@ namespace CrossChallenge
 
         private void Awake()
         {
-            if (null == myRectTransform)
-            {
-                myRectTransform = GetComponent<RectTransform>();
-            }
+            myRectTransform = GetComponent<RectTransform>();
         }
 
         public void Initialize(Story story)
