@@ -26,13 +26,24 @@ public static class Player
         { "SideStory", typeof(SideStoryController) },
     };
 
+    // The prefabs the Splash scene keeps across scenes (SplashController.dontDestroyObjects): the
+    // managers that other code reaches through their static instances.
+    public static readonly List<Type> Persistent = new List<Type>
+    {
+        typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet),
+    };
+
     public static void Boot()
     {
         foreach (var scene in Scenes)
             Engine.RegisterScene(scene.Key, scene.Value);
+        Engine.SetPlaceholderLength(typeof(Alphabet), "alphabet", 26);
         // The Java side of the app, found by AndroidJavaClass through its class names.
         Assembly.Load("Android");
         SceneManager.LoadScene("Splash");
+        typeof(SplashController).GetField("dontDestroyObjects", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(
+            UnityEngine.Object.FindObjectOfType<SplashController>(),
+            Persistent.Select(t => Resources.Load<GameObject>("Prefabs/" + t.Name)).ToArray());
         Engine.Step();
     }
 

@@ -207,7 +207,10 @@ namespace UnityEngine
                 {
                     if (value is Object o && !ReferenceEquals(o, null))
                         continue;
-                    if (!game && ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft))
+                    // A stand-in's asset field gets a blank asset only where it is [SerializeField]
+                    // (a scene's video player holds its clip).
+                    if (!game && ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft) &&
+                        !SerializedState.HasAttribute(f, "SerializeField"))
                         continue;
                     Object ph = Make(host, f.Name, ft, depth + 1);
                     if (ph != null)

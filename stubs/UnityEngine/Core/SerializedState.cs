@@ -46,7 +46,7 @@ namespace UnityEngine
             }
         }
 
-        static bool HasAttribute(MemberInfo m, string name)
+        internal static bool HasAttribute(MemberInfo m, string name)
         {
             foreach (object a in m.GetCustomAttributes(true))
                 if (a.GetType().Name == name)

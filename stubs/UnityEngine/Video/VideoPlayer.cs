@@ -15,7 +15,7 @@ namespace UnityEngine.Video
         private static readonly List<VideoPlayer> s_Playing = new List<VideoPlayer>();
 
         private string m_Url;
-        private VideoClip m_Clip;
+        [SerializeField] private VideoClip m_Clip;
         private bool m_Preparing;
         private bool m_PlayWhenPrepared;
 
