@@ -57,6 +57,7 @@ public class LetterBox : MonoBehaviour
         originalSize = myRectTransform.sizeDelta;
         letterOriginalScale = letterImage.rectTransform.localScale;
         SetClickable(true);
+        clickButton.onClick.AddListener(OnClicked);
     }
 
     public void Dispose()

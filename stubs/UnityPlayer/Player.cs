@@ -33,11 +33,20 @@ public static class Player
         typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet),
     };
 
+    // Scene components that no field points to, which a job needs in its scene.
+    public static readonly Dictionary<string, Type[]> SceneExtras = new Dictionary<string, Type[]>
+    {
+        { "DailyChallenge", new[] { typeof(BlockLayer), typeof(ChallengeNumberGuide), typeof(ChallengeLetterGuide1) } },
+    };
+
     public static void Boot()
     {
         foreach (var scene in Scenes)
-            Engine.RegisterScene(scene.Key, scene.Value);
+            Engine.RegisterScene(scene.Key, scene.Value, SceneExtras.TryGetValue(scene.Key, out Type[] extras) ? extras : new Type[0]);
         Engine.SetPlaceholderLength(typeof(Alphabet), "alphabet", 26);
+        Engine.SetPlaceholderLength(typeof(LetterBox), "stateBgSprites", 4);
+        Engine.SetPlaceholderLength(typeof(ChallengeWinDialog), "dayImage", 3);
+        Engine.SetPlaceholderLength(typeof(ChallengRewardArea), "rewardImages", 7);
         // The Java side of the app, found by AndroidJavaClass through its class names.
         Assembly.Load("Android");
         SceneManager.LoadScene("Splash");
