@@ -184,6 +184,16 @@ namespace UnityEngine
             return c;
         }
 
+        // Transform.Find on a placeholder object: the prefab it stands for would hold a child of that name.
+        internal static Transform AddAskedChild(GameObject host, string name)
+        {
+            if (host.m_Destroyed)
+                return null;
+            GameObject go = NewObject(name, host.m_PlaceholderDepth + 1);
+            go.m_Transform.SetParent(host.m_Transform, false);
+            return go.m_Transform;
+        }
+
         // ---- Fields --------------------------------------------------------------------------
 
         // Gives c's unset serialized fields their placeholders (engine-object fields), and, for game types,

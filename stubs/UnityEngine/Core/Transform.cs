@@ -96,6 +96,9 @@ namespace UnityEngine
                         found = child;
                         break;
                     }
+                // A placeholder stands for a prefab or scene part that would hold the child the code names.
+                if (found == null && current.m_GameObject.m_IsPlaceholder)
+                    found = Placeholders.AddAskedChild(current.m_GameObject, part);
                 if (found == null)
                     return null;
                 current = found;
