@@ -30,13 +30,16 @@ public static class Player
     // managers that other code reaches through their static instances.
     public static readonly List<Type> Persistent = new List<Type>
     {
-        typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet),
+        typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet), typeof(CacheManager),
     };
 
     // Scene components that no field points to, which a job needs in its scene.
     public static readonly Dictionary<string, Type[]> SceneExtras = new Dictionary<string, Type[]>
     {
         { "DailyChallenge", new[] { typeof(BlockLayer), typeof(ChallengeNumberGuide), typeof(ChallengeLetterGuide1) } },
+        { "Home", new[] { typeof(PreludeGuide) } },
+        { "Synopsis", new[] { typeof(BlockLayer), typeof(LevelOneGuide), typeof(BombGuide), typeof(BlowUpGuide), typeof(BombPoint), typeof(BombButton) } },
+        { "CrossChallenge", new[] { typeof(CrossChallenge.MonoUtil), typeof(CrossChallenge.LineDrawer), typeof(CrossChallenge.WordPreview), typeof(CrossTool), typeof(CrossChallenge.GuideController) } },
     };
 
     public static void Boot()
@@ -44,15 +47,33 @@ public static class Player
         foreach (var scene in Scenes)
             Engine.RegisterScene(scene.Key, scene.Value, SceneExtras.TryGetValue(scene.Key, out Type[] extras) ? extras : new Type[0]);
         Engine.SetPlaceholderLength(typeof(Alphabet), "alphabet", 26);
+        Engine.SetPlaceholderLength(typeof(CrossTool), "alphabet", 26);
+        Engine.SetPlaceholderLength(typeof(CrossChallengeRewardDialog), "rewardImages", 7);
         Engine.SetPlaceholderLength(typeof(LetterBox), "stateBgSprites", 4);
+        Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
+        Engine.SetPlaceholderLength(typeof(LevelListItem), "stateSprites", 2);
+        Engine.SetPlaceholderLength(typeof(LetterImageCell), "stateBgSprites", 5);
         Engine.SetPlaceholderLength(typeof(ChallengeWinDialog), "dayImage", 3);
         Engine.SetPlaceholderLength(typeof(ChallengRewardArea), "rewardImages", 7);
+        Engine.SetPlaceholderLength(typeof(ShopPackageItem), "packageIconSprites", 6);
+        Engine.SetPlaceholderLength(typeof(LandingRewardItem), "notReceivedCoinSpr", 2);
+        Engine.SetPlaceholderLength(typeof(LandingRewardItem), "receivedCoinSpr", 2);
+        Engine.SetPlaceholderLength(typeof(PreludeGuide), "button_Sprites", 4);
+        Engine.SetPlaceholderLength(typeof(RateUsDialog), "imageStar", 5);
+        Engine.SetPlaceholderLength(typeof(FeedbackDialog), "tipsToggle", 9);
+        Engine.SetPlaceholderLength(typeof(LuckySpinDialog), "resultObjs", 6);
+        Engine.SetPlaceholderLength(typeof(AdRewardDialog), "iconSprites", 4);
         // The Java side of the app, found by AndroidJavaClass through its class names.
         Assembly.Load("Android");
         SceneManager.LoadScene("Splash");
         typeof(SplashController).GetField("dontDestroyObjects", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(
             UnityEngine.Object.FindObjectOfType<SplashController>(),
             Persistent.Select(t => Resources.Load<GameObject>("Prefabs/" + t.Name)).ToArray());
+        // CacheManager's dialog prefabs: the diamond-reward prefab is named apart from its script.
+        DialogBase addDiamonds = Resources.Load<DialogBase>("Dialogs/AddDiamondsDialog");
+        addDiamonds.gameObject.name = DialogType.AddDiamondsAnimate_2.ToString();
+        typeof(CacheManager).GetField("dialogs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(
+            Resources.Load<GameObject>("Prefabs/CacheManager").GetComponent<CacheManager>(), new[] { addDiamonds });
         Engine.Step();
     }
 
