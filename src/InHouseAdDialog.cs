@@ -40,6 +40,7 @@ public class InHouseAdDialog : DialogBase<InHouseAdDialogContext>
         base.Initialize(context);
 
         adContent = this.dialogContext.InHouseAdLargeImg.adContent;
+        playBtn.onClick.AddListener(OnPlayBtnClick);
 
         Reg.PlatformAPI.ReportEvent(L_CATE, L_SHOW, adContent.appId + "_" + adContent.id);
         FirebaseAnalyticsUtil.recordUserBehavior("Finish_all_level_recomm_show_" + adContent.appId);

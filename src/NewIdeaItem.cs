@@ -11,6 +11,11 @@ public class NewIdeaItem : MonoBehaviour
     [SerializeField]
     private Button feedbackButton;
 
+    private void Start()
+    {
+        feedbackButton.onClick.AddListener(OnFeedbackClicked);
+    }
+
     public void OnFeedbackClicked()
     {
         SoundHelper.Button();

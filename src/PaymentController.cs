@@ -67,9 +67,9 @@ public class PaymentController : MonoSingleton<PaymentController>
         if (currentPayableUnit != null && string.Equals(msg, currentPayableUnit.Sku, StringComparison.CurrentCultureIgnoreCase))
         {
             PayableUnit payableUnit = currentPayableUnit;
-            currentPayableUnit = null;
             Reg.PlatformAPI.ReportEvent("pay", "fail", msg);
             Reg.EventDispatcher.DispatchEvent(AppEventType.PaymentFailed, payableUnit, msg);
+            DialogManager.ShowDialog(DialogType.PaymentFailedDialog, new DialogContext("payment"), DialogShowOption.STACK);
             Reg.PlatformAPI.PrintLog("PaymentFailure 111 msg:" + msg + " currentPayableUnit:" + (payableUnit != null ? payableUnit.Sku : "null"));
         }
     }

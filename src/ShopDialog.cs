@@ -66,6 +66,7 @@ public class ShopDialog : DialogBase<ShopDialogContext>
     public override void Initialize(DialogContext context)
     {
         base.Initialize(context);
+        dialogContext = dialogContext ?? new ShopDialogContext(0, 1);
         // Must run before UpdateView, which walks purchaseProps and reads prices at the same
         // positions.
         InitPurchaseProps();

@@ -94,6 +94,8 @@ public class SpinRewardDialog : DialogBase<DialogContext>
         Reg.EventDispatcher.AddEventListener(AppEventType.LevelClearLoaded, "OnVideoLoaded", this);
         Reg.EventDispatcher.AddEventListener(AppEventType.LevelClearRewarded, "OnVideoReward", this);
         Reg.EventDispatcher.AddEventListener(AppEventType.LevelClearClosed, "OnVideoClosed", this);
+        spinButton.onClick.AddListener(OnSpinClicked);
+        spinOK.onClick.AddListener(OnSpinOkClicked);
     }
 
     protected override void WillClose()
