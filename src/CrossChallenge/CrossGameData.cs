@@ -43,10 +43,10 @@ namespace CrossChallenge
             public LevelInfo GetLevel (int level)
             {
                 int mapLevel = level;
-                int loop = level / LevelCount;
+                int loop = (level - 1) / LevelCount;
                 if (loop > 0)
                 {
-                    mapLevel = (level % LevelCount) + 1;
+                    mapLevel = ((level - 1) % LevelCount) + 1;
                 }
                 if (!LevelDict.ContainsKey(level))
                 {
@@ -56,7 +56,7 @@ namespace CrossChallenge
                     int order = chapter.StartLevel + LevelCount * loop;
                     foreach (var levelJson in json["levels"].AsArray)
                     {
-                        if (order <= chapter.EndLevel)
+                        if (order <= chapter.EndLevel + LevelCount * loop)
                         {
                             var vo = LevelInfo.CreateWithJson(levelJson, order);
                             LevelDict[order] = vo;
