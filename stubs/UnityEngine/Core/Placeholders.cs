@@ -130,11 +130,15 @@ namespace UnityEngine
             }
         }
 
+        // While a scene is built: its components so far, which later fields of the scene link to (see SceneObject).
+        static List<Component> s_Scene;
+
         // The objects of a scene: a root named after the scene with the first type, one root for each other.
         internal static void BuildScene(string name, Type[] rootTypes, int sceneHandle)
         {
             var roots = new List<GameObject>();
             Lifecycle.s_Suspend++;
+            s_Scene = new List<Component>();
             try
             {
                 for (int i = 0; i < rootTypes.Length; i++)
@@ -147,11 +151,15 @@ namespace UnityEngine
                         continue;
                     Component c = go.AddComponent(t);
                     if (c != null)
+                    {
+                        s_Scene.Add(c);
                         Fill(c, 0);
+                    }
                 }
             }
             finally
             {
+                s_Scene = null;
                 Lifecycle.s_Suspend--;
             }
             if (Lifecycle.s_Suspend == 0)
@@ -265,7 +273,7 @@ namespace UnityEngine
             for (int i = 0; i < length; i++)
             {
                 if (SerializedState.IsObjectType(element))
-                    items.Add(Make(host, f.Name, element, depth + 1));
+                    items.Add(Make(host, f.Name, element, depth + 1, false));
                 else if (element == typeof(string))
                     items.Add("");
                 else if (element.IsValueType)
@@ -291,13 +299,16 @@ namespace UnityEngine
         }
 
         // A placeholder for a field named name of type ft, held by host.
-        static Object Make(GameObject host, string name, Type ft, int depth)
+        static Object Make(GameObject host, string name, Type ft, int depth, bool link = true)
         {
             string objectName = CleanName(name);
             if (ft == typeof(GameObject))
                 return NewChild(host, objectName, depth);
             if (typeof(Component).IsAssignableFrom(ft))
             {
+                Component linked = link ? SceneObject(host, objectName, ft) : null;
+                if (linked != null)
+                    return linked;
                 Type concrete = Concrete(ft);
                 if (concrete == null)
                     return null;
@@ -306,12 +317,30 @@ namespace UnityEngine
                     return go.m_Transform;
                 Component c = go.AddComponent(concrete);
                 if (c != null)
+                {
+                    s_Scene?.Add(c);
                     Fill(c, depth);
+                }
                 return c;
             }
             if (ft == typeof(Object))
                 return null;
             return Resources.BlankAsset(ft, objectName);
+        }
+
+        // In a scene being built, a field of a component type that the scene already holds links to it, as a
+        // scene file links the objects of one scene: to the one named as the field (case and a leading '_'
+        // aside), else to the scene's only one of that game type. Transforms, list items and fields inside
+        // prefab assets get placeholders of their own.
+        static Component SceneObject(GameObject host, string name, Type ft)
+        {
+            if (s_Scene == null || typeof(Transform).IsAssignableFrom(ft) || Lifecycle.IsInAssetTree(host))
+                return null;
+            List<Component> found = s_Scene.FindAll(c => !ReferenceEquals(c, null) && ft.IsInstanceOfType(c));
+            Component named = found.Find(c => string.Equals(c.m_GameObject.m_Name, name.TrimStart('_'), StringComparison.OrdinalIgnoreCase));
+            if (named != null)
+                return named;
+            return found.Count == 1 && !SerializedState.IsStandIn(ft) ? found[0] : null;
         }
 
         static string CleanName(string fieldName)
