@@ -37,7 +37,6 @@ public static class Player
     public static readonly Dictionary<string, Type[]> SceneExtras = new Dictionary<string, Type[]>
     {
         { "DailyChallenge", new[] { typeof(BlockLayer), typeof(ChallengeNumberGuide), typeof(ChallengeLetterGuide1) } },
-        { "Synopsis", new[] { typeof(BlockLayer), typeof(LevelOneGuide), typeof(BombGuide), typeof(BlowUpGuide), typeof(BombPoint), typeof(BombButton) } },
         { "Home", new[] { typeof(PreludeGuide) } },
         { "Synopsis", new[] { typeof(BlockLayer), typeof(LevelOneGuide), typeof(BombGuide), typeof(BlowUpGuide), typeof(BombPoint), typeof(BombButton) } },
         { "CrossChallenge", new[] { typeof(CrossChallenge.MonoUtil), typeof(CrossChallenge.LineDrawer), typeof(CrossChallenge.WordPreview), typeof(CrossTool), typeof(CrossChallenge.GuideController) } },
@@ -51,8 +50,6 @@ public static class Player
         Engine.SetPlaceholderLength(typeof(CrossTool), "alphabet", 26);
         Engine.SetPlaceholderLength(typeof(CrossChallengeRewardDialog), "rewardImages", 7);
         Engine.SetPlaceholderLength(typeof(LetterBox), "stateBgSprites", 4);
-        Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
-        Engine.SetPlaceholderLength(typeof(LevelListItem), "stateSprites", 2);
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(LevelListItem), "stateSprites", 2);
         Engine.SetPlaceholderLength(typeof(LetterImageCell), "stateBgSprites", 5);
