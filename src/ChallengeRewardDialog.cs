@@ -9,6 +9,8 @@ public class ChallengeRewardDialog : DialogBase<DialogContext>
     private Button continueBtn;
     [SerializeField]
     private Button ShopBtn;
+    [SerializeField]
+    private ChallengRewardArea rewardArea;
 
     public override DialogType DialogType
     {

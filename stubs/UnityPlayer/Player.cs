@@ -50,6 +50,7 @@ public static class Player
         Engine.SetPlaceholderLength(typeof(CrossTool), "alphabet", 26);
         Engine.SetPlaceholderLength(typeof(CrossChallengeRewardDialog), "rewardImages", 7);
         Engine.SetPlaceholderLength(typeof(LetterBox), "stateBgSprites", 4);
+        Engine.SetPlaceholderInactive(typeof(LetterBox), "BombFlag");
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(LevelListItem), "stateSprites", 2);
         Engine.SetPlaceholderLength(typeof(LetterImageCell), "stateBgSprites", 5);

@@ -80,6 +80,11 @@ namespace UnityEngine
         public static void SetPlaceholderLength(Type componentType, string field, int length) =>
             Placeholders.SetLength(componentType, field, length);
 
+        // The placeholder object for the field `field` of `componentType` starts inactive (where the prefab
+        // it stands for holds it inactive until the game shows it, e.g. a letter box's bomb flag).
+        public static void SetPlaceholderInactive(Type componentType, string field) =>
+            Placeholders.SetInactive(componentType, field);
+
         // Every root object of every loaded scene (DontDestroyOnLoad ones included), in hierarchy order.
         public static GameObject[] RootGameObjects => Lifecycle.AllRoots().ToArray();
 

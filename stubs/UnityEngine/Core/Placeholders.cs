@@ -27,6 +27,23 @@ namespace UnityEngine
                 s_Lengths[(type, field)] = length;
         }
 
+        static readonly HashSet<(Type, string)> s_Inactive = new HashSet<(Type, string)>();
+
+        internal static void SetInactive(Type type, string field)
+        {
+            lock (s_Inactive)
+                s_Inactive.Add((type, field));
+        }
+
+        static bool IsInactive(Type owner, string field)
+        {
+            lock (s_Inactive)
+                foreach ((Type, string) key in s_Inactive)
+                    if (key.Item2 == field && key.Item1.IsAssignableFrom(owner))
+                        return true;
+            return false;
+        }
+
         // ---- Types ---------------------------------------------------------------------------
 
         static IEnumerable<Type> AllTypes()
@@ -233,6 +250,9 @@ namespace UnityEngine
                     Object ph = Make(host, f.Name, ft, depth + 1);
                     if (ph != null)
                         f.SetValue(target, ph);
+                    GameObject made = ph as GameObject ?? (ph as Component)?.m_GameObject;
+                    if (made != null && made.m_Transform.parent == host.m_Transform && IsInactive(type, f.Name))
+                        made.m_ActiveSelf = false;
                     continue;
                 }
                 if (!game)
