@@ -70,6 +70,11 @@ public static class Player
         typeof(SplashController).GetField("dontDestroyObjects", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(
             UnityEngine.Object.FindObjectOfType<SplashController>(),
             Persistent.Select(t => Resources.Load<GameObject>("Prefabs/" + t.Name)).ToArray());
+        // The alphabet prefab's letter sprites, A to Z, are named after their letters.
+        Sprite[] letters = (Sprite[])typeof(Alphabet).GetField("alphabet", BindingFlags.NonPublic | BindingFlags.Instance)
+            .GetValue(Resources.Load<GameObject>("Prefabs/Alphabet").GetComponent<Alphabet>());
+        for (int i = 0; i < letters.Length; i++)
+            letters[i].name = ((char)('A' + i)).ToString();
         // CacheManager's dialog prefabs: the diamond-reward prefab is named apart from its script.
         DialogBase addDiamonds = Resources.Load<DialogBase>("Dialogs/AddDiamondsDialog");
         addDiamonds.gameObject.name = DialogType.AddDiamondsAnimate_2.ToString();
@@ -164,6 +169,8 @@ public static class Player
                 shown.Add("toggle " + (toggle.isOn ? "on" : "off") + (toggle.interactable ? "" : " disabled"));
             else if (component is Button button)
                 shown.Add("button" + (button.interactable ? "" : " disabled"));
+            else if (component is Image image && image.sprite != null)
+                shown.Add("image \"" + image.sprite.name + "\"");
             else if (component is IPointerDownHandler || component is IPointerClickHandler || component is IPointerUpHandler)
                 shown.Add("touch");
         }
