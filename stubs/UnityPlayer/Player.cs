@@ -30,7 +30,7 @@ public static class Player
     // managers that other code reaches through their static instances.
     public static readonly List<Type> Persistent = new List<Type>
     {
-        typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet), typeof(CacheManager), typeof(GiftCodeManager),
+        typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet), typeof(CacheManager), typeof(ObjectList), typeof(GiftCodeManager),
     };
 
     // Scene components that no field points to, which a job needs in its scene.
@@ -52,6 +52,7 @@ public static class Player
         Engine.SetPlaceholderLength(typeof(LetterBox), "stateBgSprites", 4);
         Engine.SetPlaceholderInactive(typeof(LetterBox), "BombFlag");
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
+        Engine.SetPlaceholderLength(typeof(ObjectList), "holeSprites", 5);
         Engine.SetPlaceholderLength(typeof(LevelListItem), "stateSprites", 2);
         Engine.SetPlaceholderLength(typeof(LetterImageCell), "stateBgSprites", 5);
         Engine.SetPlaceholderLength(typeof(ChallengeWinDialog), "dayImage", 3);
