@@ -30,7 +30,7 @@ public static class Player
     // managers that other code reaches through their static instances.
     public static readonly List<Type> Persistent = new List<Type>
     {
-        typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet), typeof(CacheManager), typeof(ObjectList), typeof(GiftCodeManager),
+        typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet), typeof(CacheManager), typeof(ObjectList), typeof(GiftCodeManager), typeof(TipController),
     };
 
     // Scene components that no field points to, which a job needs in its scene.
