@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// Rules of the first commit's code that the jobs rest on.
+public class CoreRulesTests
+{
+    class Listener
+    {
+        public static List<string> Calls;
+        readonly string name;
+        public Action<AppEvent> Then;
+
+        public Listener(string name) { this.name = name; }
+
+        void OnEvent(AppEvent evt)
+        {
+            Calls.Add(name);
+            Then?.Invoke(evt);
+        }
+
+        static void OnStaticEvent(AppEvent evt) => Calls.Add("static");
+    }
+
+    static List<string> Dispatch(AppEventDispatcher dispatcher)
+    {
+        Listener.Calls = new List<string>();
+        dispatcher.DispatchEvent(AppEventType.DialogCleared);
+        return Listener.Calls;
+    }
+
+    [Fact]
+    public void AppEventDispatcherCallsEachRegistrationOnceInOrderUntilPropagationStops()
+    {
+        var dispatcher = new AppEventDispatcher("test");
+        var a = new Listener("a");
+        var b = new Listener("b");
+        dispatcher.AddEventListener(AppEventType.DialogCleared, "OnEvent", a);
+        dispatcher.AddEventListener(AppEventType.DialogCleared, "OnEvent", a);
+        dispatcher.AddEventListener(AppEventType.DialogCleared, "onevent", b);
+        dispatcher.AddEventListener(AppEventType.DialogCleared, "OnStaticEvent", typeof(Listener), true);
+        dispatcher.AddEventListener(AppEventType.DialogOpened, "OnEvent", b);
+        Assert.Equal(new[] { "a", "b", "static" }, Dispatch(dispatcher));
+
+        b.Then = evt => evt.StopImmediatePropagation();
+        Assert.Equal(new[] { "a", "b" }, Dispatch(dispatcher));
+    }
+
+    [Fact]
+    public void AppEventDispatcherTakesRemovalsDuringADispatchAndPacksItsListAfterwards()
+    {
+        var dispatcher = new AppEventDispatcher("test");
+        var a = new Listener("a");
+        var b = new Listener("b");
+        var c = new Listener("c");
+        var d = new Listener("d");
+        foreach (Listener listener in new[] { a, b, c })
+            dispatcher.AddEventListener(AppEventType.DialogCleared, "OnEvent", listener);
+
+        // A later listener removed while the dispatch runs is skipped, the rest still run; one added
+        // runs from the next dispatch on.
+        a.Then = evt =>
+        {
+            dispatcher.RemoveEventListener(AppEventType.DialogCleared, "OnEvent", b);
+            dispatcher.AddEventListener(AppEventType.DialogCleared, "OnEvent", d);
+        };
+        Assert.Equal(new[] { "a", "c" }, Dispatch(dispatcher));
+        a.Then = null;
+
+        // An earlier listener removed while the dispatch runs has had its call.
+        c.Then = evt => dispatcher.RemoveEventListener(AppEventType.DialogCleared, "OnEvent", a);
+        Assert.Equal(new[] { "a", "c", "d" }, Dispatch(dispatcher));
+        c.Then = null;
+        Assert.Equal(new[] { "c", "d" }, Dispatch(dispatcher));
+
+        // Removing by type alone removes every listener of that type.
+        dispatcher.RemoveEventListener(AppEventType.DialogCleared);
+        Assert.Empty(Dispatch(dispatcher));
+        dispatcher.AddEventListener(AppEventType.DialogCleared, "OnEvent", b);
+        Assert.Equal(new[] { "b" }, Dispatch(dispatcher));
+    }
+
+    // Origami values convert linearly (zero stays zero) and convert back; SpringConfig takes them.
+    [Theory]
+    [InlineData(40f, 7f, 230.2f, 22f)]
+    [InlineData(30f, 8f, 194f, 25f)]
+    [InlineData(0f, 0f, 0f, 0f)]
+    public void SpringConfigConvertsOrigamiValuesAndTheConverterTurnsThemBack(float origamiTension, float origamiFriction, float tension, float friction)
+    {
+        SpringConfig config = SpringConfig.FromOrigamiTensionAndFriction(origamiTension, origamiFriction);
+        Assert.Equal(tension, config.tension, 3);
+        Assert.Equal(friction, config.friction, 3);
+        Assert.Equal(origamiTension, OrigamiValueConverter.GetOrigamiValueFromTension(config.tension), 3);
+        Assert.Equal(origamiFriction, OrigamiValueConverter.GetOrigamiValueFromFriction(config.friction), 3);
+        if (origamiTension == 40f)
+            Assert.Equal((config.tension, config.friction), (SpringConfig.DEFAULT.tension, SpringConfig.DEFAULT.friction));
+    }
+
+    [Theory]
+    [InlineData("photo.JPG", "image/jpeg")]
+    [InlineData("/data/shots/a.jpe", "image/jpeg")]
+    [InlineData("archive.tar.png", "image/png")]
+    [InlineData("clip.gif", "")]
+    [InlineData("noextension", "")]
+    [InlineData("", "")]
+    [InlineData(null, "")]
+    public void ContentTypeUtilMapsImageExtensionsAndAnswersEmptyOtherwise(string path, string contentType)
+    {
+        Assert.Equal(contentType, ContentTypeUtil.GetFileContentType(path));
+    }
+
+    [Fact]
+    public void SkuManagerBuildsTheCoinPacksAndAsksThePlatformAboutAds()
+    {
+        using (new GameRun())
+        {
+            try
+            {
+                List<SkuInfo> packs = SkuManager.GetAllSkuInfos();
+                Assert.Equal(new[] { "coin_1", "coin_3", "coin_5", "coin_10", "coin_20", "coin_50" }, packs.Select(p => p.Sku));
+                Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, packs.Select(p => p.index));
+                Assert.All(packs, p => Assert.False(p.NoAds));
+                Assert.True(SkuManager.GetRemoveAdsSkuInfo().IsEnabled);
+
+                // Once the store says the ads are removed, the remove-ads offer is off.
+                AndroidStandIn.Billing.AnswerPaidForTests = true;
+                Reg.PlatformAPI.BuyCoin("remove_ads");
+                Assert.False(SkuManager.GetRemoveAdsSkuInfo().IsEnabled);
+            }
+            finally
+            {
+                AndroidStandIn.Billing.Clear();
+            }
+        }
+    }
+
+    // The platform's test group picks the GamePlay variant; group 0 takes GamePlay out again.
+    [Theory]
+    [InlineData(0, false, TestingMode.None)]
+    [InlineData(1, true, TestingMode.None)]
+    [InlineData(2, true, TestingMode.B)]
+    [InlineData(8, true, TestingMode.H)]
+    [InlineData(9, true, TestingMode.None)]
+    public void TestStrategyCheckTakesTheGamePlayVariantFromThePlatform(int group, bool entered, TestingMode mode)
+    {
+        const string variable = "REMOTE_CONFIG_COLOR_HINT_MARK_TEST_GROUP";
+        using (new GameRun())
+        {
+            try
+            {
+                Environment.SetEnvironmentVariable(variable, "3");
+                TestStrategy.Check();
+                Assert.Equal(TestingMode.C, TestStrategy.GetTestingMode(MultiTesting.GamePlay));
+
+                Environment.SetEnvironmentVariable(variable, group.ToString());
+                TestStrategy.Check();
+                Assert.Equal(entered, TestStrategy.TryEnter(MultiTesting.GamePlay));
+                Assert.Equal(mode, TestStrategy.GetTestingMode(MultiTesting.GamePlay));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(variable, null);
+                TestStrategy.Check();
+            }
+        }
+    }
+
+    // The login streak: the next day advances it (7 wraps to 1), a gap restarts it, the same day
+    // (or a stored day ahead) gives 0 and keeps it.
+    [Theory]
+    [InlineData(null, 5, 1, 1)]
+    [InlineData(2, 5, 1, 1)]
+    [InlineData(1, 3, 4, 4)]
+    [InlineData(1, 7, 1, 1)]
+    [InlineData(0, 3, 0, 3)]
+    [InlineData(-1, 3, 0, 3)]
+    public void RewardDataReadDataKeepsTheDailyStreak(int? daysAgo, int storedDay, int day, int keptDay)
+    {
+        using (new GameRun())
+        {
+            CPlayerPrefs.SetDateTime("last_challenge_time", daysAgo.HasValue ? DateTime.Now.AddDays(-daysAgo.Value) : (DateTime?)null);
+            CPlayerPrefs.SetInt("challenge_continuous_win", storedDay);
+
+            Assert.Equal(day, new RewardData().ReadData());
+            Assert.Equal(keptDay, CPlayerPrefs.GetInt("challenge_continuous_win", 1));
+            Assert.Equal(0, new RewardData().ReadData());
+        }
+    }
+}
