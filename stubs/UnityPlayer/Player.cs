@@ -173,6 +173,8 @@ public static class Player
                 shown.Add("button" + (button.interactable ? "" : " disabled"));
             else if (component is Image image && image.sprite != null)
                 shown.Add("image \"" + image.sprite.name + "\"");
+            else if (component is UnityEngine.Video.VideoPlayer video && video.isPlaying)
+                shown.Add("video playing");
             else if (component is IPointerDownHandler || component is IPointerClickHandler || component is IPointerUpHandler)
                 shown.Add("touch");
         }
