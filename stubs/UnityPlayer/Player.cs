@@ -53,6 +53,8 @@ public static class Player
         Engine.SetPlaceholderInactive(typeof(LetterBox), "BombFlag");
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(ChapterListItem), "chapterSprites", 4);
+        Engine.SetPlaceholderLength(typeof(ToggleButton), "iconSprites", 2);
+        Engine.SetPlaceholderLength(typeof(ToggleButton), "bgSprites", 2);
         Engine.SetPlaceholderLength(typeof(ObjectList), "holeSprites", 5);
         Engine.SetPlaceholderLength(typeof(LevelListItem), "stateSprites", 2);
         Engine.SetPlaceholderLength(typeof(LetterImageCell), "stateBgSprites", 5);
