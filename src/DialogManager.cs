@@ -113,6 +113,11 @@ public class DialogManager
                     dialogQueue.RemoveAt(dialogQueue.Count - 1);
                     --topIndex;
                     dialog.OnEscapeClose();
+                    DialogBase currentDialog = GetCurrentDialog();
+                    if (null != currentDialog)
+                    {
+                        currentDialog.OnRestore();
+                    }
                 }
                 return true;
             }

@@ -78,6 +78,7 @@ public class LandingRewardDialog : DialogBase<LandingRewardDialogContext>
         float vy = gridLayoutGroup.spacing.y;
         float cy = gridLayoutGroup.cellSize.y;
         var sevenItem = Instantiate(sevenItemPrefab, scrollRect.content);
+        sevenItem.Init(info, 7, landingCount);
         RectTransform tr = sevenItem.GetComponent<RectTransform>();
         tr.anchoredPosition = new Vector2(0, -(vy + cy / 2f));
         closeButton.onClick.AddListener(OnReceiveClicked);

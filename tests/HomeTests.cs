@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Linq;
+using AndroidStandIn;
+using UnityEngine;
+using Xunit;
+
+// Home and its dialogs (issue 11): Home's level and diamonds, the prelude guide of a first launch,
+// the day's sign-in reward by the stored streak, the welcome-back reward, settings kept across
+// restarts, and Home's back key with the quit dialog.
+public class HomeTests
+{
+    // A launch after the first one, in a fresh data folder: the game is booted, the stored launch
+    // count says it has run before, and the session flags of an earlier run in this process are
+    // cleared, as a new process would have them.
+    internal static GameRun LaterLaunch()
+    {
+        // A new process starts with no listeners; objects of earlier runs in this one are gone.
+        Reg.EventDispatcher.RemoveAllEventListeners();
+        var run = new GameRun();
+        CPlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
+        UserStrategy.Launch();
+        Reg.isWelcomRewardClaimed = false;
+        Reg.IsFirstEnterHomePage = true;
+        Reg.ShouldNotShowIAPGuide = false;
+        Recorder.Clear();
+        Billing.Clear();
+        return run;
+    }
+
+    [Fact]
+    public void FirstLaunchPreludeTypesItsLinesAndEndsOnThePlayButton()
+    {
+        string dir = Directory.CreateTempSubdirectory("game-").FullName;
+        string output = PlayerProcess.Run(dir, "wait 8", "screen", "wait 3", "click PreludeGuide/continueButton", "wait 3",
+            "click PreludeGuide/continueButton", "wait 3", "click PreludeGuide/continueButton", "wait 3", "screen", "quit");
+        // The play button first shows in the last screen, which ends the prelude on its last line.
+        int first = output.IndexOf("PreludeGuide/dialogText: text \"Life in");
+        int last = output.IndexOf("Home/playButton: button");
+        Assert.True(first >= 0 && last > first);
+        Assert.Contains("PreludeGuide/dialogText: text \"Finding the answer word will lead me out.\"", output.Substring(last));
+        Assert.DoesNotContain("PreludeGuide/continueButton", output.Substring(last));
+    }
+
+    [Fact]
+    public void LaterLaunchShowsLevelAndDiamondsAndPaysTheDayRewardOncePerDay()
+    {
+        string dir = Directory.CreateTempSubdirectory("game-").FullName;
+        PlayerProcess.Run(dir, "wait 8", "quit");
+        string second = PlayerProcess.Run(dir, "wait 5", "screen", "click LandingRewardDialog(Clone)/receiveButton", "wait 4", "quit");
+        Assert.Contains("Home/dayText: text \"1\"", second);
+        Assert.Contains("Home/coinText: text \"60\"", second);
+        Assert.Contains("LandingRewardDialog(Clone)/scrollRect/Content/itemPrefab(Clone)[0]/dayText: text \"DAY 1\"", second);
+        Assert.Contains("LandingRewardDialog(Clone)/scrollRect/Content/sevenItemPrefab(Clone)/dayText: text \"DAY 7\"", second);
+        string third = PlayerProcess.Run(dir, "wait 5", "screen", "quit");
+        Assert.Contains("Home/coinText: text \"105\"", third);
+        Assert.DoesNotContain("LandingRewardDialog", third);
+    }
+
+    // The stored streak (the day to pay next) and the days since the dialog last showed: the next
+    // day pays the stored day, a missed day starts again at day 1, day 7 wraps to day 1.
+    [Theory]
+    [InlineData(1, 1, 45, 0, 2)]
+    [InlineData(2, 1, 60, 0, 3)]
+    [InlineData(3, 1, 0, 2, 4)]
+    [InlineData(5, 3, 45, 0, 2)]
+    [InlineData(7, 1, 0, 3, 1)]
+    public void SignInRewardPaysTheStoredDay(int storedDay, int daysAgo, int diamonds, int bombs, int nextDay)
+    {
+        using (var run = LaterLaunch())
+        {
+            CPlayerPrefs.SetInt("landing_reward_count", storedDay);
+            CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now.AddDays(-daysAgo));
+            run.Do("wait 5");
+            int diamondsBefore = CurrencyManager.DiamondCount;
+            int bombsBefore = CurrencyManager.GetFreeBombCount();
+            run.Do("click LandingRewardDialog(Clone)/receiveButton", "wait 4");
+            Assert.Equal(diamonds, CurrencyManager.DiamondCount - diamondsBefore);
+            Assert.Equal(bombs, CurrencyManager.GetFreeBombCount() - bombsBefore);
+            Assert.Equal(nextDay, CPlayerPrefs.GetInt("landing_reward_count", 1));
+            Assert.DoesNotContain("LandingRewardDialog", run.Screen());
+        }
+    }
+
+    [Fact]
+    public void WelcomeBackRewardPaysItsCoinsOnce()
+    {
+        using (var run = LaterLaunch())
+        {
+            // The previous launch was three days ago, as the Android side keeps it.
+            File.WriteAllText(Path.Combine(run.DataDir, "AndroidStandIn.json"),
+                "{\"launchedAt\":" + DateTimeOffset.UtcNow.AddDays(-3).ToUnixTimeSeconds() + "}");
+            CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
+            run.Do("wait 5");
+            Assert.Contains("FreeCoinsClamDialog(Clone)/coinText: text \"+25\"", run.Screen());
+            int before = CurrencyManager.DiamondCount;
+            run.Do("click FreeCoinsClamDialog(Clone)/clamButton", "wait 3");
+            Assert.Equal(25, CurrencyManager.DiamondCount - before);
+            SceneNavigator.GoHome();
+            run.Do("wait 3");
+            Assert.DoesNotContain("FreeCoinsClamDialog", run.Screen());
+            Assert.Equal(25, CurrencyManager.DiamondCount - before);
+        }
+    }
+
+    // Each switch flips once in the first run; the second run flips music back on, which it can
+    // only do from the stored "off".
+    [Fact]
+    public void SettingsSwitchesAreKeptAcrossRestarts()
+    {
+        string dir = Directory.CreateTempSubdirectory("game-").FullName;
+        PlayerProcess.Run(dir, "wait 8", "quit");
+        PlayerProcess.Run(dir, "wait 5", "click LandingRewardDialog(Clone)/receiveButton", "wait 4", "click Home/settingsButton", "wait 1",
+            "click SettingsDialog(Clone)/musicButton", "click SettingsDialog(Clone)/soundButton",
+            "click SettingsDialog(Clone)/hapticButton", "click SettingsDialog(Clone)/notificationButton", "quit");
+        PlayerProcess.Run(dir, "wait 5", "click Home/settingsButton", "wait 1", "click SettingsDialog(Clone)/musicButton", "quit");
+        string prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
+        Assert.Matches("\"options_bg_muisc_on\": \\{\\s*\"type\": \"int\",\\s*\"value\": 1", prefs);
+        Assert.Matches("\"options_button_sound_on\": \\{\\s*\"type\": \"int\",\\s*\"value\": 0", prefs);
+        Assert.Matches("\"options_haptic_on\": \\{\\s*\"type\": \"int\",\\s*\"value\": 0", prefs);
+        Assert.Contains("\"notificationOn\":false", File.ReadAllText(Path.Combine(dir, "AndroidStandIn.json")));
+    }
+
+    [Fact]
+    public void SettingsButtonsReachThePlatform()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5", "click LandingRewardDialog(Clone)/receiveButton", "wait 4", "click Home/settingsButton", "wait 1",
+                "click SettingsDialog(Clone)/feedbackButton", "click SettingsDialog(Clone)/shareButton",
+                "click SettingsDialog(Clone)/giftCodeButton", "wait 1");
+            Assert.Contains("GiftCodeDialog(Clone)", run.Screen());
+            Assert.Contains(Recorder.Calls, c => c.Name == "showFAQ" && c.Args[0] == "1");
+            Assert.Contains(Recorder.Calls, c => c.Name == "shareApp");
+            run.Do("key escape", "wait 1", "click SettingsDialog(Clone)/rateUSButton", "wait 1");
+            Assert.Contains("RateUsDialog(Clone)/submitButton", run.Screen());
+            Assert.DoesNotContain("SettingsDialog(Clone)", run.Screen());
+            run.Do("click RateUsDialog(Clone)/closeButton", "wait 1");
+            Assert.Contains("SettingsDialog(Clone)/rateUSButton", run.Screen());
+        }
+    }
+
+    [Fact]
+    public void BackKeyClosesTheTopDialogThenAsksToQuit()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5", "click LandingRewardDialog(Clone)/receiveButton", "wait 4", "click Home/shopButton", "wait 1", "key escape", "wait 1");
+            Assert.DoesNotContain("ShopDialog(Clone)", run.Screen());
+            run.Do("key escape", "wait 1", "click QuitGameDialog(Clone)/playOnButton", "wait 1");
+            Assert.DoesNotContain("QuitGameDialog", run.Screen());
+            Assert.False(Application.QuitRequested);
+            run.Do("key escape", "wait 1", "click QuitGameDialog(Clone)/yesButton");
+            Assert.True(Application.QuitRequested);
+        }
+    }
+}
