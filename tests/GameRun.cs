@@ -17,6 +17,8 @@ public sealed class GameRun : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
         Engine.Reset();
         DG.Tweening.DOTween.KillAll();
+        // A new process starts with no listeners: those of an earlier run's objects go.
+        Reg.EventDispatcher.RemoveAllEventListeners();
         Application.Reset();
         PlayerPrefs.Reload();
         Player.Boot();
