@@ -51,6 +51,11 @@ public static class Player
         Engine.SetPlaceholderLength(typeof(CrossChallengeRewardDialog), "rewardImages", 7);
         Engine.SetPlaceholderLength(typeof(LetterBox), "stateBgSprites", 4);
         Engine.SetPlaceholderInactive(typeof(LetterBox), "BombFlag");
+        foreach (string field in new[] { "fullScreenBtn", "continueButton", "dialogImage", "manHead" })
+            Engine.SetPlaceholderInactive(typeof(PreludeGuide), field);
+        foreach (string field in new[] { "giftImage", "countText", "lightImage", "mask" })
+            Engine.SetPlaceholderInactive(typeof(LandingRewardDialog), field);
+        Engine.SetPlaceholderInactive(typeof(SpinRewardDialog), "spinOK");
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(ChapterListItem), "chapterSprites", 4);
         Engine.SetPlaceholderLength(typeof(ToggleButton), "iconSprites", 2);
