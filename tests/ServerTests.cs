@@ -115,7 +115,7 @@ public class ServerTests
         Assert.Single(Server.Api.Store.Users, u => (string)u.Value["uniqId"] == facebookId);
     }
 
-    // With the server out of reach, login and cloud sync fail with their tips and nothing is kept.
+    // With the server out of reach, login fails with its tip and nothing is kept.
     [Fact]
     public void LoginWithTheServerOutOfReachShowsItsTipAndStaysLoggedOut()
     {
