@@ -25,6 +25,7 @@ public class HomeTests
         Reg.ShouldNotShowIAPGuide = false;
         Recorder.Clear();
         Billing.Clear();
+        Ads.Clear();
         return run;
     }
 
