@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using CrossChallenge;
 using Core.Events;
 using UnityEngine;
@@ -61,6 +62,10 @@ public class CrossChallengeTests
 
     static bool Shown(string answer) => LevelProgressManager.GetProgressInfo().GetAnswer(answer).TrueForAll(x => x.IsShown);
 
+    // The letters the board's cells show on the screen.
+    static string[] ShownLetters(string screen) =>
+        Regex.Matches(screen, "letterCell\\(Clone\\)(\\[\\d+\\])?/alphabet/letterImage: image \"([A-Z])\"").Select(m => m.Groups[2].Value).OrderBy(x => x).ToArray();
+
     static int ShownCount() => LevelProgressManager.GetProgressInfo().LetterInfos.Cast<AnswerLetterInfo>().Count(x => x != null && x.IsShown);
 
     [Fact]
@@ -76,6 +81,7 @@ public class CrossChallengeTests
             Swipe(run, "TEA", 4);
             Assert.True(Shown("TEA"));
             Assert.False(Shown("TEAR"));
+            Assert.Equal(new[] { "A", "E", "T" }, ShownLetters(run.Screen()));
 
             Swipe(run, "EAT", 4);
             Assert.True(ExtraWordsManager.GetUnleashedExtraWords(1).SequenceEqual(new[] { "EAT" }));

@@ -49,6 +49,8 @@ public static class Player
         Engine.SetPlaceholderLength(typeof(Alphabet), "alphabet", 26);
         Engine.SetPlaceholderLength(typeof(CrossTool), "alphabet", 26);
         Engine.SetPlaceholderLength(typeof(CrossChallengeRewardDialog), "rewardImages", 7);
+        Engine.SetPlaceholderPrefab(typeof(CrossChallenge.MonoUtil), "letterBox");
+        Engine.SetPlaceholderPrefab(typeof(CrossChallenge.MonoUtil), "letterCell");
         Engine.SetPlaceholderLength(typeof(LetterBox), "stateBgSprites", 4);
         Engine.SetPlaceholderInactive(typeof(LetterBox), "BombFlag");
         foreach (string field in new[] { "fullScreenBtn", "continueButton", "dialogImage", "manHead" })
@@ -84,12 +86,24 @@ public static class Player
             .GetValue(Resources.Load<GameObject>("Prefabs/Alphabet").GetComponent<Alphabet>());
         for (int i = 0; i < letters.Length; i++)
             letters[i].name = ((char)('A' + i)).ToString();
+        // So are those of CrossTool, which the CrossChallenge scene holds.
+        SceneManager.sceneLoaded -= NameCrossToolLetters;
+        SceneManager.sceneLoaded += NameCrossToolLetters;
         // CacheManager's dialog prefabs: the diamond-reward prefab is named apart from its script.
         DialogBase addDiamonds = Resources.Load<DialogBase>("Dialogs/AddDiamondsDialog");
         addDiamonds.gameObject.name = DialogType.AddDiamondsAnimate_2.ToString();
         typeof(CacheManager).GetField("dialogs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(
             Resources.Load<GameObject>("Prefabs/CacheManager").GetComponent<CacheManager>(), new[] { addDiamonds });
         Engine.Step();
+    }
+
+    static void NameCrossToolLetters(Scene scene, LoadSceneMode mode)
+    {
+        if (CrossTool.Instance == null)
+            return;
+        Sprite[] letters = (Sprite[])typeof(CrossTool).GetField("alphabet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CrossTool.Instance);
+        for (int i = 0; i < letters.Length; i++)
+            letters[i].name = ((char)('A' + i)).ToString();
     }
 
     // Carries out one command line; false once the player quits.

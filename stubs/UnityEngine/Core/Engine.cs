@@ -85,6 +85,11 @@ namespace UnityEngine
         public static void SetPlaceholderInactive(Type componentType, string field) =>
             Placeholders.SetInactive(componentType, field);
 
+        // The field `field` of `componentType` holds a prefab asset that the game instantiates (a pool's
+        // template), not an object of the scene: its placeholder is an asset of its own.
+        public static void SetPlaceholderPrefab(Type componentType, string field) =>
+            Placeholders.SetPrefab(componentType, field);
+
         // Every root object of every loaded scene (DontDestroyOnLoad ones included), in hierarchy order.
         public static GameObject[] RootGameObjects => Lifecycle.AllRoots().ToArray();
 

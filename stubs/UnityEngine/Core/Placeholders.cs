@@ -44,6 +44,23 @@ namespace UnityEngine
             return false;
         }
 
+        static readonly HashSet<(Type, string)> s_Prefabs = new HashSet<(Type, string)>();
+
+        internal static void SetPrefab(Type type, string field)
+        {
+            lock (s_Prefabs)
+                s_Prefabs.Add((type, field));
+        }
+
+        static bool IsPrefab(Type owner, string field)
+        {
+            lock (s_Prefabs)
+                foreach ((Type, string) key in s_Prefabs)
+                    if (key.Item2 == field && key.Item1.IsAssignableFrom(owner))
+                        return true;
+            return false;
+        }
+
         // ---- Types ---------------------------------------------------------------------------
 
         static IEnumerable<Type> AllTypes()
@@ -247,7 +264,7 @@ namespace UnityEngine
                     if (!game && ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft) &&
                         !SerializedState.HasAttribute(f, "SerializeField"))
                         continue;
-                    Object ph = Make(host, f.Name, ft, depth + 1);
+                    Object ph = Make(host, f.Name, ft, depth + 1, prefab: IsPrefab(type, f.Name));
                     if (ph != null)
                         f.SetValue(target, ph);
                     GameObject made = ph as GameObject ?? (ph as Component)?.m_GameObject;
@@ -319,20 +336,20 @@ namespace UnityEngine
         }
 
         // A placeholder for a field named name of type ft, held by host.
-        static Object Make(GameObject host, string name, Type ft, int depth, bool link = true)
+        static Object Make(GameObject host, string name, Type ft, int depth, bool link = true, bool prefab = false)
         {
             string objectName = CleanName(name);
             if (ft == typeof(GameObject))
-                return NewChild(host, objectName, depth);
+                return NewChild(host, objectName, depth, prefab);
             if (typeof(Component).IsAssignableFrom(ft))
             {
-                Component linked = link ? SceneObject(host, objectName, ft) : null;
+                Component linked = link && !prefab ? SceneObject(host, objectName, ft) : null;
                 if (linked != null)
                     return linked;
                 Type concrete = Concrete(ft);
                 if (concrete == null)
                     return null;
-                GameObject go = NewChild(host, objectName, depth);
+                GameObject go = NewChild(host, objectName, depth, prefab);
                 if (typeof(Transform).IsAssignableFrom(concrete))
                     return go.m_Transform;
                 Component c = go.AddComponent(concrete);
@@ -370,10 +387,10 @@ namespace UnityEngine
             return fieldName;
         }
 
-        static GameObject NewChild(GameObject host, string name, int depth)
+        static GameObject NewChild(GameObject host, string name, int depth, bool prefab = false)
         {
             GameObject go = NewObject(name, depth);
-            if (s_PrefabName.IsMatch(name))
+            if (prefab || s_PrefabName.IsMatch(name))
                 Lifecycle.MakeAsset(go);
             else
                 go.m_Transform.SetParent(host.m_Transform, false);
