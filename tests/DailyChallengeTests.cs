@@ -46,14 +46,6 @@ public class DailyChallengeTests
         return run;
     }
 
-    // Leaves the challenge scene as the game does, so that its listeners on the game's static event
-    // dispatcher are gone before the next run.
-    static void LeaveToHome(GameRun run)
-    {
-        SceneNavigator.GoHome();
-        run.Do("wait 2");
-    }
-
     static LetterBox Box(char letter) =>
         OperatingZone.Instance.letterBoxes.First(b => b.LetterInfo.Letter == letter && b.gameObject.activeSelf);
 
@@ -127,7 +119,6 @@ public class DailyChallengeTests
 
             Assert.Equal(2, DaysCollected(run));
             Assert.Equal(diamonds + 4 + 6 + 10 + 70, CurrencyManager.DiamondCount);
-            LeaveToHome(run);
         }
     }
 
@@ -146,7 +137,6 @@ public class DailyChallengeTests
 
             run.Do("key escape", "wait 2");
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<DailyChallengeController>());
-            LeaveToHome(run);
         }
     }
 
@@ -172,7 +162,6 @@ public class DailyChallengeTests
         {
             Assert.Equal(opens, UnityEngine.Object.FindObjectOfType<DailyChallengeController>() != null);
             Assert.Equal(!opens, run.Screen().Contains("ChallengeRewardDialog(Clone)/homeBtn: button"));
-            LeaveToHome(run);
         }
     }
 
