@@ -29,7 +29,7 @@ public class EscapeSuccessDialog : DialogBase<DramaContext>
     private void OnContinueClicked()
     {
         MessageTracking from = dialogContext.From;
-        LevelClearDialogContext levelClearContext = new LevelClearDialogContext(dialogContext.CurrentLevelOrder, GameData.IsLastLevel(dialogContext.CurrentLevelOrder), null, null, from);
+        LevelClearDialogContext levelClearContext = new LevelClearDialogContext(dialogContext.CurrentLevelOrder, GameData.IsLastLevel(dialogContext.CurrentLevelOrder), dialogContext.FloatVideoAd, dialogContext.InHouseAdLargeImg, from);
         DialogManager.ShowDialog(global::DialogType.LevelClearDialog, levelClearContext, DialogShowOption.STACK);
         Close();
     }
