@@ -19,6 +19,7 @@ public sealed class GameRun : IDisposable
         DG.Tweening.DOTween.KillAll();
         // A new process starts with no listeners: those of an earlier run's objects go.
         Reg.EventDispatcher.RemoveAllEventListeners();
+        Core.CrossReg.EventDispatcher.RemoveAllEventListeners();
         Application.Reset();
         PlayerPrefs.Reload();
         Player.Boot();
