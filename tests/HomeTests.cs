@@ -23,9 +23,7 @@ public class HomeTests
         Reg.isWelcomRewardClaimed = false;
         Reg.IsFirstEnterHomePage = true;
         Reg.ShouldNotShowIAPGuide = false;
-        Recorder.Clear();
-        Billing.Clear();
-        Ads.Clear();
+        StandIn.Reset();
         return run;
     }
 

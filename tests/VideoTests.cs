@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using AndroidStandIn;
 using Xunit;
@@ -174,6 +175,45 @@ public class VideoTests
             Assert.DoesNotContain("", drawn);
             string most = drawn.GroupBy(d => d).OrderByDescending(g => g.Count()).First().Key;
             Assert.Equal("+30", most);
+        }
+    }
+
+    // The final level preloads an offer from the server and its image into the data folder; after
+    // the escape, the level-clear dialog shows it, and its play button opens the store.
+    [Fact]
+    public void FinalLevelShowsTheInHouseAdWhosePlayOpensTheStore()
+    {
+        var server = new GameServer.Server(Path.Combine(Directory.CreateTempSubdirectory("srv-").FullName, "server.json"));
+        server.LogRequests = false;
+        server.Start(0);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + server.Port + "/");
+        try
+        {
+            using (var run = HomeTests.LaterLaunch())
+            {
+                GameData.SetCurrentLevel(32);
+                UserStrategy.MarkSpinned();
+                CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
+                run.Do("wait 5", "click Home/playButton", "wait 5");
+                string[] lines = run.Screen().Split('\n');
+                foreach (char letter in "FLIGHT")
+                {
+                    string box = lines.First(l => l.EndsWith("/letterImage: image \"" + letter + "\""));
+                    run.Do("click " + box.Substring(0, box.IndexOf("/letterImage")) + "/clickButton");
+                }
+                run.Do("wait 12", "click EscapeSuccessDialog(Clone)/continueButton", "wait 5");
+                Assert.Contains("InHouseAdDialog(Clone)/playBtn", run.Screen());
+                Assert.Single(Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*.png"));
+                run.Do("click InHouseAdDialog(Clone)/playBtn", "wait 2");
+                Assert.DoesNotContain("InHouseAdDialog(Clone)", run.Screen());
+                AndroidCall store = Assert.Single(Recorder.Calls, c => c.Name == "openInMarketWithUrl");
+                Assert.StartsWith("market://details?id=com.example.", store.Args[0]);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            server.Stop();
         }
     }
 }
