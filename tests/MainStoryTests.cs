@@ -360,6 +360,35 @@ public class MainStoryTests
         }
     }
 
+    // Job 22: idle guides. On levels 5-20, after 10 s without input (from level 14) the letters of
+    // an unfound extra word of the level shake; above level 20 a hand points at the bomb after 10 s.
+    [Fact]
+    public void IdleGuidesShakeAnExtraWordsLettersThenPointAtTheBombOnLaterLevels()
+    {
+        using (GameRun run = InLevel(14))
+        {
+            Transform d = OperatingZone.Instance.letterBoxes.Single(b => b.LetterInfo.Letter == 'D').transform;
+            Transform n = OperatingZone.Instance.letterBoxes.Single(b => b.LetterInfo.Letter == 'N').transform;
+            run.Do("wait 9");
+            Assert.Equal(1f, d.localScale.x);
+            bool shook = false;
+            for (int f = 0; f < 90; f++)
+            {
+                run.Do("wait 0.05");
+                shook |= d.localScale.x > 1.05f;
+                Assert.Equal(1f, n.localScale.x);
+            }
+            Assert.True(shook);
+        }
+        using (GameRun run = InLevel(26))
+        {
+            GameObject hand = Player.Find("Synopsis/gameView/operationGuide/handAnim");
+            Assert.False(hand.activeSelf);
+            run.Do("wait 8");
+            Assert.True(hand.activeSelf);
+        }
+    }
+
     // Job 23: the back key closes the top dialog; the pause dialog ignores it and closes on continue;
     // pausing the app records the level; with no dialog open the back key goes home.
     [Fact]
