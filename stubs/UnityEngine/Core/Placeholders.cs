@@ -365,13 +365,15 @@ namespace UnityEngine
             return Resources.BlankAsset(ft, objectName);
         }
 
-        // In a scene being built, a field of a component type that the scene already holds links to it, as a
-        // scene file links the objects of one scene: to the one named as the field (case and a leading '_'
-        // aside), else to the scene's only one of that game type. Transforms, list items and fields inside
-        // prefab assets get placeholders of their own.
+        // In a scene being built, a field of a game type or of a control (button, toggle, input field) that the
+        // scene already holds links to it, as a scene file links the objects of one scene: to the one named
+        // as the field (case and a leading '_' aside), else to the scene's only one of that game type.
+        // Other engine components (texts, images), transforms, list items and fields inside prefab assets
+        // get placeholders of their own.
         static Component SceneObject(GameObject host, string name, Type ft)
         {
-            if (s_Scene == null || typeof(Transform).IsAssignableFrom(ft) || Lifecycle.IsInAssetTree(host))
+            if (s_Scene == null || typeof(Transform).IsAssignableFrom(ft) || Lifecycle.IsInAssetTree(host) ||
+                SerializedState.IsStandIn(ft) && !typeof(UI.Selectable).IsAssignableFrom(ft))
                 return null;
             List<Component> found = s_Scene.FindAll(c => !ReferenceEquals(c, null) && ft.IsInstanceOfType(c));
             Component named = found.Find(c => string.Equals(c.m_GameObject.m_Name, name.TrimStart('_'), StringComparison.OrdinalIgnoreCase));
