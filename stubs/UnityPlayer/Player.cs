@@ -38,7 +38,7 @@ public static class Player
     {
         { "DailyChallenge", new[] { typeof(BlockLayer), typeof(ChallengeNumberGuide), typeof(ChallengeLetterGuide1) } },
         { "Home", new[] { typeof(PreludeGuide) } },
-        { "Synopsis", new[] { typeof(BlockLayer), typeof(LevelOneGuide), typeof(BombGuide), typeof(BlowUpGuide), typeof(BombPoint), typeof(BombButton), typeof(CoinAnim) } },
+        { "Synopsis", new[] { typeof(BlockLayer), typeof(LevelOneGuide), typeof(BombGuide), typeof(BlowUpGuide), typeof(BombPoint), typeof(BombButton), typeof(CoinAnim), typeof(ExpTips) } },
         { "CrossChallenge", new[] { typeof(CrossChallenge.MonoUtil), typeof(CrossChallenge.LineDrawer), typeof(CrossChallenge.WordPreview), typeof(CrossTool), typeof(CrossChallenge.GuideController) } },
     };
 
