@@ -147,12 +147,13 @@ public class MainStoryTests
         Assert.Contains("hud/bombFree: text \"FREE(3)\"", again);
     }
 
-    // Job 5: shuffle moves the letters; a bomb clears a useless letter for a free bomb; with none
-    // left it opens an answer letter, for a free bomb or 60 diamonds; too few diamonds opens the shop.
+    // Job 5: shuffle moves the letters; the word's explanation costs 20 diamonds once; a bomb clears
+    // a useless letter for a free bomb; with none left it opens an answer letter, for a free bomb or
+    // 60 diamonds; too few diamonds opens the shop.
     [Fact]
-    public void ShuffleMovesLettersAndTheBombClearsUselessOnesThenHintsUntilDiamondsRunShort()
+    public void ShuffleExplanationBombAndHintSpendTheirPricesUntilDiamondsRunShort()
     {
-        using (GameRun run = InLevel(17))
+        using (GameRun run = InLevel(14, diamonds: 80))
         {
             List<LetterBox> boxes = OperatingZone.Instance.letterBoxes;
             Vector2[] before = boxes.Select(b => b.myRectTransform.anchoredPosition).ToArray();
@@ -161,22 +162,29 @@ public class MainStoryTests
             Assert.False(boxes.Select(b => b.myRectTransform.anchoredPosition).SequenceEqual(before));
             Assert.Equal(before.OrderBy(v => v.x).ThenBy(v => v.y), boxes.Select(b => b.myRectTransform.anchoredPosition).OrderBy(v => v.x).ThenBy(v => v.y));
 
+            string explain = Regex.Match(run.Screen(), "^(\\S*letterCellPrefab\\(Clone\\)\\[\\d+\\]/explainBtn): button", RegexOptions.Multiline).Groups[1].Value;
+            run.Do("click " + explain, "wait 0.5");
+            Assert.Equal("Loose grains of crushed rock.", Text(run, "ExpTips/tips"));
+            Assert.Equal(60, CurrencyManager.DiamondCount);
+            run.Do("click " + explain, "wait 0.5");
+            Assert.Equal(60, CurrencyManager.DiamondCount);
+
             CurrencyManager.ClearFreeBomb();
             CurrencyManager.AddFreeBomb(1);
             run.Do("click Synopsis/gameView/hud/bombButton", "wait 3");
-            Assert.Equal(ColorState.GRAY, boxes.Single(b => b.LetterInfo.Letter == 'S').LetterInfo.state);
+            Assert.Equal(ColorState.GRAY, boxes.Single(b => b.LetterInfo.Letter == 'Y').LetterInfo.state);
             Assert.Equal(0, CurrencyManager.GetFreeBombCount());
             Assert.Equal(60, CurrencyManager.DiamondCount);
             Assert.Equal("....", Answer(run));
 
             run.Do("click Synopsis/gameView/hud/bombButton", "wait 3");
-            Assert.Equal("L...", Answer(run));
+            Assert.Equal("S...", Answer(run));
             Assert.Equal(0, CurrencyManager.DiamondCount);
             Assert.Equal("0", Text(run, "coinCanvas/CoinCountText"));
 
             run.Do("click Synopsis/gameView/hud/bombButton", "wait 1");
             Assert.Contains("ShopDialog(Clone)", run.Screen());
-            Assert.Equal("L...", Answer(run));
+            Assert.Equal("S...", Answer(run));
             Assert.Equal(0, CurrencyManager.DiamondCount);
         }
     }
