@@ -132,7 +132,7 @@ public class HomeTests
             Assert.Contains(Recorder.Calls, c => c.Name == "showFAQ" && c.Args[0] == "1");
             Assert.Contains(Recorder.Calls, c => c.Name == "shareApp");
             run.Do("key escape", "wait 1", "click SettingsDialog(Clone)/rateUSButton", "wait 1");
-            Assert.Contains("RateUsDialog(Clone)/submitButton", run.Screen());
+            Assert.Contains("RateUsDialog(Clone)/starSlider", run.Screen());
             Assert.DoesNotContain("SettingsDialog(Clone)", run.Screen());
             run.Do("click RateUsDialog(Clone)/closeButton", "wait 1");
             Assert.Contains("SettingsDialog(Clone)/rateUSButton", run.Screen());
@@ -151,6 +151,29 @@ public class HomeTests
             Assert.False(Application.QuitRequested);
             run.Do("key escape", "wait 1", "click QuitGameDialog(Clone)/yesButton");
             Assert.True(Application.QuitRequested);
+        }
+    }
+
+    // Stars are chosen on the slider (set here as a drag would set it), then the finger lifts: five
+    // stars go on to the store-rating dialog, fewer show submit, which opens the FAQ; lifting with
+    // no star chosen does nothing.
+    [Theory]
+    [InlineData(1f, "rateUs")]
+    [InlineData(0.5f, "showFAQ")]
+    public void RateUsSendsTheRatingThroughThePlatform(float stars, string platformCall)
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5", "click LandingRewardDialog(Clone)/receiveButton", "wait 4", "click Home/settingsButton", "wait 1",
+                "click SettingsDialog(Clone)/rateUSButton", "wait 1", "click RateUsDialog(Clone)/starSlider", "wait 1");
+            Assert.DoesNotContain("RateUsDialog(Clone)/submitButton", run.Screen());
+            Player.Find("RateUsDialog(Clone)/starSlider").GetComponent<UnityEngine.UI.Slider>().value = stars;
+            run.Do("click RateUsDialog(Clone)/starSlider", "wait 1");
+            run.Do(stars == 1f ? "click RateUsSubmitDialog(Clone)/submitButton" : "click RateUsDialog(Clone)/submitButton", "wait 1");
+            Assert.DoesNotContain("RateUs", run.Screen());
+            Assert.Contains("SettingsDialog(Clone)/rateUSButton", run.Screen());
+            Assert.Single(Recorder.Calls, c => c.Name == platformCall);
+            Assert.Equal(stars == 1f ? 1 : 0, Recorder.Calls.Count(c => c.Name == "rate_us_5"));
         }
     }
 }

@@ -58,6 +58,8 @@ public static class Player
         foreach (string field in new[] { "giftImage", "countText", "lightImage", "mask" })
             Engine.SetPlaceholderInactive(typeof(LandingRewardDialog), field);
         Engine.SetPlaceholderInactive(typeof(SpinRewardDialog), "spinOK");
+        Engine.SetPlaceholderInactive(typeof(RateUsDialog), "submitButton");
+        Engine.SetPlaceholderInactive(typeof(RateUsDialog), "noThanksButton");
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(ChapterListItem), "chapterSprites", 4);
         Engine.SetPlaceholderLength(typeof(ToggleButton), "iconSprites", 2);
