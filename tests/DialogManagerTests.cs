@@ -9,6 +9,9 @@ public class DialogManagerTests
         var run = new GameRun();
         run.Do("wait 10");
         Assert.NotNull(Object.FindObjectOfType<HomeController>());
+        // A later launch may greet with its own dialogs (sign-in reward): start from none.
+        DialogManager.Clear();
+        run.Do("wait 1");
         Assert.False(DialogManager.IsDialogShowing());
         return run;
     }

@@ -28,26 +28,14 @@ public class StartTests
         Assert.Contains(diamonds.Value, second);
     }
 
-    // SplashController: a first launch goes to the opening story (StoryBg), which goes on to Home.
+    // SplashController: a first launch goes to the opening story (StoryBg) before Home (which the
+    // start test above reaches). A first launch is counted once per process: this runs the player.
     [Fact]
     public void AFirstLaunchPlaysTheOpeningStoryBeforeHome()
     {
-        var loaded = new List<string>();
-        System.Action<Scene, LoadSceneMode> onLoaded = (scene, mode) => loaded.Add(scene.name);
-        using (var run = new GameRun())
-        {
-            SceneManager.sceneLoaded += onLoaded;
-            try
-            {
-                run.Do("wait 10");
-            }
-            finally
-            {
-                SceneManager.sceneLoaded -= onLoaded;
-            }
-            Assert.Equal(new[] { "StoryBg", "Home" }, loaded);
-            Assert.Contains("Home/dayText", run.Screen());
-        }
+        string screen = PlayerProcess.Run(Directory.CreateTempSubdirectory("game-").FullName, "wait 4", "screen", "quit");
+        Assert.Contains("StoryBg/opening: video playing", screen);
+        Assert.DoesNotContain("Home/", screen);
     }
 
     // SceneNavigator: a scene change runs under the transition prefab of its type, which outlives the
