@@ -207,4 +207,18 @@ public class AnalyticsTests
             Environment.SetEnvironmentVariable("REMOTE_CONFIG_VIDEO_INTERVAL", null);
         }
     }
+
+    [Fact]
+    public void PauseAtHomeRecordsThePlayersStatus()
+    {
+        using (var run = HomeTests.LaterLaunch())
+        {
+            CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
+            run.Do("wait 5");
+            Recorder.Clear();
+            run.Do("pause", "resume");
+            AndroidCall status = Assert.Single(Recorder.Calls, c => c.Name == "recordCurrentStatus");
+            Assert.Equal(CurrencyManager.DiamondCount.ToString(), status.Args[3]);
+        }
+    }
 }

@@ -176,4 +176,30 @@ public class HomeTests
             Assert.Equal(stars == 1f ? 1 : 0, Recorder.Calls.Count(c => c.Name == "rate_us_5"));
         }
     }
+
+    // With cross mode switched on by remote config, its button shows but asks for level 20 first.
+    [Fact]
+    public void HomeButtonsOpenTheirScreens()
+    {
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG_CROSS_MODE", "1");
+        try
+        {
+            using (var run = LaterLaunch())
+            {
+                CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
+                run.Do("wait 5", "click Home/crossChallengeButton", "wait 1");
+                Assert.Contains("Toast(Clone)/toastText: text \"Complete level 20 to unlock\"", run.Screen());
+                run.Do("wait 2", "click Home/challengeButton", "wait 1");
+                Assert.Contains("ChallengeEntranceDialog(Clone)/closeButton", run.Screen());
+                run.Do("key escape", "wait 1", "click Home/levelListButton", "wait 2");
+                Assert.Contains("LevelListDialogB(Clone)/chapterText: text \"Chapter 1\"", run.Screen());
+                run.Do("key escape", "wait 1", "click Home/playButton", "wait 5");
+                Assert.Contains("Synopsis/gameView/hud/missionText: text \"1\"", run.Screen());
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("REMOTE_CONFIG_CROSS_MODE", null);
+        }
+    }
 }
