@@ -72,6 +72,7 @@ public class FloatVideoAd : MonoBehaviour
 
         title.text = adContent.title;
         callToActionTxt.text = adContent.callToAction;
+        callToAction.onClick.AddListener(OnAdClick);
     }
 
     void Update()

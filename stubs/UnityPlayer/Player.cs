@@ -60,6 +60,7 @@ public static class Player
         Engine.SetPlaceholderInactive(typeof(SpinRewardDialog), "spinOK");
         Engine.SetPlaceholderInactive(typeof(RateUsDialog), "submitButton");
         Engine.SetPlaceholderInactive(typeof(RateUsDialog), "noThanksButton");
+        Engine.SetPlaceholderLength(typeof(LevelClearDialog), "floatVideoAdPositions", 2);
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(ChapterListItem), "chapterSprites", 4);
         Engine.SetPlaceholderLength(typeof(ToggleButton), "iconSprites", 2);
