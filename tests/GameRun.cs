@@ -11,6 +11,15 @@ public sealed class GameRun : IDisposable
 {
     public readonly string DataDir;
 
+    // UserStrategy counts a launch once per process, in its static constructor: run it here on a data
+    // folder of its own, so that each run counts its own launch below.
+    static GameRun()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("game-").FullName);
+        PlayerPrefs.Reload();
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(UserStrategy).TypeHandle);
+    }
+
     public GameRun(string dataDir = null)
     {
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-").FullName;
@@ -22,6 +31,7 @@ public sealed class GameRun : IDisposable
         Core.CrossReg.EventDispatcher.RemoveAllEventListeners();
         Application.Reset();
         PlayerPrefs.Reload();
+        UserStrategy.Launch();
         Player.Boot();
     }
 
