@@ -147,6 +147,8 @@ public class VideoTests
             else
             {
                 Assert.Equal(afterFirst, CurrencyManager.DiamondCount);
+                Assert.Contains("GiftRemindDialog(Clone)/messageText: text \"Boost escape", run.Screen());
+                Assert.True(CPlayerPrefs.GetInt("boost_until_day", 0) >= GameData.CurrentLevel);
             }
             Assert.DoesNotContain("SpinRewardDialog(Clone)/spinButton", run.Screen());
             Assert.DoesNotContain("SpinRewardDialog(Clone)/contentTransform", run.Screen());
@@ -195,6 +197,10 @@ public class VideoTests
                 UserStrategy.MarkSpinned();
                 CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
                 run.Do("wait 5", "click Home/playButton", "wait 5");
+                // The image downloads in real time while the level is played.
+                for (int i = 0; i < 50 && Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*.png").Length == 0; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Single(Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*.png"));
                 string[] lines = run.Screen().Split('\n');
                 foreach (char letter in "FLIGHT")
                 {
@@ -203,7 +209,6 @@ public class VideoTests
                 }
                 run.Do("wait 12", "click EscapeSuccessDialog(Clone)/continueButton", "wait 5");
                 Assert.Contains("InHouseAdDialog(Clone)/playBtn", run.Screen());
-                Assert.Single(Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*.png"));
                 run.Do("click InHouseAdDialog(Clone)/playBtn", "wait 2");
                 Assert.DoesNotContain("InHouseAdDialog(Clone)", run.Screen());
                 AndroidCall store = Assert.Single(Recorder.Calls, c => c.Name == "openInMarketWithUrl");
