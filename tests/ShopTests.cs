@@ -135,6 +135,30 @@ public class ShopTests
         }
     }
 
+    // On the Hill platform the shop opened from Home (with a plain context) offers free coins as it
+    // closes, and lists only the bundles.
+    [Fact]
+    public void HillShopOffersFreeCoinsAsItCloses()
+    {
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", "1");
+        try
+        {
+            using (var run = AtHome())
+            {
+                run.Do("click Home/shopButton", "wait 1");
+                Assert.Contains(Content + "shopPackageItemPrefab(Clone)[1]/bonusText: text \"VIP Bundle\"", run.Screen());
+                Assert.DoesNotContain(Content + "shopBuyItemPrefab", run.Screen());
+                run.Do("click ShopDialog(Clone)/closeButton", "wait 1");
+                Assert.DoesNotContain("ShopDialog(Clone)", run.Screen());
+                Assert.Contains("ShopFreeCoinsDialog(Clone)/watchButton", run.Screen());
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", null);
+        }
+    }
+
     // The first unit follows the shop's view count (nine views a cycle); the plain list keeps its
     // order; after a purchase, coin packs and bundles not dearer than it start hidden.
     [Theory]
