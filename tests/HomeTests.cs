@@ -154,7 +154,7 @@ public class HomeTests
         }
     }
 
-    // Stars are chosen on the slider (set here as a drag would set it), then the finger lifts: five
+    // Stars are chosen on the slider, then the finger lifts: five
     // stars go on to the store-rating dialog, fewer show submit, which opens the FAQ; lifting with
     // no star chosen does nothing.
     [Theory]
@@ -167,13 +167,31 @@ public class HomeTests
             run.Do("wait 5", "click LandingRewardDialog(Clone)/receiveButton", "wait 4", "click Home/settingsButton", "wait 1",
                 "click SettingsDialog(Clone)/rateUSButton", "wait 1", "click RateUsDialog(Clone)/starSlider", "wait 1");
             Assert.DoesNotContain("RateUsDialog(Clone)/submitButton", run.Screen());
-            Player.Find("RateUsDialog(Clone)/starSlider").GetComponent<UnityEngine.UI.Slider>().value = stars;
-            run.Do("click RateUsDialog(Clone)/starSlider", "wait 1");
+            run.Do("type RateUsDialog(Clone)/starSlider " + stars.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                "click RateUsDialog(Clone)/starSlider", "wait 1");
             run.Do(stars == 1f ? "click RateUsSubmitDialog(Clone)/submitButton" : "click RateUsDialog(Clone)/submitButton", "wait 1");
             Assert.DoesNotContain("RateUs", run.Screen());
             Assert.Contains("SettingsDialog(Clone)/rateUSButton", run.Screen());
             Assert.Single(Recorder.Calls, c => c.Name == platformCall);
             Assert.Equal(stars == 1f ? 1 : 0, Recorder.Calls.Count(c => c.Name == "rate_us_5"));
+        }
+    }
+
+    // Home shows the tool of the player's next level and the items unlocked so far (the game's data
+    // table): after level 9 the stick and the candle; after 15 the spoon, the candle and the poster.
+    [Theory]
+    [InlineData(9, "escapeTools[0]/iconImage: image \"tool_stick\"|escapeItems[0]/iconImage: image \"item_candle\"")]
+    [InlineData(15, "escapeTools[1]/iconImage: image \"tool_spoon\"|escapeItems[0]/iconImage: image \"item_candle\"|escapeItems[1]/iconImage: image \"item_poster\"")]
+    public void HomeShowsTheEscapeObjectsOfThePlayersLevel(int maxPassedLevel, string shown)
+    {
+        string dir = Directory.CreateTempSubdirectory("game-").FullName;
+        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"us_launch_count\":{\"type\":\"int\",\"value\":1}," +
+            "\"max_passed_level\":{\"type\":\"int\",\"value\":" + maxPassedLevel + "}}");
+        using (var run = new GameRun(dir))
+        {
+            run.Do("wait 5");
+            string[] escape = run.Screen().Split('\n').Where(l => l.StartsWith("Home/escape")).Select(l => l.Substring(5).TrimEnd('\r')).ToArray();
+            Assert.Equal(shown.Split('|'), escape);
         }
     }
 

@@ -78,6 +78,16 @@ public static class Player
         Engine.SetPlaceholderLength(typeof(FeedbackDialog), "tipsToggle", 9);
         Engine.SetPlaceholderLength(typeof(LuckySpinDialog), "resultObjs", 6);
         Engine.SetPlaceholderLength(typeof(AdRewardDialog), "iconSprites", 4);
+        // Home's escape objects, one per tool and item of the game's data table with its Id (a tool with no
+        // default sprite: it shows its own), and the ObjectList prefab's sprites of them, named after their assets.
+        Func<ObjectListVO> objects = () => Resources.Load<ObjectListVO>("Objects/GameObjects");
+        Engine.SetPlaceholderValues(typeof(HomeController), "escapeTools", "Id", () => objects().Tools.Select(x => x.Id).ToList());
+        Engine.SetPlaceholderValues(typeof(HomeController), "escapeTools", "defaultSprite", () => objects().Tools.Select(x => (Sprite)null).ToList());
+        Engine.SetPlaceholderValues(typeof(HomeController), "escapeItems", "Id", () => objects().Items.Select(x => x.Id).ToList());
+        Engine.SetPlaceholderValues(typeof(HomeController), "escapeItems", "maxId", () => objects().Items.Select(x => x.Id).ToList());
+        Engine.SetPlaceholderValues(typeof(ObjectList), "escapeToolSprites", "name", () => objects().Tools.Select(x => x.AssetName).ToList());
+        Engine.SetPlaceholderValues(typeof(ObjectList), "escapeItemSprites", "name", () => objects().Items.Select(x => x.AssetName).ToList());
+        Engine.SetPlaceholderValues(typeof(ObjectList), "escapeDropItemSprites", "name", () => objects().Items.Select(x => x.DropAssetName).ToList());
         // The Java side of the app, found by AndroidJavaClass through its class names.
         Assembly.Load("Android");
         SceneManager.LoadScene("Splash");

@@ -90,6 +90,13 @@ namespace UnityEngine
         public static void SetPlaceholderPrefab(Type componentType, string field) =>
             Placeholders.SetPrefab(componentType, field);
 
+        // Each element of the list or array field `field` of `componentType` has its serialized member `member`
+        // (a field or property, e.g. an Id or an asset's name) set to the matching one of `values`, before the
+        // element's Awake, as the inspector holds it; the list has at least that many elements. `values` is
+        // asked each time the field is built (so it may read the game's data once that is loaded).
+        public static void SetPlaceholderValues(Type componentType, string field, string member, Func<System.Collections.IList> values) =>
+            Placeholders.SetValues(componentType, field, member, values);
+
         // Every root object of every loaded scene (DontDestroyOnLoad ones included), in hierarchy order.
         public static GameObject[] RootGameObjects => Lifecycle.AllRoots().ToArray();
 

@@ -61,6 +61,41 @@ namespace UnityEngine
             return false;
         }
 
+        static readonly Dictionary<(Type, string), List<(string, Func<IList>)>> s_Values =
+            new Dictionary<(Type, string), List<(string, Func<IList>)>>();
+
+        internal static void SetValues(Type type, string field, string member, Func<IList> values)
+        {
+            lock (s_Values)
+            {
+                if (!s_Values.TryGetValue((type, field), out List<(string, Func<IList>)> list))
+                    s_Values[(type, field)] = list = new List<(string, Func<IList>)>();
+                list.Add((member, values));
+            }
+        }
+
+        // Sets the serialized member (field or property) of an element to value, as the inspector holds it.
+        static void SetMember(object target, string member, object value)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+                PropertyInfo p = t.GetProperty(member, flags | BindingFlags.DeclaredOnly);
+                if (p != null && p.CanWrite)
+                {
+                    p.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingMemberException(target.GetType().Name, member);
+        }
+
         // ---- Types ---------------------------------------------------------------------------
 
         static IEnumerable<Type> AllTypes()
@@ -306,6 +341,14 @@ namespace UnityEngine
                 foreach (KeyValuePair<(Type, string), int> kv in s_Lengths)
                     if (kv.Key.Item2 == f.Name && kv.Key.Item1.IsAssignableFrom(owner))
                         length = kv.Value;
+            var values = new List<(string, IList)>();
+            lock (s_Values)
+                foreach (KeyValuePair<(Type, string), List<(string, Func<IList>)>> kv in s_Values)
+                    if (kv.Key.Item2 == f.Name && kv.Key.Item1.IsAssignableFrom(owner))
+                        foreach ((string member, Func<IList> get) in kv.Value)
+                            values.Add((member, get()));
+            foreach ((string, IList) v in values)
+                length = Math.Max(length, v.Item2.Count);
             var items = new List<object>();
             for (int i = 0; i < length; i++)
             {
@@ -321,6 +364,9 @@ namespace UnityEngine
                     FillFields(item, element, host, depth, true, 1);
                     items.Add(item);
                 }
+                foreach ((string member, IList given) in values)
+                    if (i < given.Count && items[i] != null)
+                        SetMember(items[i], member, given[i]);
             }
             if (ft.IsArray)
             {
