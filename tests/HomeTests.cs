@@ -154,7 +154,7 @@ public class HomeTests
         }
     }
 
-    // Stars are chosen on the slider (set here as a drag would set it), then the finger lifts: five
+    // Stars are chosen on the slider, then the finger lifts: five
     // stars go on to the store-rating dialog, fewer show submit, which opens the FAQ; lifting with
     // no star chosen does nothing.
     [Theory]
@@ -167,8 +167,8 @@ public class HomeTests
             run.Do("wait 5", "click LandingRewardDialog(Clone)/receiveButton", "wait 4", "click Home/settingsButton", "wait 1",
                 "click SettingsDialog(Clone)/rateUSButton", "wait 1", "click RateUsDialog(Clone)/starSlider", "wait 1");
             Assert.DoesNotContain("RateUsDialog(Clone)/submitButton", run.Screen());
-            Player.Find("RateUsDialog(Clone)/starSlider").GetComponent<UnityEngine.UI.Slider>().value = stars;
-            run.Do("click RateUsDialog(Clone)/starSlider", "wait 1");
+            run.Do("type RateUsDialog(Clone)/starSlider " + stars.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                "click RateUsDialog(Clone)/starSlider", "wait 1");
             run.Do(stars == 1f ? "click RateUsSubmitDialog(Clone)/submitButton" : "click RateUsDialog(Clone)/submitButton", "wait 1");
             Assert.DoesNotContain("RateUs", run.Screen());
             Assert.Contains("SettingsDialog(Clone)/rateUSButton", run.Screen());

@@ -276,8 +276,15 @@ public static class Player
     static void Type(string path, string value, TextWriter output)
     {
         GameObject go = Find(path);
-        InputField field = go != null ? go.GetComponent<InputField>() : null;
-        if (field == null)
+        if (go != null && go.TryGetComponent(out Slider slider))
+        {
+            // A slider (the rating stars) takes the number typed.
+            slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+            Engine.Step();
+            return;
+        }
+        InputField field = null;
+        if (go == null || !go.TryGetComponent(out field))
         {
             output.WriteLine("no input field at " + path);
             return;
