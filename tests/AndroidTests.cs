@@ -10,12 +10,7 @@ public class AndroidTests
 {
     static GameRun AtHome(int level)
     {
-        StandIn.Reset();
-        var run = new GameRun();
-        CPlayerPrefs.SetInt(UserStrategy.PREF_KEY_LAUNCH_COUNT, 1);
-        UserStrategy.Launch();
-        CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
-        run.Do("wait 5");
+        GameRun run = ServerTests.AtHome();
         GameData.SetCurrentLevel(level);
         return run;
     }

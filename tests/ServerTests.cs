@@ -62,7 +62,8 @@ public class ServerTests
         }
     }
 
-    static GameRun AtHome()
+    // A later launch at Home, past the day's sign-in dialog.
+    internal static GameRun AtHome()
     {
         StandIn.Reset();
         var run = new GameRun();
