@@ -9,8 +9,6 @@ public class ChallengeRewardDialog : DialogBase<DialogContext>
     private Button continueBtn;
     [SerializeField]
     private Button ShopBtn;
-    [SerializeField]
-    private ChallengRewardArea rewardArea;
 
     public override DialogType DialogType
     {

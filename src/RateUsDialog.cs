@@ -41,7 +41,6 @@ public class RateUsDialog : DialogBase<RateUsDialogContext>
         Reg.EventDispatcher.AddEventListener(AppEventType.UpdateRateStar, "OnUpdateRateStar", this);
         Reg.EventDispatcher.AddEventListener(AppEventType.WhereOrNotFirstClick, "FirstUpClick", this);
         starSlider.onValueChanged.AddListener(OnStarSliderChangeValue);
-        starSlider.gameObject.AddComponent<ReturnPictureIndex>();
         submitButton.onClick.AddListener(OnSubmitButtonClicked);
         noThanksButton.onClick.AddListener(OnNoThanksClicked);
         closeButton.onClick.AddListener(OnCloseClicked);

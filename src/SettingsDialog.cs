@@ -25,7 +25,6 @@ public class SettingsDialog : DialogBase<DialogContext>
     [SerializeField] private Button notificationButton;
     [SerializeField] private Button hapticButton;
     [SerializeField] private LoginButton loginButton;
-    [SerializeField] private LogOutButton logoutButton;
     [SerializeField] private Button dataSyncButton;
     [SerializeField] private Button closeButton;
     //首次登录赠送金币的标签

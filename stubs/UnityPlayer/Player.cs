@@ -60,6 +60,9 @@ public static class Player
         Engine.SetPlaceholderInactive(typeof(SpinRewardDialog), "spinOK");
         Engine.SetPlaceholderInactive(typeof(RateUsDialog), "submitButton");
         Engine.SetPlaceholderInactive(typeof(RateUsDialog), "noThanksButton");
+        Engine.SetPlaceholderComponent(typeof(SettingsDialog), "logoutButton", typeof(LogOutButton));
+        Engine.SetPlaceholderComponent(typeof(ChallengeRewardDialog), "rewardArea", typeof(ChallengRewardArea));
+        Engine.SetPlaceholderComponent(typeof(RateUsDialog), "starSlider", typeof(ReturnPictureIndex));
         Engine.SetPlaceholderLength(typeof(LevelClearDialog), "floatVideoAdPositions", 2);
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(ChapterListItem), "chapterSprites", 4);

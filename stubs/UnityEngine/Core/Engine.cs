@@ -97,6 +97,11 @@ namespace UnityEngine
         public static void SetPlaceholderValues(Type componentType, string field, string member, Func<System.Collections.IList> values) =>
             Placeholders.SetValues(componentType, field, member, values);
 
+        // The prefab or scene object carrying componentType holds a child named `child` carrying `extra` (the
+        // placeholder of that name, where a field made one), as the prefab holds it though no field names it.
+        public static void SetPlaceholderComponent(Type componentType, string child, Type extra) =>
+            Placeholders.SetComponent(componentType, child, extra);
+
         // Every root object of every loaded scene (DontDestroyOnLoad ones included), in hierarchy order.
         public static GameObject[] RootGameObjects => Lifecycle.AllRoots().ToArray();
 

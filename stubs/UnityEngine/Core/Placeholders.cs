@@ -74,6 +74,14 @@ namespace UnityEngine
             }
         }
 
+        static readonly List<(Type, string, Type)> s_Components = new List<(Type, string, Type)>();
+
+        internal static void SetComponent(Type type, string child, Type extra)
+        {
+            lock (s_Components)
+                s_Components.Add((type, child, extra));
+        }
+
         // Sets the serialized member (field or property) of an element to value, as the inspector holds it.
         static void SetMember(object target, string member, object value)
         {
@@ -281,6 +289,18 @@ namespace UnityEngine
                 return;
             bool game = !SerializedState.IsStandIn(c.GetType());
             FillFields(c, c.GetType(), c.m_GameObject, depth, game, 0);
+            List<(Type, string, Type)> extras;
+            lock (s_Components)
+                extras = s_Components.FindAll(e => e.Item1.IsInstanceOfType(c));
+            foreach ((Type _, string child, Type extra) in extras)
+            {
+                GameObject go = c.m_GameObject.m_Transform.Find(child).m_GameObject;
+                if (go.m_Components.Exists(extra.IsInstanceOfType))
+                    continue;
+                Component added = go.AddComponent(extra);
+                s_Scene?.Add(added);
+                Fill(added, depth + 1);
+            }
         }
 
         static void FillFields(object target, Type type, GameObject host, int depth, bool game, int nesting)
