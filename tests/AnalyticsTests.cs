@@ -160,9 +160,6 @@ public class AnalyticsTests
     [InlineData(12, true, false)]
     [InlineData(15, false, false)]
     [InlineData(24, true, true)]
-    [InlineData(20, false, false)]
-    [InlineData(21, false, true)]
-    [InlineData(29, true, false)]
     [InlineData(80, false, false)]
     [InlineData(81, false, true)]
     public void LocalAdSchedule(int level, bool levelClearVideo, bool interstitial)

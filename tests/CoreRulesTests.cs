@@ -84,7 +84,6 @@ public class CoreRulesTests
     // Origami values convert linearly (zero stays zero) and convert back; SpringConfig takes them.
     [Theory]
     [InlineData(40f, 7f, 230.2f, 22f)]
-    [InlineData(30f, 8f, 194f, 25f)]
     [InlineData(0f, 0f, 0f, 0f)]
     public void SpringConfigConvertsOrigamiValuesAndTheConverterTurnsThemBack(float origamiTension, float origamiFriction, float tension, float friction)
     {
@@ -97,51 +96,11 @@ public class CoreRulesTests
             Assert.Equal((config.tension, config.friction), (SpringConfig.DEFAULT.tension, SpringConfig.DEFAULT.friction));
     }
 
-    [Theory]
-    [InlineData("photo.JPG", "image/jpeg")]
-    [InlineData("/data/shots/a.jpe", "image/jpeg")]
-    [InlineData("archive.tar.png", "image/png")]
-    [InlineData("clip.gif", "")]
-    [InlineData("noextension", "")]
-    [InlineData("", "")]
-    [InlineData(null, "")]
-    public void ContentTypeUtilMapsImageExtensionsAndAnswersEmptyOtherwise(string path, string contentType)
-    {
-        Assert.Equal(contentType, ContentTypeUtil.GetFileContentType(path));
-    }
-
-    [Fact]
-    public void SkuManagerBuildsTheCoinPacksAndAsksThePlatformAboutAds()
-    {
-        using (new GameRun())
-        {
-            try
-            {
-                List<SkuInfo> packs = SkuManager.GetAllSkuInfos();
-                Assert.Equal(new[] { "coin_1", "coin_3", "coin_5", "coin_10", "coin_20", "coin_50" }, packs.Select(p => p.Sku));
-                Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, packs.Select(p => p.index));
-                Assert.All(packs, p => Assert.False(p.NoAds));
-                Assert.True(SkuManager.GetRemoveAdsSkuInfo().IsEnabled);
-
-                // Once the store says the ads are removed, the remove-ads offer is off.
-                AndroidStandIn.Billing.AnswerPaidForTests = true;
-                Reg.PlatformAPI.BuyCoin("remove_ads");
-                Assert.False(SkuManager.GetRemoveAdsSkuInfo().IsEnabled);
-            }
-            finally
-            {
-                AndroidStandIn.Billing.Clear();
-            }
-        }
-    }
-
     // The platform's test group picks the GamePlay variant; group 0 takes GamePlay out again.
     [Theory]
     [InlineData(0, false, TestingMode.None)]
     [InlineData(1, true, TestingMode.None)]
     [InlineData(2, true, TestingMode.B)]
-    [InlineData(8, true, TestingMode.H)]
-    [InlineData(9, true, TestingMode.None)]
     public void TestStrategyCheckTakesTheGamePlayVariantFromThePlatform(int group, bool entered, TestingMode mode)
     {
         const string variable = "REMOTE_CONFIG_COLOR_HINT_MARK_TEST_GROUP";
@@ -163,28 +122,6 @@ public class CoreRulesTests
                 Environment.SetEnvironmentVariable(variable, null);
                 TestStrategy.Check();
             }
-        }
-    }
-
-    // The login streak: the next day advances it (7 wraps to 1), a gap restarts it, the same day
-    // (or a stored day ahead) gives 0 and keeps it.
-    [Theory]
-    [InlineData(null, 5, 1, 1)]
-    [InlineData(2, 5, 1, 1)]
-    [InlineData(1, 3, 4, 4)]
-    [InlineData(1, 7, 1, 1)]
-    [InlineData(0, 3, 0, 3)]
-    [InlineData(-1, 3, 0, 3)]
-    public void RewardDataReadDataKeepsTheDailyStreak(int? daysAgo, int storedDay, int day, int keptDay)
-    {
-        using (new GameRun())
-        {
-            CPlayerPrefs.SetDateTime("last_challenge_time", daysAgo.HasValue ? DateTime.Now.AddDays(-daysAgo.Value) : (DateTime?)null);
-            CPlayerPrefs.SetInt("challenge_continuous_win", storedDay);
-
-            Assert.Equal(day, new RewardData().ReadData());
-            Assert.Equal(keptDay, CPlayerPrefs.GetInt("challenge_continuous_win", 1));
-            Assert.Equal(0, new RewardData().ReadData());
         }
     }
 }

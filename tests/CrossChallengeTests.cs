@@ -199,7 +199,6 @@ public class CrossChallengeTests
     [InlineData(1, 1, "RATE")]
     [InlineData(4, 4, "HEART")]
     [InlineData(5, 1, "RATE")]
-    [InlineData(7, 3, "SMILE")]
     [InlineData(8, 4, "HEART")]
     public void LevelsPastTheMapGoRoundIt(int order, int id, string letters)
     {

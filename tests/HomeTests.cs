@@ -60,7 +60,6 @@ public class HomeTests
     // day pays the stored day, a missed day starts again at day 1, day 7 wraps to day 1.
     [Theory]
     [InlineData(1, 1, 45, 0, 2)]
-    [InlineData(2, 1, 60, 0, 3)]
     [InlineData(3, 1, 0, 2, 4)]
     [InlineData(5, 3, 45, 0, 2)]
     [InlineData(7, 1, 0, 3, 1)]

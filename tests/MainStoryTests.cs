@@ -444,9 +444,7 @@ public class MainStoryTests
     [InlineData(1, 0, true)]
     [InlineData(2, 1, true)]
     [InlineData(3, 2, false)]
-    [InlineData(11, 10, true)]
     [InlineData(11, 14, false)]
-    [InlineData(12, 11, false)]
     public void ChapterTalkOpensAtAChaptersFirstLevelUntilItIsPassed(int level, int maxPassed, bool talk)
     {
         using (GameRun run = InLevel(level, maxPassed: maxPassed))

@@ -63,7 +63,7 @@ public class ServerTests
     }
 
     // A later launch at Home, past the day's sign-in dialog.
-    internal static GameRun AtHome()
+    static GameRun AtHome()
     {
         StandIn.Reset();
         var run = new GameRun();

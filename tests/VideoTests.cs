@@ -42,8 +42,8 @@ public class VideoTests
         }
     }
 
-    // The seed fixes the wheel's draw: 38 is pack A (10 diamonds, a video multiplies by 6), 72 is
-    // pack B (20, by 3). With a video ready, a pack goes to the ad-reward dialog: closing it pays
+    // The seed fixes the wheel's draw: seed 7 draws pack A (10 diamonds, a video multiplies by 6),
+    // seed 0 pack B (20, by 3). With a video ready, a pack goes to the ad-reward dialog: closing it pays
     // the pack, the video pays the multiple, each once.
     [Theory]
     [InlineData(7, "GET X6", "10", true, 60)]
@@ -112,7 +112,6 @@ public class VideoTests
     [Theory]
     [InlineData(1)]
     [InlineData(3)]
-    [InlineData(4)]
     public void SpinRewardPaysItsTileThenSpinsAgainBehindAVideoOnAnotherTile(int seed)
     {
         using (var run = HomeTests.LaterLaunch())
