@@ -29,6 +29,7 @@ public class ShopFreeCoinsDialog : DialogBase<ShopFreeCoinsDialogContext>
         base.Initialize(context);
         watchButton.onClick.AddListener(OnWatchClicked);
         closeButton.onClick.AddListener(OnCloseClicked);
+        Reg.EventDispatcher.AddEventListener(AppEventType.ShopAdRewarded, "OnVideoReward", this);
 
         msg.text = string.Format("Watch a quick video to\nreceive <color=#fff001>{0} FREE COINS!</color>", rewardCoins);
     }
@@ -40,8 +41,26 @@ public class ShopFreeCoinsDialog : DialogBase<ShopFreeCoinsDialogContext>
         closeButton.onClick.RemoveAllListeners();
     }
 
+    protected override void WillClose()
+    {
+        base.WillClose();
+        Reg.EventDispatcher.RemoveEventListener(AppEventType.ShopAdRewarded, "OnVideoReward", this);
+        if (dialogContext != null && dialogContext.CloseAction != null)
+            dialogContext.CloseAction();
+    }
+
     private void OnWatchClicked()
     {
+        if (AppHintRewardAd.ShopAd.IsLoadedWhenShow())
+            VideoController.Instance.TryLookVideo(VideoController.shopad);
+        else
+            DialogManager.ShowToast("Ads Not Ready");
+    }
+
+    private void OnVideoReward(AppEvent evt)
+    {
+        AddDiamondsDialog.AddDiamonds(rewardCoins);
+        Close();
     }
 
     private void OnCloseClicked()

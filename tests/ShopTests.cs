@@ -159,6 +159,32 @@ public class ShopTests
         }
     }
 
+    // Issue 15: the free-coins offer plays the shop's video, and its reward pays 15 once and closes
+    // the offer.
+    [Fact]
+    public void HillFreeCoinsVideoPaysFifteenOnce()
+    {
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", "1");
+        try
+        {
+            using (var run = AtHome())
+            {
+                int diamonds = CurrencyManager.DiamondCount;
+                run.Do("click Home/shopButton", "wait 1", "click ShopDialog(Clone)/closeButton", "wait 1",
+                    "click ShopFreeCoinsDialog(Clone)/watchButton", "wait 4");
+                Assert.Equal(new[] { 6 }, Ads.Shown);
+                Assert.DoesNotContain("ShopFreeCoinsDialog(Clone)", run.Screen());
+                Reg.EventDispatcher.DispatchEvent(AppEventType.ShopAdRewarded);
+                run.Do("wait 4");
+                Assert.Equal(15, CurrencyManager.DiamondCount - diamonds);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", null);
+        }
+    }
+
     // The first unit follows the shop's view count (nine views a cycle); the plain list keeps its
     // order; after a purchase, coin packs and bundles not dearer than it start hidden.
     [Theory]
