@@ -24,5 +24,10 @@ public static class FirebaseAnalyticsUtil
 
     public static void LogPurchase(string eventName, int coins, string from, string additional = "")
     {
+        JSONObject jsonObject = new JSONObject();
+        jsonObject.Add("coins", coins);
+        jsonObject.Add("from", from);
+        jsonObject.Add("additional", additional);
+        Reg.PlatformAPI.ReportEventByFireBase(eventName, jsonObject.ToString());
     }
 }
