@@ -873,6 +873,7 @@ public class GameView : MonoBehaviour {
             DisplayHint(isBomb);
 
             CurrencyManager.SubDiamond(60);
+            GameData.SaveProgress();
             
             Reg.PlatformAPI.ReportEvent("game", "hint", GameData.CurrentLevel.ToString());
 

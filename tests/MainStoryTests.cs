@@ -189,6 +189,23 @@ public class MainStoryTests
         }
     }
 
+    // Issue 15: a hint paid with diamonds keeps its letter open across a restart.
+    [Fact]
+    public void PaidHintKeepsItsLetterAcrossARestart()
+    {
+        string dir;
+        using (GameRun run = InLevel(14))
+        {
+            dir = run.DataDir;
+            CurrencyManager.ClearFreeBomb();
+            CurrencyManager.AddFreeBomb(1);
+            run.Do("click Synopsis/gameView/hud/bombButton", "wait 3", "click Synopsis/gameView/hud/bombButton", "wait 3");
+            Assert.Equal("S...", Answer(run));
+        }
+        string again = PlayerProcess.Run(dir, "wait 5", "click Home/playButton", "wait 4", "screen", "quit");
+        Assert.Contains("letterCellPrefab(Clone)[0]/letterCell/letterImage: image \"S\"", again);
+    }
+
     // Job 6, and the extra-word count: a valid word that is not the answer counts once; the dialog
     // shows the found words against a quota of 10 + 5 per reward taken, and pays 25 + 10 per reward
     // taken when the quota is full.
