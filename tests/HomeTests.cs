@@ -95,6 +95,7 @@ public class HomeTests
             int before = CurrencyManager.DiamondCount;
             run.Do("click FreeCoinsClamDialog(Clone)/clamButton", "wait 3");
             Assert.Equal(25, CurrencyManager.DiamondCount - before);
+            Assert.Contains("Home/coinText: text \"" + CurrencyManager.DiamondCount + "\"", run.Screen());
             SceneNavigator.GoHome();
             run.Do("wait 3");
             Assert.DoesNotContain("FreeCoinsClamDialog", run.Screen());

@@ -278,7 +278,16 @@ public class MainStoryTests
         using (GameRun run = InLevel(6))
         {
             Spell(run, "BARS");
-            run.Do("wait 2.5");
+            // The drama dialog opens with no exception.
+            Engine.ThrowExceptions = true;
+            try
+            {
+                run.Do("wait 2.5");
+            }
+            finally
+            {
+                Engine.ThrowExceptions = false;
+            }
             Assert.True(DialogManager.IsDialogShowing(DialogType.PrisonAnimDialog));
             Assert.DoesNotContain("LevelClearDialog", run.Screen());
             string screen = "";

@@ -109,8 +109,10 @@ public class ShopTests
             "{\"sku\":\"special_sale\",\"price\":9.99,\"old_price\":19.99,\"coins\":3000,\"hints\":5,\"limit_time\":24,\"off\":200,\"title\":\"Special Offer\"}");
         try
         {
+            string dir;
             using (var run = HomeTests.LaterLaunch())
             {
+                dir = run.DataDir;
                 GameData.SetCurrentLevel(18);
                 CurrencyManager.SubDiamond(CurrencyManager.DiamondCount - 100);
                 CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
@@ -127,6 +129,8 @@ public class ShopTests
                 Assert.Equal(new[] { "special_sale" }, Billing.Purchases);
                 Assert.Contains("PaymentFailedDialog(Clone)", run.Screen());
             }
+            // A later launch within the offer shows its entry again.
+            Assert.Matches("Home/specialOffEntry/timeText: text \"2[34]:[0-5][0-9]:[0-5][0-9]\"", PlayerProcess.Run(dir, "wait 7", "screen", "quit"));
         }
         finally
         {

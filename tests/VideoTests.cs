@@ -32,6 +32,7 @@ public class VideoTests
             Assert.Contains("FreeCoinsClamDialog(Clone)/coinText: text \"+25\"", run.Screen());
             run.Do("click FreeCoinsClamDialog(Clone)/clamButton", "wait 3");
             Assert.Equal(25, CurrencyManager.DiamondCount - before);
+            Assert.Contains("CoinAnim/coinCanvas/CoinCountText: text \"" + CurrencyManager.DiamondCount + "\"", run.Screen());
 
             // The prompt showed once; the next click plays the video straight away.
             run.Do("click " + Hud + "freeCoinsButton", "wait 3");
@@ -209,6 +210,7 @@ public class VideoTests
                 }
                 run.Do("wait 12", "click EscapeSuccessDialog(Clone)/continueButton", "wait 5");
                 Assert.Contains("InHouseAdDialog(Clone)/playBtn", run.Screen());
+                Assert.Contains("InHouseAdDialog(Clone)/largeImg: image \"" + Path.GetFileName(Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*.png")[0]) + "\"", run.Screen());
                 run.Do("click InHouseAdDialog(Clone)/playBtn", "wait 2");
                 Assert.DoesNotContain("InHouseAdDialog(Clone)", run.Screen());
                 AndroidCall store = Assert.Single(Recorder.Calls, c => c.Name == "openInMarketWithUrl");

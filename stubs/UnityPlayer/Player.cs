@@ -60,6 +60,8 @@ public static class Player
         Engine.SetPlaceholderInactive(typeof(SpinRewardDialog), "spinOK");
         Engine.SetPlaceholderInactive(typeof(RateUsDialog), "submitButton");
         Engine.SetPlaceholderInactive(typeof(RateUsDialog), "noThanksButton");
+        Engine.SetPlaceholderComponent(typeof(HomeController), "specialOffEntry", typeof(FloatIAPGuideButton));
+        Engine.SetPlaceholderComponent(typeof(GameHUD), "specialOfferEntry", typeof(FloatIAPGuideButton));
         Engine.SetPlaceholderLength(typeof(LevelClearDialog), "floatVideoAdPositions", 2);
         Engine.SetPlaceholderLength(typeof(ChapterTalkDialog), "itemSprites", 4);
         Engine.SetPlaceholderLength(typeof(ChapterListItem), "chapterSprites", 4);
@@ -85,6 +87,10 @@ public static class Player
         Engine.SetPlaceholderValues(typeof(HomeController), "escapeTools", "defaultSprite", () => objects().Tools.Select(x => (Sprite)null).ToList());
         Engine.SetPlaceholderValues(typeof(HomeController), "escapeItems", "Id", () => objects().Items.Select(x => x.Id).ToList());
         Engine.SetPlaceholderValues(typeof(HomeController), "escapeItems", "maxId", () => objects().Items.Select(x => x.Id).ToList());
+        // The prison drama's poster shows the poster item.
+        Func<System.Collections.IList> poster = () => objects().Items.Where(x => x.Name == "POSTER").Select(x => x.Id).ToList();
+        Engine.SetPlaceholderValues(typeof(PrisonAnimDialog), "posterImage", "Id", poster);
+        Engine.SetPlaceholderValues(typeof(PrisonAnimDialog), "posterImage", "maxId", poster);
         Engine.SetPlaceholderValues(typeof(ObjectList), "escapeToolSprites", "name", () => objects().Tools.Select(x => x.AssetName).ToList());
         Engine.SetPlaceholderValues(typeof(ObjectList), "escapeItemSprites", "name", () => objects().Items.Select(x => x.AssetName).ToList());
         Engine.SetPlaceholderValues(typeof(ObjectList), "escapeDropItemSprites", "name", () => objects().Items.Select(x => x.DropAssetName).ToList());
@@ -102,6 +108,8 @@ public static class Player
         // So are those of CrossTool, which the CrossChallenge scene holds.
         SceneManager.sceneLoaded -= NameCrossToolLetters;
         SceneManager.sceneLoaded += NameCrossToolLetters;
+        SceneManager.sceneLoaded -= CountHomeCoins;
+        SceneManager.sceneLoaded += CountHomeCoins;
         // CacheManager's dialog prefabs: the diamond-reward prefab is named apart from its script.
         DialogBase addDiamonds = Resources.Load<DialogBase>("Dialogs/AddDiamondsDialog");
         addDiamonds.gameObject.name = DialogType.AddDiamondsAnimate_2.ToString();
@@ -117,6 +125,17 @@ public static class Player
         Sprite[] letters = (Sprite[])typeof(CrossTool).GetField("alphabet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(CrossTool.Instance);
         for (int i = 0; i < letters.Length; i++)
             letters[i].name = ((char)('A' + i)).ToString();
+    }
+
+    // Home's diamond count is the text of its coin counter, a CoinCanvas whose CoinAnim follows the balance.
+    static void CountHomeCoins(Scene scene, LoadSceneMode mode)
+    {
+        HomeController home = UnityEngine.Object.FindObjectOfType<HomeController>();
+        if (home == null)
+            return;
+        var coinText = (Text)typeof(HomeController).GetField("coinText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home);
+        typeof(CoinCanvas).GetField("CoinCountText", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(coinText.gameObject.AddComponent<CoinCanvas>(), coinText);
+        coinText.gameObject.AddComponent<CoinAnim>();
     }
 
     // Carries out one command line; false once the player quits.

@@ -37,7 +37,7 @@ namespace UnityEngine
                 Debug.LogError("Could not create sprite (" + rect.x + ", " + rect.y + ", " + rect.width + ", " + rect.height + ") from a " + texture.width + "x" + texture.height + " texture.");
                 return null;
             }
-            return new Sprite(texture, rect, pivot, pixelsPerUnit);
+            return new Sprite(texture, rect, pivot, pixelsPerUnit) { name = texture.name };
         }
     }
 }

@@ -39,7 +39,9 @@ namespace UnityEngine
                 if (ReferenceEquals(m_Texture, null))
                 {
                     m_Texture = new Texture2D(2, 2);
-                    m_Texture.LoadImage(bytes);
+                    // An image is named after its file, so that the screen names what it shows.
+                    if (m_Texture.LoadImage(bytes))
+                        m_Texture.name = url.Substring(url.LastIndexOf('/') + 1);
                 }
                 return m_Texture;
             }

@@ -42,6 +42,8 @@ namespace UnityEngine
 
         static void RunTweens()
         {
+            // The tween update runs half a frame of wall time after the frame's start.
+            Time.InFrame = FrameTime / 2;
             Action<float, float> handlers = TweenUpdate;
             if (handlers == null)
                 return;
@@ -90,10 +92,16 @@ namespace UnityEngine
         public static void SetPlaceholderPrefab(Type componentType, string field) =>
             Placeholders.SetPrefab(componentType, field);
 
+        // The placeholder object for the GameObject field `field` of `componentType` carries a filled
+        // `component` (where the prefab it stands for holds that script, e.g. the timed offer's entry).
+        public static void SetPlaceholderComponent(Type componentType, string field, Type component) =>
+            Placeholders.SetComponent(componentType, field, component);
+
         // Each element of the list or array field `field` of `componentType` has its serialized member `member`
         // (a field or property, e.g. an Id or an asset's name) set to the matching one of `values`, before the
         // element's Awake, as the inspector holds it; the list has at least that many elements. `values` is
-        // asked each time the field is built (so it may read the game's data once that is loaded).
+        // asked each time the field is built (so it may read the game's data once that is loaded). A field of
+        // one object takes the first of `values`.
         public static void SetPlaceholderValues(Type componentType, string field, string member, Func<System.Collections.IList> values) =>
             Placeholders.SetValues(componentType, field, member, values);
 

@@ -44,6 +44,23 @@ namespace UnityEngine
             return false;
         }
 
+        static readonly Dictionary<(Type, string), Type> s_Components = new Dictionary<(Type, string), Type>();
+
+        internal static void SetComponent(Type type, string field, Type component)
+        {
+            lock (s_Components)
+                s_Components[(type, field)] = component;
+        }
+
+        static Type ComponentOf(Type owner, string field)
+        {
+            lock (s_Components)
+                foreach (KeyValuePair<(Type, string), Type> kv in s_Components)
+                    if (kv.Key.Item2 == field && kv.Key.Item1.IsAssignableFrom(owner))
+                        return kv.Value;
+            return null;
+        }
+
         static readonly HashSet<(Type, string)> s_Prefabs = new HashSet<(Type, string)>();
 
         internal static void SetPrefab(Type type, string field)
@@ -302,9 +319,15 @@ namespace UnityEngine
                     Object ph = Make(host, f.Name, ft, depth + 1, prefab: IsPrefab(type, f.Name));
                     if (ph != null)
                         f.SetValue(target, ph);
+                    foreach ((string member, IList given) in ValuesOf(type, f.Name))
+                        if (ph != null && given.Count > 0)
+                            SetMember(ph, member, given[0]);
                     GameObject made = ph as GameObject ?? (ph as Component)?.m_GameObject;
                     if (made != null && made.m_Transform.parent == host.m_Transform && IsInactive(type, f.Name))
                         made.m_ActiveSelf = false;
+                    Type carried = ComponentOf(type, f.Name);
+                    if (ph is GameObject && carried != null)
+                        Fill(made.AddComponent(carried), depth + 1);
                     continue;
                 }
                 if (!game)
@@ -334,6 +357,18 @@ namespace UnityEngine
             }
         }
 
+        // The serialized values given for the elements of the field of owner (SetValues).
+        static List<(string, IList)> ValuesOf(Type owner, string field)
+        {
+            var values = new List<(string, IList)>();
+            lock (s_Values)
+                foreach (KeyValuePair<(Type, string), List<(string, Func<IList>)>> kv in s_Values)
+                    if (kv.Key.Item2 == field && kv.Key.Item1.IsAssignableFrom(owner))
+                        foreach ((string member, Func<IList> get) in kv.Value)
+                            values.Add((member, get()));
+            return values;
+        }
+
         static object MakeCollection(Type ft, Type element, GameObject host, FieldInfo f, Type owner, int depth)
         {
             int length = 0;
@@ -341,12 +376,7 @@ namespace UnityEngine
                 foreach (KeyValuePair<(Type, string), int> kv in s_Lengths)
                     if (kv.Key.Item2 == f.Name && kv.Key.Item1.IsAssignableFrom(owner))
                         length = kv.Value;
-            var values = new List<(string, IList)>();
-            lock (s_Values)
-                foreach (KeyValuePair<(Type, string), List<(string, Func<IList>)>> kv in s_Values)
-                    if (kv.Key.Item2 == f.Name && kv.Key.Item1.IsAssignableFrom(owner))
-                        foreach ((string member, Func<IList> get) in kv.Value)
-                            values.Add((member, get()));
+            List<(string, IList)> values = ValuesOf(owner, f.Name);
             foreach ((string, IList) v in values)
                 length = Math.Max(length, v.Item2.Count);
             var items = new List<object>();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Networking.UnityWebRequest: real HTTP through System.Net.Http.HttpClient (which honours http_proxy), finished on the frame clock.
+// Stand-in for UnityEngine.Networking.UnityWebRequest: real HTTP through System.Net.Http.HttpClient (which honours http_proxy), file:// URLs read from disk, finished on the frame clock.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -155,6 +155,16 @@ namespace UnityEngine.Networking
             result = Result.InProgress;
             m_Operation = new UnityWebRequestAsyncOperation(this);
             m_Cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+            // As in Unity, a file:// URL is read from disk.
+            if (m_Url != null && m_Url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+            {
+                string path = new Uri(m_Url).LocalPath;
+                m_Task = Task.FromResult(System.IO.File.Exists(path)
+                    ? new Outcome { Result = Result.Success, Body = System.IO.File.ReadAllBytes(path) }
+                    : new Outcome { Result = Result.ConnectionError, Error = "Cannot connect to destination host" });
+                Enqueue();
+                return m_Operation;
+            }
             HttpRequestMessage message;
             try
             {

@@ -15,8 +15,12 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static int frameCount { get; private set; }
 
-        // Time since start on the frame clock (unscaled), so that runs are repeatable.
-        public static float realtimeSinceStartup => unscaledTime;
+        // Time since start on the frame clock (unscaled), so that runs are repeatable, plus the part of the
+        // frame that has run: as wall time, it moves on between a frame's Update and its tween update.
+        public static float realtimeSinceStartup => (float)(s_UnscaledTime + InFrame);
+
+        // Stand-in only: the seconds of the current frame that have run (Engine.Step sets it; 0 at a frame's start).
+        internal static double InFrame { get; set; }
 
         public static float timeScale
         {
@@ -36,6 +40,7 @@ namespace UnityEngine
                 dt = 0f;
             EngineThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
             frameCount++;
+            InFrame = 0;
             unscaledDeltaTime = dt;
             s_UnscaledTime += dt;
             deltaTime = dt * s_TimeScale;
@@ -50,6 +55,7 @@ namespace UnityEngine
             deltaTime = 0f;
             s_UnscaledTime = 0;
             unscaledDeltaTime = 0f;
+            InFrame = 0;
             frameCount = 0;
             s_TimeScale = 1f;
         }
