@@ -41,7 +41,5 @@ namespace DG.Tweening
     {
         Ignore,
         Full3D,
-        TopDown2D,
-        Sidescroller2D,
     }
 }

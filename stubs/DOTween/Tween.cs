@@ -140,15 +140,6 @@ namespace DG.Tweening
             }
         }
 
-        internal void Rewind()
-        {
-            if (startupDone)
-                RewindState();
-            fullPosition = 0f;
-            completedLoops = 0;
-            isComplete = false;
-        }
-
         // As DOTween's safe mode: an error inside a callback is logged, and the tween goes on.
         internal static void InvokeCallback(TweenCallback callback)
         {

@@ -5,10 +5,7 @@ namespace Facebook.Unity
 {
     public interface IResult
     {
-        string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        string RawResult { get; }
-        bool Cancelled { get; }
     }
 
     public interface ILoginResult : IResult

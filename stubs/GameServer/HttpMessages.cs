@@ -109,11 +109,6 @@ namespace GameServer
         public string ContentType { get; set; }
         public byte[] Body { get; set; }
 
-        public string BodyText
-        {
-            get { return Encoding.UTF8.GetString(Body); }
-        }
-
         public static HttpResponse Json(int status, string json)
         {
             return new HttpResponse

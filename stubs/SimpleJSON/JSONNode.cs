@@ -84,10 +84,6 @@ namespace SimpleJSON
             return a.Equals(b);
         }
 
-        public static bool operator ==(JSONNode a, object b) { return AreEqual(a, b); }
-
-        public static bool operator !=(JSONNode a, object b) { return !AreEqual(a, b); }
-
         public static bool operator ==(JSONNode a, string b) { return AreEqual(a, b); }
 
         public static bool operator !=(JSONNode a, string b) { return !AreEqual(a, b); }
@@ -110,10 +106,6 @@ namespace SimpleJSON
         }
 
         public static implicit operator float(JSONNode d) { return d == null ? 0f : d.AsFloat; }
-
-        public static implicit operator JSONNode(double n) { return new JSONNumber(n); }
-
-        public static implicit operator double(JSONNode d) { return d == null ? 0.0 : d.AsDouble; }
 
         public static implicit operator JSONNode(bool b) { return new JSONBool(b); }
 

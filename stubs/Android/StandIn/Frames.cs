@@ -34,11 +34,6 @@ namespace AndroidStandIn
             Post(() => com.unity3d.player.UnityPlayer.UnitySendMessage(objectName, method, arg ?? ""), frames);
         }
 
-        public static int PendingCount
-        {
-            get { return pending.Count; }
-        }
-
         public static void Clear()
         {
             pending.Clear();

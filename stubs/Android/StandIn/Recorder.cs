@@ -46,14 +46,6 @@ namespace AndroidStandIn
             }
         }
 
-        public static List<AndroidCall> OfKind(string kind)
-        {
-            lock (Lock)
-            {
-                return calls.Where(c => c.Kind == kind).ToList();
-            }
-        }
-
         public static void Record(string kind, string name, params object[] args)
         {
             var call = new AndroidCall(kind, name, args.Select(a => a == null ? "null" : Convert.ToString(a, System.Globalization.CultureInfo.InvariantCulture)).ToArray());
