@@ -24,17 +24,10 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         private const BindingFlags StaticMembers = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
-        private const BindingFlags InstanceMembers = BindingFlags.Public | BindingFlags.Instance;
 
         // The C# class standing for the Java class, and the instance standing for the Java object (null for a class).
         internal readonly Type boundType;
         internal readonly object instance;
-
-        public AndroidJavaObject(string className, params object[] args)
-            : this(ClassBinder.Find(className), true)
-        {
-            instance = Construct(boundType, className, args ?? Array.Empty<object>());
-        }
 
         internal AndroidJavaObject(Type type, bool isClass)
         {
@@ -47,18 +40,8 @@ namespace UnityEngine
             boundType = wrapped.GetType();
         }
 
-        // Stand-in only: the C# object behind this Java object (null for a class).
-        public object Target => instance;
-
-        public void Call(string methodName, params object[] args) => Invoke(instance, InstanceMembers, methodName, args);
-        public T Call<T>(string methodName, params object[] args) => Convert<T>(Invoke(instance, InstanceMembers, methodName, args));
         public void CallStatic(string methodName, params object[] args) => Invoke(null, StaticMembers, methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => Convert<T>(Invoke(null, StaticMembers, methodName, args));
-
-        public T Get<T>(string fieldName) => Convert<T>(GetMember(instance, InstanceMembers, fieldName));
-        public void Set<T>(string fieldName, T val) => SetMember(instance, InstanceMembers, fieldName, val);
-        public T GetStatic<T>(string fieldName) => Convert<T>(GetMember(null, StaticMembers, fieldName));
-        public void SetStatic<T>(string fieldName, T val) => SetMember(null, StaticMembers, fieldName, val);
 
         public void Dispose()
         {
@@ -80,44 +63,6 @@ namespace UnityEngine
             {
                 throw new AndroidJavaException(e.InnerException.GetType().Name + ": " + e.InnerException.Message, e.InnerException);
             }
-        }
-
-        private object GetMember(object target, BindingFlags flags, string name)
-        {
-            FieldInfo field = boundType.GetField(name, flags);
-            if (field != null)
-                return field.GetValue(target);
-            PropertyInfo property = boundType.GetProperty(name, flags);
-            if (property != null && property.CanRead)
-                return property.GetValue(target);
-            throw new AndroidJavaException("java.lang.NoSuchFieldError: no field with name='" + name + "' in class " + boundType.FullName);
-        }
-
-        private void SetMember(object target, BindingFlags flags, string name, object value)
-        {
-            value = Unwrap(new[] { value })[0];
-            FieldInfo field = boundType.GetField(name, flags);
-            if (field != null)
-            {
-                field.SetValue(target, ConvertArg(value, field.FieldType));
-                return;
-            }
-            PropertyInfo property = boundType.GetProperty(name, flags);
-            if (property != null && property.CanWrite)
-            {
-                property.SetValue(target, ConvertArg(value, property.PropertyType));
-                return;
-            }
-            throw new AndroidJavaException("java.lang.NoSuchFieldError: no field with name='" + name + "' in class " + boundType.FullName);
-        }
-
-        private static object Construct(Type type, string className, object[] args)
-        {
-            args = Unwrap(args);
-            ConstructorInfo ctor = Pick(type.GetConstructors(InstanceMembers), args);
-            if (ctor == null)
-                throw new AndroidJavaException("java.lang.NoSuchMethodError: no constructor with " + args.Length + " arguments in class " + className);
-            return ctor.Invoke(ConvertArgs(ctor.GetParameters(), args));
         }
 
         // Among the members with this many parameters, the one whose parameter types take the arguments best.

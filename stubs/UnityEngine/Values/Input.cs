@@ -15,15 +15,13 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; } = true;
 
 
-        public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
 
-        public static bool GetMouseButton(int button) => GetKey(MouseKey(button));
         public static bool GetMouseButtonDown(int button) => GetKeyDown(MouseKey(button));
         public static bool GetMouseButtonUp(int button) => GetKeyUp(MouseKey(button));
 
-        // Stand-in only: a tap of the key. GetKeyDown and GetKey are true during the next frame,
+        // Stand-in only: a tap of the key. GetKeyDown is true during the next frame,
         // GetKeyUp during the one after.
         public static void PressKey(KeyCode key)
         {
@@ -31,30 +29,11 @@ namespace UnityEngine
             s_ReleaseAtEndOfFrame.Add(key);
         }
 
-        // Stand-in only: the key goes down (GetKeyDown next frame) and stays down until ReleaseKey.
+        // Stand-in only: the key goes down (GetKeyDown next frame) and stays down until released.
         public static void HoldKey(KeyCode key)
         {
             if (s_Held.Add(key))
                 s_Down.Add(key);
-        }
-
-        // Stand-in only: the key comes up (GetKeyUp next frame).
-        public static void ReleaseKey(KeyCode key)
-        {
-            if (s_Held.Remove(key))
-                s_Up.Add(key);
-            s_ReleaseAtEndOfFrame.Remove(key);
-        }
-
-        // Stand-in only: a click of mouse button 0/1/2 (or a one-finger tap) at the current mouse position.
-        public static void PressMouseButton(int button) => PressKey(MouseKey(button));
-        public static void HoldMouseButton(int button) => HoldKey(MouseKey(button));
-        public static void ReleaseMouseButton(int button) => ReleaseKey(MouseKey(button));
-
-        // Stand-in only: moves the pointer (screen pixels, origin bottom left).
-        public static void SetMousePosition(Vector3 position)
-        {
-            mousePosition = position;
         }
 
         // Stand-in only: called by Engine.Step at the end of each frame.

@@ -43,16 +43,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null)
-                throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrEmpty(json))
-                return;
-            JsonObject root = Parse(json);
-            ReadObject(root, objectToOverwrite, objectToOverwrite.GetType(), 0);
-        }
-
         private const int MaxDepth = 10;
 
         private static JsonObject Parse(string json)
