@@ -15,10 +15,7 @@ namespace UnityEngine
         private bool m_Fresh;
         // Changes whenever another state starts, so that a tick stops when an event handler switches state.
         private int m_Version;
-        private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-        private readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-        private readonly HashSet<string> m_Triggers = new HashSet<string>();
 
         // Setting a controller starts its default state.
         public RuntimeAnimatorController runtimeAnimatorController
@@ -34,8 +31,6 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
 
         // With no normalizedTime, a state that is already playing goes on; otherwise it starts at that point.
         public void Play(string stateName, int layer, float normalizedTime)
@@ -60,27 +55,7 @@ namespace UnityEngine
             Begin(state, normalizedTime * state.length);
         }
 
-        // A trigger whose name is a state of the controller plays that state; others stay set until reset.
-        public void SetTrigger(string name)
-        {
-            AnimatorState state = ReferenceEquals(m_Controller, null) ? null : m_Controller.FindState(name);
-            if (state != null)
-            {
-                m_Triggers.Remove(name);
-                Begin(state, 0f);
-                return;
-            }
-            m_Triggers.Add(name);
-        }
-
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
-
-        public void SetBool(string name, bool value) => m_Bools[name] = value;
-        public bool GetBool(string name) => m_Bools.TryGetValue(name, out bool v) && v;
         public void SetInteger(string name, int value) => m_Ints[name] = value;
-        public int GetInteger(string name) => m_Ints.TryGetValue(name, out int v) ? v : 0;
-        public void SetFloat(string name, float value) => m_Floats[name] = value;
-        public float GetFloat(string name) => m_Floats.TryGetValue(name, out float v) ? v : 0f;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

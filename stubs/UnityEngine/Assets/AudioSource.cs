@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float pitch { get; set; } = 1f;
 
@@ -39,25 +38,6 @@ namespace UnityEngine
             }
         }
 
-        // Playback position in seconds.
-        public float time
-        {
-            get
-            {
-                if (ReferenceEquals(clip, null) || !m_Playing)
-                    return 0f;
-                float p = Position();
-                if (loop && clip.length > 0f)
-                    return p % clip.length;
-                return System.Math.Min(p, clip.length);
-            }
-            set
-            {
-                m_StartPosition = value;
-                m_StartTime = Time.unscaledTime;
-            }
-        }
-
         public void Play()
         {
             if (ReferenceEquals(clip, null))
@@ -67,8 +47,6 @@ namespace UnityEngine
             m_StartPosition = 0f;
             m_StartTime = Time.unscaledTime;
         }
-
-        public void Play(ulong delay) => Play();
 
         public void Stop()
         {
@@ -132,7 +110,5 @@ namespace UnityEngine
             get => s_Volume;
             set => s_Volume = Mathf.Clamp01(value);
         }
-
-        public static bool pause { get; set; }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         public const string MainCameraTag = "MainCamera";
 
-        public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
 
         public static Camera main

@@ -18,9 +18,5 @@ namespace UnityEngine
             get => m_Alpha;
             set => m_Alpha = Mathf.Clamp01(value);
         }
-
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }

@@ -6,22 +6,6 @@ namespace UnityEngine
         private Material m_SharedMaterial;
         private Material m_Material;
 
-        public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-
-        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
-
-        public Material sharedMaterial
-        {
-            get => m_Material ?? m_SharedMaterial;
-            set
-            {
-                m_SharedMaterial = value;
-                m_Material = null;
-            }
-        }
-
         // The renderer's own copy of its material, made on first use, as in Unity.
         public Material material
         {
@@ -44,10 +28,7 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class LineRenderer : Renderer
@@ -67,9 +48,6 @@ namespace UnityEngine
                 m_Positions = resized;
             }
         }
-
-        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-        public Vector3 GetPosition(int index) => m_Positions[index];
 
         public void SetPositions(Vector3[] positions)
         {

@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public Texture2D texture { get; }
         public Rect rect { get; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; }
         public float pixelsPerUnit { get; }
 

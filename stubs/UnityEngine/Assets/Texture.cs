@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Texture, Texture2D, RenderTexture and ImageConversion: blank images that keep
-// their size and, when loaded from a file, its bytes (PNG and JPEG sizes are read from the header).
+// their size (PNG and JPEG sizes are read from the header).
 using System;
 
 namespace UnityEngine
@@ -36,9 +36,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        // The image file this texture was loaded from (LoadImage), else null.
-        internal byte[] m_ImageBytes;
-
         // Stand-in only: a blank 2x2 texture (placeholders).
         public Texture2D()
             : base(2, 2)
@@ -49,9 +46,6 @@ namespace UnityEngine
             : base(width, height)
         {
         }
-
-        // Stand-in only: the bytes of the image file last loaded with LoadImage.
-        public byte[] ImageBytes => m_ImageBytes;
     }
 
     public class RenderTexture : Texture
@@ -65,17 +59,14 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth)
             : base(width, height)
         {
-            this.depth = depth;
         }
-
-        public int depth { get; set; }
     }
 
     public static class ImageConversion
     {
         public static bool LoadImage(this Texture2D tex, byte[] data) => LoadImage(tex, data, false);
 
-        // Reads the size of a PNG or JPEG file and keeps its bytes; anything else leaves the texture
+        // Reads the size of a PNG or JPEG file; anything else leaves the texture
         // an 8x8 blank and answers false, as Unity does.
         public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable)
         {
@@ -87,12 +78,10 @@ namespace UnityEngine
             {
                 tex.m_Width = w;
                 tex.m_Height = h;
-                tex.m_ImageBytes = (byte[])data.Clone();
                 return true;
             }
             tex.m_Width = 8;
             tex.m_Height = 8;
-            tex.m_ImageBytes = null;
             return false;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW: a GET request (made through UnityWebRequest, as Unity's own WWW is) that a
-// coroutine can wait on; its answer as bytes, text or a texture.
+// coroutine can wait on; its answer as bytes or a texture.
 using System;
 using UnityEngine.Networking;
 
@@ -12,22 +12,15 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             m_Request = UnityWebRequest.Get(url);
             m_Request.SendWebRequest();
         }
-
-        public string url { get; }
 
         public bool isDone => m_Request.isDone;
 
         public override bool keepWaiting => !m_Request.isDone;
 
-        public string error => m_Request.isDone ? m_Request.error : null;
-
         public byte[] bytes => m_Request.isDone && m_Request.downloadHandler != null ? m_Request.downloadHandler.data ?? new byte[0] : new byte[0];
-
-        public string text => m_Request.isDone && m_Request.downloadHandler != null ? m_Request.downloadHandler.text ?? string.Empty : string.Empty;
 
         // The answer read as an image; a blank 8x8 texture when it is none (as Unity shows a failed image).
         public Texture2D texture

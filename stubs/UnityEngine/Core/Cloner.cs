@@ -70,7 +70,6 @@ namespace UnityEngine
             {
                 m_ActiveSelf = src.m_ActiveSelf,
                 m_Tag = src.m_Tag,
-                m_Layer = src.m_Layer,
                 m_IsPlaceholder = src.m_IsPlaceholder,
                 m_PlaceholderDepth = src.m_PlaceholderDepth,
             };

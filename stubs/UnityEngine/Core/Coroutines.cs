@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's coroutine types: Coroutine, YieldInstruction, WaitForSeconds,
-// WaitForSecondsRealtime, WaitUntil, WaitWhile, WaitForEndOfFrame, WaitForFixedUpdate,
-// CustomYieldInstruction and AsyncOperation.
+// WaitUntil, WaitForEndOfFrame, CustomYieldInstruction and AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,10 +54,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -68,33 +63,6 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
 
         public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntilTime = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntilTime < 0f)
-                    m_WaitUntilTime = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntilTime - Lifecycle.TimeEpsilon;
-                if (!wait)
-                    m_WaitUntilTime = -1f;
-                return wait;
-            }
-        }
-
-        public override void Reset() => m_WaitUntilTime = -1f;
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -109,61 +77,23 @@ namespace UnityEngine
         public override bool keepWaiting => !m_Predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting => m_Predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         bool m_IsDone;
-        float m_Progress;
-        Action<AsyncOperation> m_Completed;
 
         public bool isDone => IsDoneCore();
 
-        public float progress
-        {
-            get => m_IsDone ? 1f : m_Progress;
-            internal set => m_Progress = value;
-        }
-
-        public int priority { get; set; }
-
         public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone)
-                    value?.Invoke(this);
-                else
-                    m_Completed += value;
-            }
-            remove => m_Completed -= value;
-        }
 
         // Operations that finish by themselves (in other parts of the engine) may answer here instead.
         protected internal virtual bool IsDoneCore() => m_IsDone;
 
-        // Marks the operation done and raises completed once.
+        // Marks the operation done.
         protected internal void Complete()
         {
             if (m_IsDone)
                 return;
             m_IsDone = true;
-            m_Progress = 1f;
-            Action<AsyncOperation> handlers = m_Completed;
-            m_Completed = null;
-            handlers?.Invoke(this);
         }
     }
 }

@@ -104,10 +104,6 @@ namespace UnityEngine
         public static void ApplicationPause(bool paused) =>
             Lifecycle.SendToAll(m => m.OnApplicationPause, new object[] { paused });
 
-        // Sends OnApplicationFocus(focused) to every active script.
-        public static void ApplicationFocus(bool focused) =>
-            Lifecycle.SendToAll(m => m.OnApplicationFocus, new object[] { focused });
-
         // Sends OnApplicationQuit to every active script.
         public static void ApplicationQuit() => Lifecycle.SendToAll(m => m.OnApplicationQuit, null);
 

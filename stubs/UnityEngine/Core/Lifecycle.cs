@@ -13,7 +13,7 @@ namespace UnityEngine
     internal sealed class TypeMessages
     {
         public MethodInfo Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy;
-        public MethodInfo OnApplicationPause, OnApplicationFocus, OnApplicationQuit;
+        public MethodInfo OnApplicationPause, OnApplicationQuit;
         public bool Updatable;
 
         static readonly Dictionary<Type, TypeMessages> s_Cache = new Dictionary<Type, TypeMessages>();
@@ -35,7 +35,6 @@ namespace UnityEngine
                     OnDisable = Find(type, "OnDisable", null),
                     OnDestroy = Find(type, "OnDestroy", null),
                     OnApplicationPause = Find(type, "OnApplicationPause", typeof(bool)),
-                    OnApplicationFocus = Find(type, "OnApplicationFocus", typeof(bool)),
                     OnApplicationQuit = Find(type, "OnApplicationQuit", null),
                 };
                 m.Updatable = m.Start != null || m.Update != null || m.LateUpdate != null || m.FixedUpdate != null;
@@ -193,8 +192,6 @@ namespace UnityEngine
                     list.Add(go);
             return list;
         }
-
-        internal static int RootSiblingIndex(GameObject go) => RootsOfScene(go.m_SceneHandle).IndexOf(go);
 
         internal static void SetRootSiblingIndex(GameObject go, int index)
         {
@@ -632,14 +629,6 @@ namespace UnityEngine
                 if (ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method))
                     e.Cancelled = true;
             s_Invokes.RemoveAll(e => e.Cancelled);
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (InvokeEntry e in s_Invokes)
-                if (!e.Cancelled && ReferenceEquals(e.Owner, owner) && (method == null || e.Method == method))
-                    return true;
-            return false;
         }
 
         static void RunInvokes()

@@ -2,15 +2,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
-
-        public bool useGUILayout { get; set; } = true;
 
         public static void print(object message) => Debug.Log(message);
 
@@ -21,21 +18,6 @@ namespace UnityEngine
             if (routine == null)
                 throw new NullReferenceException("routine is null");
             return StartCoroutineCore(routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Messages.FindMethod(GetType(), methodName, value != null ? 1 : 0);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            object[] args = m.GetParameters().Length == 1 ? new[] { value } : null;
-            var routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
-            return StartCoroutineCore(routine, methodName);
         }
 
         Coroutine StartCoroutineCore(IEnumerator routine, string methodName)
@@ -68,13 +50,6 @@ namespace UnityEngine
                 routine.Stop();
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in m_Coroutines.ToArray())
-                if (co.m_MethodName == methodName)
-                    co.Stop();
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in m_Coroutines.ToArray())
@@ -85,15 +60,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Lifecycle.AddInvoke(this, methodName, time, -1f);
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            Lifecycle.AddInvoke(this, methodName, time, repeatRate > 0f ? repeatRate : -1f);
-
         public void CancelInvoke() => Lifecycle.CancelInvoke(this, null);
 
         public void CancelInvoke(string methodName) => Lifecycle.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => Lifecycle.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Lifecycle.IsInvoking(this, methodName);
     }
 }

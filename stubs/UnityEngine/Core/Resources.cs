@@ -14,8 +14,6 @@ namespace UnityEngine
 
         internal static string Root => Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -35,48 +33,6 @@ namespace UnityEngine
                     s_Cache[(path, type)] = result;
             return result;
         }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var list = new List<T>();
-            foreach (Object o in LoadAll(path, typeof(T)))
-                if (o is T t)
-                    list.Add(t);
-            return list.ToArray();
-        }
-
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            var list = new List<Object>();
-            string dir = Path.Combine(Root, path.Replace('\\', '/').Trim('/'));
-            if (!Directory.Exists(dir))
-                return list.ToArray();
-            var seen = new HashSet<string>();
-            foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
-            {
-                if (file.EndsWith(".meta", StringComparison.OrdinalIgnoreCase))
-                    continue;
-                string rel = Path.GetRelativePath(Root, file).Replace('\\', '/');
-                rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-                if (!seen.Add(rel))
-                    continue;
-                Object o = Load(rel, systemTypeInstance);
-                if (o != null)
-                    list.Add(o);
-            }
-            return list.ToArray();
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
 
         internal static void ClearCache()
         {

@@ -8,7 +8,6 @@ namespace UnityEngine.SceneManagement
     public enum LoadSceneMode
     {
         Single = 0,
-        Additive = 1
     }
 
     public struct Scene : IEquatable<Scene>
@@ -20,31 +19,13 @@ namespace UnityEngine.SceneManagement
             m_Handle = handle;
         }
 
-        public int handle => m_Handle;
-
         public string name => SceneManager.Info(m_Handle)?.Name;
 
-        public int buildIndex => SceneManager.Info(m_Handle)?.BuildIndex ?? -1;
-
         public bool isLoaded => SceneManager.Info(m_Handle)?.Loaded ?? false;
-
-        public int rootCount => Lifecycle.RootsOfScene(m_Handle).Count;
-
-        public bool IsValid() => SceneManager.Info(m_Handle) != null;
-
-        public GameObject[] GetRootGameObjects() => Lifecycle.RootsOfScene(m_Handle).ToArray();
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(Lifecycle.RootsOfScene(m_Handle));
-        }
 
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
         public override bool Equals(object other) => other is Scene s && Equals(s);
         public override int GetHashCode() => m_Handle;
-        public static bool operator ==(Scene lhs, Scene rhs) => lhs.m_Handle == rhs.m_Handle;
-        public static bool operator !=(Scene lhs, Scene rhs) => lhs.m_Handle != rhs.m_Handle;
     }
 
     public static class SceneManager
@@ -52,7 +33,6 @@ namespace UnityEngine.SceneManagement
         internal sealed class SceneInfo
         {
             public string Name;
-            public int BuildIndex;
             public bool Loaded;
         }
 
@@ -93,19 +73,11 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Load(Find(sceneName), mode, false, sceneName);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Load(Find(sceneBuildIndex), mode, false, "#" + sceneBuildIndex);
 
         public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Load(Find(sceneName), mode, true, sceneName);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Load(Find(sceneBuildIndex), mode, true, "#" + sceneBuildIndex);
 
         static Registration Find(string name)
         {
@@ -114,8 +86,6 @@ namespace UnityEngine.SceneManagement
                     return r;
             return null;
         }
-
-        static Registration Find(int index) => index >= 0 && index < s_BuildScenes.Count ? s_BuildScenes[index] : null;
 
         static AsyncOperation Load(Registration reg, LoadSceneMode mode, bool async, string asked)
         {
@@ -147,7 +117,6 @@ namespace UnityEngine.SceneManagement
                 }
                 if (p.RequestFrame >= Lifecycle.s_Frame)
                     continue;
-                p.Operation.progress = 0.9f;
                 if (!p.Operation.allowSceneActivation)
                     continue;
                 s_Pending.Remove(p);
@@ -177,7 +146,7 @@ namespace UnityEngine.SceneManagement
                 Lifecycle.RunDestroys();
             }
             int handle = ++s_NextHandle;
-            s_Scenes[handle] = new SceneInfo { Name = reg.Name, BuildIndex = s_BuildScenes.IndexOf(reg), Loaded = true };
+            s_Scenes[handle] = new SceneInfo { Name = reg.Name, Loaded = true };
             if (mode == LoadSceneMode.Single || !GetActiveScene().isLoaded)
                 s_ActiveHandle = handle;
             Placeholders.BuildScene(reg.Name, reg.RootTypes, handle);
@@ -197,10 +166,10 @@ namespace UnityEngine.SceneManagement
         {
             s_Scenes.Clear();
             s_Pending.Clear();
-            s_Scenes[DontDestroyOnLoadHandle] = new SceneInfo { Name = "DontDestroyOnLoad", BuildIndex = -1, Loaded = true };
+            s_Scenes[DontDestroyOnLoadHandle] = new SceneInfo { Name = "DontDestroyOnLoad", Loaded = true };
             s_NextHandle = 1;
             s_ActiveHandle = 1;
-            s_Scenes[1] = new SceneInfo { Name = "", BuildIndex = -1, Loaded = true };
+            s_Scenes[1] = new SceneInfo { Name = "", Loaded = true };
         }
     }
 }

@@ -5,27 +5,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type t = Placeholders.FindTypeByName(className, typeof(ScriptableObject));
-            if (t == null)
-            {
-                Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-                return null;
-            }
-            return CreateInstance(t);
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = CreateBare(type);
-            if (so != null)
-                Awaken(so);
-            return so;
-        }
-
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
         // An instance whose Awake/OnEnable have not run yet (data is filled in first).
         internal static ScriptableObject CreateBare(Type type)
         {

@@ -7,12 +7,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler : IDisposable
     {
         private byte[] m_Data;
-        private bool m_IsDone;
-
-        public bool isDone
-        {
-            get { return m_IsDone; }
-        }
 
         public byte[] data
         {
@@ -42,7 +36,6 @@ namespace UnityEngine.Networking
         internal virtual void ReceiveData(byte[] body)
         {
             m_Data = body ?? new byte[0];
-            m_IsDone = true;
         }
 
         public virtual void Dispose()

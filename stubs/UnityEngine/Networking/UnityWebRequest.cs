@@ -6,7 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -20,7 +19,6 @@ namespace UnityEngine.Networking
             Success,
             ConnectionError,
             ProtocolError,
-            DataProcessingError,
         }
 
         public const string kHttpVerbGET = "GET";
@@ -47,15 +45,6 @@ namespace UnityEngine.Networking
         private CancellationTokenSource m_Cancel;
         private bool m_Aborted;
         private UnityWebRequestAsyncOperation m_Operation;
-
-        public UnityWebRequest()
-        {
-        }
-
-        public UnityWebRequest(string url)
-        {
-            this.url = url;
-        }
 
         public UnityWebRequest(string url, string method)
         {
@@ -130,23 +119,6 @@ namespace UnityEngine.Networking
             m_RequestHeaders[name] = value;
         }
 
-        public string GetRequestHeader(string name)
-        {
-            string value;
-            return m_RequestHeaders.TryGetValue(name, out value) ? value : null;
-        }
-
-        public string GetResponseHeader(string name)
-        {
-            string value;
-            return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out value) ? value : null;
-        }
-
-        public Dictionary<string, string> GetResponseHeaders()
-        {
-            return m_ResponseHeaders == null ? null : new Dictionary<string, string>(m_ResponseHeaders);
-        }
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_Sent)
@@ -191,39 +163,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        }
-
-        // As in Unity, the string is URL-encoded and sent as a form body.
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            byte[] payload = string.IsNullOrEmpty(postData) ? null : Encoding.UTF8.GetBytes(WWWTranscoder.DataEncode(postData));
-            var upload = new UploadHandlerRaw(payload) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
-            byte[] payload = formData != null ? formData.data : null;
-            if (payload != null && payload.Length == 0)
-                payload = null;
-            request.uploadHandler = new UploadHandlerRaw(payload);
-            if (formData != null)
-            {
-                foreach (KeyValuePair<string, string> header in formData.headers)
-                    request.SetRequestHeader(header.Key, header.Value);
-            }
-            return request;
-        }
-
-        public static UnityWebRequest Put(string uri, byte[] bodyData)
-        {
-            return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-        }
-
-        public static UnityWebRequest Put(string uri, string bodyData)
-        {
-            return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? ""));
         }
 
         private void CheckNotSent()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic / MaskableGraphic: a UI element's colour, material and raycast flag (nothing is drawn).
+// Stand-in for UnityEngine.UI.Graphic / MaskableGraphic: a UI element's colour and raycast flag (nothing is drawn).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     {
         private Color m_Color = Color.white;
         private bool m_RaycastTarget = true;
-        private Material m_Material;
 
         public virtual Color color
         {
@@ -20,12 +19,6 @@ namespace UnityEngine.UI
         {
             get { return m_RaycastTarget; }
             set { m_RaycastTarget = value; }
-        }
-
-        public virtual Material material
-        {
-            get { return m_Material; }
-            set { m_Material = value; }
         }
 
         public RectTransform rectTransform

@@ -28,34 +28,6 @@ namespace UnityEngine.UI
             set { SetText(value, true); }
         }
 
-        // 0 means no limit.
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                SetText(m_Text, true);
-            }
-        }
-
-        public bool isFocused
-        {
-            get { return m_AllowInput; }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit; }
-            set { m_OnEndEdit = value; }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged; }
-            set { m_OnValueChanged = value; }
-        }
-
         private void SetText(string value, bool sendCallback)
         {
             if (value == null)

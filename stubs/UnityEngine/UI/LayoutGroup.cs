@@ -8,18 +8,7 @@ namespace UnityEngine.UI
     {
     }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        private float m_Spacing;
-
-        public float spacing
-        {
-            get { return m_Spacing; }
-            set { m_Spacing = value; }
-        }
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    public class VerticalLayoutGroup : LayoutGroup
     {
     }
 

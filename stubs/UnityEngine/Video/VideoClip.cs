@@ -9,11 +9,8 @@ namespace UnityEngine.Video
         private VideoClip()
         {
             length = DefaultLength;
-            frameRate = 30.0;
         }
 
         public double length { get; private set; }
-
-        public double frameRate { get; private set; }
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
         public delegate void ErrorEventHandler(VideoPlayer source, string message);
 
-        private const float DefaultFrameRate = 30f;
-
         private static readonly List<VideoPlayer> s_Playing = new List<VideoPlayer>();
 
         private string m_Url;
@@ -39,19 +37,6 @@ namespace UnityEngine.Video
             }
         }
 
-        public VideoClip clip
-        {
-            get { return m_Clip; }
-            set
-            {
-                if (m_Clip == value)
-                    return;
-                Stop();
-                m_Clip = value;
-                source = VideoSource.VideoClip;
-            }
-        }
-
         public RenderTexture targetTexture { get; set; }
 
         public bool isLooping { get; set; }
@@ -59,8 +44,6 @@ namespace UnityEngine.Video
         public bool isPrepared { get; private set; }
 
         public bool isPlaying { get; private set; }
-
-        public bool isPaused { get; private set; }
 
         // Seconds of the loaded video: the clip's length, or for a URL a clip's default length; 0 until prepared.
         public double length
@@ -77,21 +60,6 @@ namespace UnityEngine.Video
 
         public double time { get; set; }
 
-        public float frameRate
-        {
-            get
-            {
-                if (!isPrepared)
-                    return 0f;
-                return source == VideoSource.VideoClip && m_Clip != null ? (float)m_Clip.frameRate : DefaultFrameRate;
-            }
-        }
-
-        public long frame
-        {
-            get { return (long)(time * frameRate); }
-        }
-
         // Starts preparing; it completes on a later frame (raising prepareCompleted), or fails with errorReceived if there is nothing to play.
         public void Prepare()
         {
@@ -105,7 +73,6 @@ namespace UnityEngine.Video
         {
             if (isPlaying)
                 return;
-            isPaused = false;
             if (!isPrepared)
             {
                 m_PlayWhenPrepared = true;
@@ -115,19 +82,9 @@ namespace UnityEngine.Video
             StartPlaying();
         }
 
-        public void Pause()
-        {
-            if (!isPrepared)
-                Prepare();
-            m_PlayWhenPrepared = false;
-            isPlaying = false;
-            isPaused = true;
-        }
-
         public void Stop()
         {
             isPlaying = false;
-            isPaused = false;
             isPrepared = false;
             m_Preparing = false;
             m_PlayWhenPrepared = false;
