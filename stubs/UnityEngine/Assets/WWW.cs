@@ -34,7 +34,7 @@ namespace UnityEngine
                     m_Texture = new Texture2D(2, 2);
                     // An image is named after its file, so that the screen names what it shows.
                     if (m_Texture.LoadImage(bytes))
-                        m_Texture.name = url.Substring(url.LastIndexOf('/') + 1);
+                        m_Texture.name = m_Request.url.Substring(m_Request.url.LastIndexOf('/') + 1);
                 }
                 return m_Texture;
             }
