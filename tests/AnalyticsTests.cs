@@ -217,6 +217,7 @@ public class AnalyticsTests
             using (var run = HomeTests.LaterLaunch())
             {
                 GameData.SetCurrentLevel(18);
+                CurrencyManager.SubDiamond(CurrencyManager.DiamondCount - 100);
                 CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
                 run.Do("wait 7", "click IAPGuideDialogNew(Clone)/continueButton", "wait 1");
                 AndroidCall click = Assert.Single(Recorder.Calls, c => c.Kind == "firebase" && c.Name == "purchase_click");
