@@ -205,32 +205,6 @@ public class AnalyticsTests
         }
     }
 
-    // Issue 15: the timed offer's buy button sends its purchase click with the offer's coins,
-    // price and sku.
-    [Fact]
-    public void OfferBuyButtonSendsItsPurchaseClick()
-    {
-        Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", "1");
-        Environment.SetEnvironmentVariable("REMOTE_CONFIG_TEST_CONFIG", "{\"sku\":\"special_sale\",\"price\":9.99,\"coins\":3000,\"limit_time\":24}");
-        try
-        {
-            using (var run = HomeTests.LaterLaunch())
-            {
-                GameData.SetCurrentLevel(18);
-                CurrencyManager.SubDiamond(CurrencyManager.DiamondCount - 100);
-                CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
-                run.Do("wait 7", "click IAPGuideDialogNew(Clone)/continueButton", "wait 1");
-                AndroidCall click = Assert.Single(Recorder.Calls, c => c.Kind == "firebase" && c.Name == "purchase_click");
-                Assert.Equal("{\"coins\":3000,\"from\":\"\",\"additional\":\"9.99@special_sale\"}", click.Args[0]);
-            }
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", null);
-            Environment.SetEnvironmentVariable("REMOTE_CONFIG_TEST_CONFIG", null);
-        }
-    }
-
     [Fact]
     public void PauseAtHomeRecordsThePlayersStatus()
     {

@@ -127,6 +127,8 @@ public class ShopTests
                 Assert.DoesNotContain("IAPGuideDialogNew", run.Screen());
                 run.Do("click Home/specialOffEntry/button", "wait 1", "click IAPGuideDialogNew(Clone)/continueButton", "wait 1");
                 Assert.Equal(new[] { "special_sale" }, Billing.Purchases);
+                AndroidCall click = Assert.Single(Recorder.Calls, c => c.Kind == "firebase" && c.Name == "purchase_click");
+                Assert.Equal("{\"coins\":3000,\"from\":\"\",\"additional\":\"9.99@special_sale\"}", click.Args[0]);
                 Assert.Contains("PaymentFailedDialog(Clone)", run.Screen());
             }
             // A later launch within the offer shows its entry again.
@@ -140,33 +142,10 @@ public class ShopTests
     }
 
     // On the Hill platform the shop opened from Home (with a plain context) offers free coins as it
-    // closes, and lists only the bundles.
+    // closes, and lists only the bundles; the offer plays the shop's video, whose reward pays 15 once
+    // and closes the offer.
     [Fact]
-    public void HillShopOffersFreeCoinsAsItCloses()
-    {
-        Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", "1");
-        try
-        {
-            using (var run = AtHome())
-            {
-                run.Do("click Home/shopButton", "wait 1");
-                Assert.Contains(Content + "shopPackageItemPrefab(Clone)[1]/bonusText: text \"VIP Bundle\"", run.Screen());
-                Assert.DoesNotContain(Content + "shopBuyItemPrefab", run.Screen());
-                run.Do("click ShopDialog(Clone)/closeButton", "wait 1");
-                Assert.DoesNotContain("ShopDialog(Clone)", run.Screen());
-                Assert.Contains("ShopFreeCoinsDialog(Clone)/watchButton", run.Screen());
-            }
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", null);
-        }
-    }
-
-    // Issue 15: the free-coins offer plays the shop's video, and its reward pays 15 once and closes
-    // the offer.
-    [Fact]
-    public void HillFreeCoinsVideoPaysFifteenOnce()
+    public void HillShopOffersFreeCoinsAsItClosesAndItsVideoPaysFifteenOnce()
     {
         Environment.SetEnvironmentVariable("REMOTE_CONFIG_IS_HILL", "1");
         try
@@ -174,8 +153,12 @@ public class ShopTests
             using (var run = AtHome())
             {
                 int diamonds = CurrencyManager.DiamondCount;
-                run.Do("click Home/shopButton", "wait 1", "click ShopDialog(Clone)/closeButton", "wait 1",
-                    "click ShopFreeCoinsDialog(Clone)/watchButton", "wait 4");
+                run.Do("click Home/shopButton", "wait 1");
+                Assert.Contains(Content + "shopPackageItemPrefab(Clone)[1]/bonusText: text \"VIP Bundle\"", run.Screen());
+                Assert.DoesNotContain(Content + "shopBuyItemPrefab", run.Screen());
+                run.Do("click ShopDialog(Clone)/closeButton", "wait 1");
+                Assert.DoesNotContain("ShopDialog(Clone)", run.Screen());
+                run.Do("click ShopFreeCoinsDialog(Clone)/watchButton", "wait 4");
                 Assert.Equal(new[] { 6 }, Ads.Shown);
                 Assert.DoesNotContain("ShopFreeCoinsDialog(Clone)", run.Screen());
                 Reg.EventDispatcher.DispatchEvent(AppEventType.ShopAdRewarded);
