@@ -35,10 +35,11 @@ namespace UnityEngine
                 s_Inactive.Add((type, field));
         }
 
-        static bool IsInactive(Type owner, string field)
+        // Whether the set marks the field of owner (or of a type it derives from).
+        static bool Marks(HashSet<(Type, string)> set, Type owner, string field)
         {
-            lock (s_Inactive)
-                foreach ((Type, string) key in s_Inactive)
+            lock (set)
+                foreach ((Type, string) key in set)
                     if (key.Item2 == field && key.Item1.IsAssignableFrom(owner))
                         return true;
             return false;
@@ -50,15 +51,6 @@ namespace UnityEngine
         {
             lock (s_Prefabs)
                 s_Prefabs.Add((type, field));
-        }
-
-        static bool IsPrefab(Type owner, string field)
-        {
-            lock (s_Prefabs)
-                foreach ((Type, string) key in s_Prefabs)
-                    if (key.Item2 == field && key.Item1.IsAssignableFrom(owner))
-                        return true;
-            return false;
         }
 
         static readonly Dictionary<(Type, string), List<(string, Func<IList>)>> s_Values =
@@ -319,14 +311,14 @@ namespace UnityEngine
                     if (!game && ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft) &&
                         !SerializedState.HasAttribute(f, "SerializeField"))
                         continue;
-                    Object ph = Make(host, f.Name, ft, depth + 1, prefab: IsPrefab(type, f.Name));
+                    Object ph = Make(host, f.Name, ft, depth + 1, prefab: Marks(s_Prefabs, type, f.Name));
                     if (ph != null)
                         f.SetValue(target, ph);
                     foreach ((string member, IList given) in ValuesOf(type, f.Name))
                         if (ph != null && given.Count > 0)
                             SetMember(ph, member, given[0]);
                     GameObject made = ph as GameObject ?? (ph as Component)?.m_GameObject;
-                    if (made != null && made.m_Transform.parent == host.m_Transform && IsInactive(type, f.Name))
+                    if (made != null && made.m_Transform.parent == host.m_Transform && Marks(s_Inactive, type, f.Name))
                         made.m_ActiveSelf = false;
                     continue;
                 }
