@@ -34,6 +34,7 @@ public class CurrencyManager
         }
         int num4 = num2 + num1 / 100 * num3;
         CurrencyManager.DiamondCount = CurrencyManager.DiamondCount + num4;
+        CPlayerPrefs.SetInt("user_diamond_count", CurrencyManager.DiamondCount);
         CPlayerPrefs.SetBool(CurrencyManager.KEY_HADLE_DEPRECATED_COIN, true);
         CPlayerPrefs.Save();
     }

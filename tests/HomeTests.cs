@@ -56,6 +56,18 @@ public class HomeTests
         Assert.DoesNotContain("LandingRewardDialog", third);
     }
 
+    // An upgrade from the coin version: 2300 coins become 22 diamonds at the first launch, and they
+    // are still there after a restart that came before any other diamond change.
+    [Fact]
+    public void LegacyCoinsBecomeDiamondsThatAreKeptAcrossARestart()
+    {
+        string dir = Directory.CreateTempSubdirectory("game-").FullName;
+        File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"us_launch_count\":{\"type\":\"int\",\"value\":1}," +
+            "\"user_coin_count\":{\"type\":\"int\",\"value\":2300}}");
+        Assert.Contains("Home/coinText: text \"82\"", PlayerProcess.Run(dir, "wait 5", "screen", "quit"));
+        Assert.Contains("Home/coinText: text \"82\"", PlayerProcess.Run(dir, "wait 5", "screen", "quit"));
+    }
+
     // The stored streak (the day to pay next) and the days since the dialog last showed: the next
     // day pays the stored day, a missed day starts again at day 1, day 7 wraps to day 1.
     [Theory]
