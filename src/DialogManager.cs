@@ -110,14 +110,7 @@ public class DialogManager
             {
                 if (dialog.Closable())
                 {
-                    dialogQueue.RemoveAt(dialogQueue.Count - 1);
-                    --topIndex;
                     dialog.OnEscapeClose();
-                    DialogBase currentDialog = GetCurrentDialog();
-                    if (null != currentDialog)
-                    {
-                        currentDialog.OnRestore();
-                    }
                 }
                 return true;
             }

@@ -43,6 +43,25 @@ public class DialogManagerTests
         }
     }
 
+    // The pause dialog takes Escape without closing: it stays the top dialog, and the settings it
+    // hides come back only when it really closes.
+    [Fact]
+    public void EscapeThatTheTopDialogIgnoresKeepsTheOneBelowHidden()
+    {
+        using (var run = AtHome())
+        {
+            Show(DialogType.SettingsDialog, DialogShowOption.STACK);
+            Show(DialogType.PauseDialog, DialogShowOption.STACK);
+            run.Do("wait 1", "key escape", "wait 1");
+            Assert.True(DialogManager.IsDialogShowing(DialogType.PauseDialog));
+            Assert.DoesNotContain("SettingsDialog(Clone)", run.Screen());
+
+            run.Do("click PauseDialog(Clone)/closeButton", "wait 1");
+            Assert.False(DialogManager.IsDialogShowing(DialogType.PauseDialog));
+            Assert.Contains("SettingsDialog(Clone)/closeButton", run.Screen());
+        }
+    }
+
     [Fact]
     public void ReplaceCurrentTakesTheTopDialogsPlace()
     {
