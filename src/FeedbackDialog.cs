@@ -65,7 +65,7 @@ public class FeedbackDialog : DialogBase<FeedbackDialogContext>
 		{
 			text = string.Empty;
 		}
-		if (!IsInvalid(text))
+		if (stringBuilder.Length > 0 || !IsInvalid(text))
 		{
 			int levelId = dialogContext.LevelId;
 			if (levelId > 0)

@@ -189,6 +189,23 @@ public class HomeTests
         }
     }
 
+    // A level's thumbs-down opens the feedback dialog: a ticked reason is sent with an empty message.
+    [Fact]
+    public void FeedbackSendsItsTickedReasonsWithoutAMessage()
+    {
+        using (var run = LaterLaunch())
+        {
+            GameData.SetCurrentLevel(12);
+            CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
+            run.Do("wait 5", "click Home/playButton", "wait 5", "click Synopsis/gameView/hud/feedbackButton", "wait 1",
+                "click PreferDialog(Clone)/dislikeButton", "wait 1", "click FeedbackDialog(Clone)/tipsToggle[1]",
+                "click FeedbackDialog(Clone)/submitButton", "wait 1");
+            Assert.DoesNotContain("FeedbackDialog", run.Screen());
+            AndroidCall sent = Assert.Single(Recorder.Calls, c => c.Name == "feedback" && c.Args[0] == "message");
+            Assert.Equal("{\"level\":\"12\",\"reasons\":\"Extra word doesn’t work\",\"message\":\"\"}", sent.Args[1]);
+        }
+    }
+
     // Home shows the tool of the player's next level and the items unlocked so far (the game's data
     // table): after level 9 the stick and the candle; after 15 the spoon, the candle and the poster.
     [Theory]
