@@ -67,6 +67,7 @@ public class AdRewardDialog : DialogBase<AdRewardDialogContext>
 
          diamonds = dialogContext.Diamonds;
          multiplier = dialogContext.Multiplier;
+         shouldLaunchLuckySpin = dialogContext.ShouldLaunchLuckySpin;
          // For example, a multiplier of 3 shows "GET X3".
          tipText.text = string.Format("GET X{0}", multiplier);
          bonusText.text = string.Format("{0}", diamonds);

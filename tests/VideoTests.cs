@@ -68,6 +68,20 @@ public class VideoTests
         }
     }
 
+    // A prize whose context says the spin came from its notification plays that placement's video.
+    [Fact]
+    public void AdRewardForANotifiedLuckySpinPlaysTheNotifyPlacement()
+    {
+        using (var run = InLevel())
+        {
+            var context = new AdRewardDialogContext(10, 6, LuckySpinResult.DiamondPackA);
+            context.ShouldLaunchLuckySpin = true;
+            DialogManager.ShowDialog(DialogType.AdRewardDialog, context, DialogShowOption.STACK);
+            run.Do("wait 1", "click AdRewardDialog(Clone)/watchAdButton", "wait 1");
+            Assert.Equal(new[] { 100 }, Ads.Shown);
+        }
+    }
+
     [Fact]
     public void LuckySpinWithNoVideoReadyPaysThePackOnClaim()
     {
