@@ -101,9 +101,9 @@ public class DropDownMenu : MonoBehaviour
         musicButton.Toggle();
         GameOptions.Instance.IsBgMusicOn = !GameOptions.Instance.IsBgMusicOn;
         if (GameOptions.Instance.IsBgMusicOn)
-            SoundHelper.StopBackgound();
-        else
             SoundHelper.StartMergeBackground();
+        else
+            SoundHelper.StopBackgound();
 
         SoundHelper.Button();
     }

@@ -132,6 +132,30 @@ public class HomeTests
         Assert.Contains("\"notificationOn\":false", File.ReadAllText(Path.Combine(dir, "AndroidStandIn.json")));
     }
 
+    // The drop-down menu's music switch: off stops Home's background music, on plays it again.
+    [Fact]
+    public void DropDownMenuMusicSwitchStopsAndStartsTheMusic()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5");
+            var menu = UnityEngine.Object.Instantiate(Resources.Load<DropDownMenu>("DropDownMenu"));
+            menu.Initialize();
+            // The prefab's looping track.
+            AudioSource music = AudioManager.Instance.GetComponentsInChildren<AudioSource>(true).First(a => a.name == "mergeBgmAudioSource");
+            music.clip = new AudioClip();
+            music.loop = true;
+            SoundHelper.StartMergeBackground();
+            Assert.True(music.isPlaying);
+            run.Do("click DropDownMenu(Clone)/musicButton/triggerButton");
+            Assert.False(GameOptions.Instance.IsBgMusicOn);
+            Assert.False(music.isPlaying);
+            run.Do("click DropDownMenu(Clone)/musicButton/triggerButton");
+            Assert.True(GameOptions.Instance.IsBgMusicOn);
+            Assert.True(music.isPlaying);
+        }
+    }
+
     [Fact]
     public void SettingsButtonsReachThePlatform()
     {
