@@ -43,6 +43,7 @@ public class FreeCoinRewardUtil : MonoSingleton<FreeCoinRewardUtil>
             {
                 int value = Count - (int)(difference.TotalSeconds / recoveryInterval);
                 UpdateCount(value);
+                loadedTime = loadedTime.AddSeconds((int)(difference.TotalSeconds / recoveryInterval) * recoveryInterval);
 
                 if (Count <= 0)
                 {

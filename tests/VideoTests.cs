@@ -43,6 +43,25 @@ public class VideoTests
         }
     }
 
+    // The free-coin counter falls by one for each minute after a video loads, once per minute.
+    [Fact]
+    public void FreeCoinCounterFallsByOnePerMinuteAfterALoad()
+    {
+        using (var run = InLevel())
+        {
+            FreeCoinRewardUtil counter = FreeCoinRewardUtil.Instance;
+            run.Do("wait 0.1");
+            for (int i = 0; i < 3; i++)
+                counter.AdjustCounterOnWatching();
+            counter.OnFreeHintLoaded();
+            // The load was 61 seconds ago.
+            typeof(FreeCoinRewardUtil).GetField("loadedTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(counter, DateTime.Now.AddSeconds(-61));
+            run.Do("wait 1");
+            Assert.Equal(2, counter.Count);
+        }
+    }
+
     // The seed fixes the wheel's draw: seed 7 draws pack A (10 diamonds, a video multiplies by 6),
     // seed 0 pack B (20, by 3). With a video ready, a pack goes to the ad-reward dialog: closing it pays
     // the pack, the video pays the multiple, each once.
