@@ -51,6 +51,7 @@ public class HomeTests
         Assert.Contains("Home/coinText: text \"60\"", second);
         Assert.Contains("LandingRewardDialog(Clone)/scrollRect/Content/itemPrefab(Clone)[0]/dayText: text \"DAY 1\"", second);
         Assert.Contains("LandingRewardDialog(Clone)/scrollRect/Content/sevenItemPrefab(Clone)/dayText: text \"DAY 7\"", second);
+        Assert.Contains("LandingRewardDialog(Clone)/scrollRect/Content/sevenItemPrefab(Clone)/Item: image \"notReceivedSevenGiftSpr\"", second);
         string third = PlayerProcess.Run(dir, "wait 5", "screen", "quit");
         Assert.Contains("Home/coinText: text \"105\"", third);
         Assert.DoesNotContain("LandingRewardDialog", third);
