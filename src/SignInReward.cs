@@ -169,6 +169,8 @@ public class SignInReward : MonoBehaviour
         progressBarBg.rectTransform.DOAnchorPos(new Vector3(0f, 176f), 0f);
         submitbutton.gameObject.SetActive(false);
         mailInputField.gameObject.SetActive(false);
+        tweener.Kill();
+        tweener = DOTween.Sequence();
         tweener.Append(signInBg.rectTransform.DOAnchorPosY(-788f * scale, 0f));
     }
 

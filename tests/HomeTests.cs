@@ -93,6 +93,25 @@ public class HomeTests
         }
     }
 
+    // The phone-shell panel after 14 sign-ins: a valid mail sent while the panel still slides open
+    // leaves it at the mail height, 788, not at the 1107 of the slide.
+    [Fact]
+    public void PhoneShellPanelTakesTheMailHeightWhenTheMailIsSent()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5");
+            CPlayerPrefs.SetInt("landing_entity_reward_count", 3);
+            var panel = UnityEngine.Object.Instantiate(Resources.Load<SignInReward>("SignInReward"));
+            panel.Init();
+            run.Do("wait 1", "click SignInReward(Clone)/dropDownButton", "wait 0.1",
+                "type SignInReward(Clone)/mailInputField bob@example.com", "click SignInReward(Clone)/submitbutton", "wait 1");
+            RectTransform bg = panel.GetComponentsInChildren<RectTransform>(true).First(t => t.name == "signInBg");
+            Assert.Equal(new Vector2(1080f, 788f), bg.sizeDelta);
+            Assert.Equal(-788f, bg.anchoredPosition.y);
+        }
+    }
+
     [Fact]
     public void WelcomeBackRewardPaysItsCoinsOnce()
     {
