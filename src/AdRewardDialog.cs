@@ -2,10 +2,10 @@
  * Shows a lucky-spin diamond prize and lets the player either close the dialog to take the base
  * amount or watch a rewarded video to take the amount times the multiplier. Initialize reads the
  * context, picks the icon, starts the endless light spin, wires both buttons and subscribes to the
- * rewarded and closed app events, and WillClose undoes that wiring. The isRewarded flag is shared
- * between the two event handlers: the rewarded event sets it and the closed event reads and clears
- * it. As a result, the multiplied prize is paid only if the reward arrives before the video
- * closes.
+ * rewarded and closed app events, and WillClose stops the spin and undoes that wiring. The
+ * isRewarded flag is shared between the two event handlers: the rewarded event sets it and the
+ * closed event reads and clears it. As a result, the multiplied prize is paid only if the reward
+ * arrives before the video closes.
  */
 using DG.Tweening;
 using UnityEngine;
@@ -55,6 +55,7 @@ public class AdRewardDialog : DialogBase<AdRewardDialogContext>
      /// </summary>
      private bool isRewarded;
      private bool shouldLaunchLuckySpin;
+     private Sequence mySequence;
 
      public override DialogType DialogType
      {
@@ -122,6 +123,7 @@ public class AdRewardDialog : DialogBase<AdRewardDialogContext>
 
          Reg.EventDispatcher.RemoveEventListener(AppEventType.LuckySpinRewarded, "OnLuckySpinRewarded", this);
          Reg.EventDispatcher.RemoveEventListener(AppEventType.LuckySpinClosed, "OnLuckySpinClosed", this);
+         mySequence.Kill();
 
          base.WillClose();
      }
@@ -213,7 +215,7 @@ public class AdRewardDialog : DialogBase<AdRewardDialogContext>
      /// </summary>
      private void RotateAnim()
      {
-         Sequence mySequence = DOTween.Sequence();
+         mySequence = DOTween.Sequence();
          mySequence.Append(light.transform.DORotate(new Vector3(0, 0, -180), 2.2f, RotateMode.Fast).SetEase(Ease.Linear));
          mySequence.Append(light.transform.DORotate(new Vector3(0, 0, -360), 2.2f,RotateMode.Fast).SetEase(Ease.Linear));
          mySequence.SetLoops(-1);
