@@ -46,7 +46,7 @@ public class AddDiamondsDialog : DialogBase<AddDiamondsDialogContext>
         base.Initialize(context);
         // Coins are created before the position is set, so they start as children of the coin
         // object and move with it.
-        coin.Creat(dialogContext.DiamondCount, dialogContext.CallBack, -1);
+        coin.Creat(dialogContext.DiamondCount, dialogContext.CallBack, dialogContext.ShowDiamondCount);
         // Only x and y are copied, so the coin object keeps its own depth.
         coin.transform.position = new Vector3(dialogContext.InitPos.x, dialogContext.InitPos.y, coin.transform.position.z);
         // The dialog closes automatically after 2 seconds if the player does not close it first.
