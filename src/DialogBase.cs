@@ -52,6 +52,10 @@ public abstract class DialogBase : MonoBehaviour
 		{
 			canvas.sortingLayerName = "UI";
 		}
+		else
+		{
+			canvas.sortingLayerName = sortingLayerName;
+		}
 
 		if (null != viewRectTransform)
 		{
