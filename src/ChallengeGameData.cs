@@ -49,8 +49,6 @@ public static class ChallengeGameData {
 	        CPlayerPrefs.SetInt("challenge_current_level", mCurrentLevel);
 	        CPlayerPrefs.Save();
 	    } else {
-	        mCurrentLevel = 1;
-	        mCurrentDay = day + 1;
 	        if (day + 1 <= challengeVoList.NumDays) {
 	            mCurrentLevel = 1;
 	            mCurrentDay = day + 1;

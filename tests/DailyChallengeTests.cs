@@ -183,6 +183,15 @@ public class DailyChallengeTests
 
         ChallengeGameData.Init();
         Assert.Equal((2, 1), (ChallengeGameData.CurrentDay, ChallengeGameData.CurrentLevel));
+
+        // The last day's third win stays on a day of the data, as the next start reads it.
+        ChallengeGameData.OnWin(2, 1);
+        ChallengeGameData.OnWin(2, 2);
+        ChallengeGameData.OnWin(2, 3);
+        Assert.NotNull(ChallengeGameData.GetLevelInfoByOrder(ChallengeGameData.CurrentDay, ChallengeGameData.CurrentLevel));
+        var last = (ChallengeGameData.CurrentDay, ChallengeGameData.CurrentLevel);
+        ChallengeGameData.Init();
+        Assert.Equal(last, (ChallengeGameData.CurrentDay, ChallengeGameData.CurrentLevel));
     }
 
     // The day reward as the entrance opens it: the streak goes on a day after the last reward and pays
