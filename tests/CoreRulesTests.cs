@@ -81,6 +81,27 @@ public class CoreRulesTests
         Assert.Equal(new[] { "b" }, Dispatch(dispatcher));
     }
 
+    // A listener that adds another and then removes itself during a dispatch: the one after it still runs.
+    [Fact]
+    public void CrossEventDispatcherRunsTheNextListenerWhenOneAddsAListenerAndRemovesItself()
+    {
+        const Core.Events.CrossAppEventType type = Core.Events.CrossAppEventType.SHOW_HINT;
+        var dispatcher = new Core.Events.CrossEventDispatcher();
+        var calls = new List<string>();
+        Core.Events.EventListener a = null, b = evt => calls.Add("b"), c = evt => calls.Add("c");
+        a = evt =>
+        {
+            calls.Add("a");
+            dispatcher.AddEventListener(type, c);
+            dispatcher.RemoveEventListener(type, a);
+        };
+        dispatcher.AddEventListener(type, a);
+        dispatcher.AddEventListener(type, b);
+        dispatcher.DispatchEvent(new Core.Events.CrossAppEvent(type));
+        dispatcher.DispatchEvent(new Core.Events.CrossAppEvent(type));
+        Assert.Equal(new[] { "a", "b", "b", "c" }, calls);
+    }
+
     // Origami values convert linearly (zero stays zero) and convert back; SpringConfig takes them.
     [Theory]
     [InlineData(40f, 7f, 230.2f, 22f)]

@@ -242,6 +242,10 @@ namespace Core.Events
                 {
                     if (list[i] == listener)
                     {
+                        if (i < this.index)
+                        {
+                            this.index--;
+                        }
                         list.RemoveAt(i);
                         return;
                     }
