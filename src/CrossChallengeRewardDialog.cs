@@ -182,7 +182,7 @@ public class CrossChallengeRewardDialog : DialogBase<CrossChallengeRewardContext
 		}
 		if (dayNum > totalDays)
 		{
-			dayNum = dayNum % totalDays + 1;
+			dayNum = (dayNum - 1) % totalDays + 1;
 		}
 		for (int i = 0; i < rewardImages.Length; i++)
 		{

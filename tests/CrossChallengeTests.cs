@@ -194,6 +194,25 @@ public class CrossChallengeTests
         });
     }
 
+    // Day 7's reward taken yesterday: today's win starts the streak again at day 1, shown, paid and kept.
+    [Fact]
+    public void TheRewardAfterDaySevenStartsAgainAtDayOne()
+    {
+        PlayCrossChallenge(run =>
+        {
+            CPlayerPrefs.SetInt("cross_challenge_continuous_win", 7);
+            CPlayerPrefs.SetDateTime("last_cross_challenge_time", DateTime.Now.AddDays(-1));
+            int diamonds = CurrencyManager.DiamondCount;
+            Swipe(run, "TEA", 4);
+            Swipe(run, "RAT", 4);
+            Swipe(run, "TEAR", 4);
+            run.Do("wait 3", "click CrossChallengeWinDialog(Clone)/continueButton", "wait 3");
+            Assert.Single(Regex.Matches(run.Screen(), "rewardImages\\[\\d\\]: image \"overImageSprite\""));
+            Assert.Equal(diamonds + 60, CurrencyManager.DiamondCount);
+            Assert.Equal(1, CPlayerPrefs.GetInt("cross_challenge_continuous_win"));
+        });
+    }
+
     // The map holds four levels (two chapters of two); later levels go round it again.
     [Theory]
     [InlineData(1, 1, "RATE")]
