@@ -84,7 +84,7 @@ namespace CrossChallenge
 
 		private void CheckExtraWords()
 		{
-			if (extraButton.gameObject.activeSelf)
+			if (null != extraButton && extraButton.gameObject.activeSelf)
 			{
 				var extraWordsAnim = extraButton.GetComponent<ExtraButtonAnim>();
 				if (extraWordsAnim.CheckProgress())
