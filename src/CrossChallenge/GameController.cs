@@ -117,7 +117,7 @@ namespace CrossChallenge
 				CurrencyManager.DiamondCount
 			);
 			Reg.PlatformAPI.ReportRealTimeEvent ("Level_finish_challenge", CrossGameData.GetLevelName (currentLevelOrder), eventValue);
-			UserBehaviour.Instance.Reset (Story.stickman);
+			UserBehaviour.Instance.Reset (currentStory);
 		}
 
 		protected override void GoBack ()
