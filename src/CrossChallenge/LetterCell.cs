@@ -40,7 +40,7 @@ namespace CrossChallenge
         private Sequence tweener;
         private bool isAnimating;
         private bool isLastCell;
-        private float sizeScale;
+        private float sizeScale = 1f;
 
         private void Awake()
         {
@@ -126,6 +126,7 @@ namespace CrossChallenge
         public void Show()
         {
             KillTween();
+            isAnimating = false;
             SetShowType(ShowType.Answer);
         }
 
