@@ -167,7 +167,7 @@ namespace CrossChallenge
 			scheduledTask = action;
 			Timer.Schedule(delay, () =>
 			{
-				if (isScheduleKilled)
+				if (isScheduleKilled || !ReferenceEquals(scheduledTask, action))
 					return;
 				
 				scheduledTask?.Invoke();
