@@ -141,7 +141,6 @@ public class GameViewChallenge : MonoBehaviour
 
         hud.StartAnimation(true);
         OnAllReady();
-        Reg.PlatformAPI.ReportRealTimeEvent("daily_level_enter",currentDay+"_"+currentOrder,"");
     }
 
     #region 输入事件
@@ -623,7 +622,7 @@ public class GameViewChallenge : MonoBehaviour
         if (inputAnswer.BackSpace(toRemove))
         {
             operatingZone.OnCellBackClicked(inputAnswer.Letters);
-            Reg.PlatformAPI.ReportEvent("daily)game_page", "undo", currentOrder.ToString());
+            Reg.PlatformAPI.ReportEvent("daily_game_page", "undo", currentOrder.ToString());
             UserBehaviorUtil.TrackUserBehavior("challenge", "back_space", true);
         }
     }
