@@ -20,7 +20,7 @@ namespace Core.Events
 
 		public virtual CrossAppEvent Clone ()
 		{
-			return new CrossAppEvent (Type);
+			return new CrossAppEvent (Type) {value = value};
 		}
 
 		public void StopPropagation ()
