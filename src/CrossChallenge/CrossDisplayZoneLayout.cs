@@ -156,8 +156,8 @@ namespace CrossChallenge
 					if (null != wordCell)
 					{
 						var _anchY = wordCell.myRectTransform.anchoredPosition.y;
-						_sequence.Insert((4 - i - j) * step, wordCell.transform.DOLocalMoveY(_anchY - 300, 0.5f));
-						_sequence.Insert((4 - j - i) * step, wordCell.canvasGroup.DOFade(0, 0.5f));
+						_sequence.Insert((posXMax + posYMax - i - j) * step, wordCell.transform.DOLocalMoveY(_anchY - 300, 0.5f));
+						_sequence.Insert((posXMax + posYMax - j - i) * step, wordCell.canvasGroup.DOFade(0, 0.5f));
 					}
 				}
 			}
