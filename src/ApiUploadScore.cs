@@ -10,7 +10,12 @@ public class ApiUploadScore : BaseAPI
 
     public void Request(int stars, int level, int allStars)
     {
-        string body = ConvertBody(LoginHelper.GetLoginUserInfo(), stars, level, allStars);
+        LoginUserInfo loginInfo = LoginHelper.GetLoginUserInfo();
+        if (loginInfo == null)
+        {
+            return;
+        }
+        string body = ConvertBody(loginInfo, stars, level, allStars);
         HttpClientBuilder builder = new HttpClientBuilder()
             .Path("level/dataUpload")
             .Body(PlatformAPI.eudd(body))

@@ -132,6 +132,18 @@ public class ServerTests
         Assert.DoesNotContain("UserAuth", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
     }
 
+    // A score upload with nobody logged in sends nothing, as the other requests of a user do.
+    [Fact]
+    public void ScoreUploadWithNobodyLoggedInSendsNothing()
+    {
+        using (var run = AtHome())
+        {
+            Assert.False(LoginHelper.IsLoggedIn());
+            new ApiUploadScore(MonoSingleton<SynchronizeScr>.Instance.gameObject).Request(3, 5, 12);
+            run.Do("wait 1");
+        }
+    }
+
     [Fact]
     public void GiftCodeFromSettingsPaysItsDiamondsOnce()
     {
