@@ -30,13 +30,13 @@ public class LogOutButton : MonoBehaviour
 
     public void LogOutAction()
     {
+        if (LoginHelper.IsLoggedIn(AuthType.Facebook))
+        {
+            MonoSingleton<SynchronizeScr>.Instance.PostLocalData();
+        }
         if (LoginHelper.Logout(gameObject))
         {
             gameObject.SetActive(false);
-            if (LoginHelper.IsLoggedIn(AuthType.Facebook))
-            {
-                MonoSingleton<SynchronizeScr>.Instance.PostLocalData();
-            }
 
             Reg.EventDispatcher.DispatchEvent(AppEventType.LOGOUT_SETACTIVE, true);
             Reg.PlatformAPI.ReportEvent("Settings", "logout", "");

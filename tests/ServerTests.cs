@@ -116,6 +116,29 @@ public class ServerTests
         Assert.Single(Server.Api.Store.Users, u => (string)u.Value["uniqId"] == facebookId);
     }
 
+    // Logging out posts the local progress before the login is forgotten, so the cloud keeps what
+    // changed since the login (here the first login's 200 diamonds).
+    [Fact]
+    public void LogoutPostsTheLocalProgressFirst()
+    {
+        string facebookId = "fb-" + Guid.NewGuid().ToString("N");
+        Environment.SetEnvironmentVariable("FB_USER_ID", facebookId);
+        try
+        {
+            using (var run = AtHome())
+            {
+                run.Do("click Home/settingsButton", "wait 2", "click SettingsDialog(Clone)/loginButton/loginBtn", "wait 3",
+                    "click SettingsDialog(Clone)/logoutButton/logoutBtn", "wait 2", "click LogoutConfirmDialog(Clone)/yesButton", "wait 3");
+                Assert.False(LoginHelper.IsLoggedIn());
+                Assert.Equal(CurrencyManager.DiamondCount, (int?)ServerUser(facebookId)["data"]?["diamondCount"]);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FB_USER_ID", null);
+        }
+    }
+
     // With the server out of reach, login fails with its tip and nothing is kept.
     [Fact]
     public void LoginWithTheServerOutOfReachShowsItsTipAndStaysLoggedOut()
