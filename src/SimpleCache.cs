@@ -63,7 +63,8 @@ public class SimpleCache
 
     public static string GetCacheFileName(string key)
     {
-        return Convert.ToBase64String(Encoding.UTF8.GetBytes(key));
+        // '_' (no Base64 character) for '/', which would name a subfolder; other names stay as they were.
+        return Convert.ToBase64String(Encoding.UTF8.GetBytes(key)).Replace('/', '_');
     }
 
     private void Save(string key, string data)
@@ -164,7 +165,7 @@ public class SimpleCache
         }
 
         StreamWriter sw = new StreamWriter(path, false);
-        sw.WriteLine(data);
+        sw.Write(data);
         sw.Close();
 
     }

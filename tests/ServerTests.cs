@@ -167,6 +167,20 @@ public class ServerTests
         }
     }
 
+    // The HTTP cache keeps an answer under a key whose Base64 name holds a '/' and gives it back
+    // as saved.
+    [Fact]
+    public void HttpCacheReadsBackAnAnswerWhoseKeyNameHoldsASlash()
+    {
+        using (new GameRun())
+        {
+            string key = "https://example.com/config?v=1";
+            Assert.Contains("/", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(key)));
+            SimpleCache.Instance.SaveCache(key, "{\"coin\":100}");
+            Assert.Equal("{\"coin\":100}", SimpleCache.Instance.ReadCache(key));
+        }
+    }
+
     [Fact]
     public void GiftCodeFromSettingsPaysItsDiamondsOnce()
     {
