@@ -58,7 +58,8 @@ public class DownloadManager
     public static string GetLocalFile(string url)
     { 
         string extension = Path.GetExtension (url);
-        string name = Convert.ToBase64String (Encoding.UTF8.GetBytes (url));
+        // '_' (no Base64 character) for '/', which would name a subfolder; other names stay as they were.
+        string name = Convert.ToBase64String (Encoding.UTF8.GetBytes (url)).Replace('/', '_');
         return Application.persistentDataPath + "/" + PREFIX + name + extension;
     }
 

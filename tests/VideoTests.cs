@@ -222,4 +222,31 @@ public class VideoTests
             server.Stop();
         }
     }
+
+    // Waits up to five seconds for a download to call back, and gives what it reported.
+    static bool? Download(string url)
+    {
+        bool? completed = null;
+        new DownloadManager().DownloadFile(url, isDownload => completed = isDownload);
+        for (int i = 0; i < 50 && completed == null; i++)
+            System.Threading.Thread.Sleep(100);
+        return completed;
+    }
+
+    // An ad file whose URL's Base64 name holds a '/' is saved beside the others and found there.
+    [Fact]
+    public void DownloadSavesAFileWhoseNameHoldsASlash()
+    {
+        using (var run = new GameRun())
+        {
+            string dir = Directory.CreateTempSubdirectory("ads-").FullName;
+            string file = new[] { 1, 10, 100 }.Select(i => Path.Combine(dir, "offer" + i + ".png"))
+                .First(f => Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("file://" + f + "?v=1")).Contains('/'));
+            File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+            string url = "file://" + file + "?v=1";
+            Assert.True(Download(url));
+            Assert.True(DownloadManager.IsFileExit(url));
+            Assert.Single(Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*"));
+        }
+    }
 }
