@@ -43,15 +43,21 @@ public class DownloadManager
     void DoDownload() {
         WebClient wc = new WebClient();
         wc.DownloadFileCompleted += new AsyncCompletedEventHandler(OnDownloadCompleted);
+        wc.DownloadFileCompleted += delegate { wc.Dispose(); };
         wc.DownloadFileAsync(new System.Uri(url), localFile + TMP);
     }
 
     public void OnDownloadCompleted(System.Object sender, AsyncCompletedEventArgs e)
     {
-        if (e == null || e.Error == null)
+        if (e == null || (e.Error == null && !e.Cancelled))
         {
             File.Move(localFile + TMP, localFile);
             NotifyCompleted(true);
+        }
+        else
+        {
+            File.Delete(localFile + TMP);
+            NotifyCompleted(false);
         }
     }
 

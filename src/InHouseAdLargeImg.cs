@@ -35,7 +35,7 @@ public class InHouseAdLargeImg
 
     void OnDownloadCompleted(bool isDownload)
     {
-        isLocalFileDownloaded = true;
+        isLocalFileDownloaded = DownloadManager.IsFileExit(adContent.imgUrl);
         isDownloadCurrently = isDownload;
     }
 

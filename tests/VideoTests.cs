@@ -249,4 +249,21 @@ public class VideoTests
             Assert.Single(Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*"));
         }
     }
+
+    // A download from a server out of reach calls back unloaded and leaves no file behind.
+    [Fact]
+    public void FailedDownloadCallsBackAndLeavesNoFile()
+    {
+        using (var run = new GameRun())
+        {
+            var unreachable = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            unreachable.Start();
+            int port = ((System.Net.IPEndPoint)unreachable.LocalEndpoint).Port;
+            unreachable.Stop();
+            string url = "http://127.0.0.1:" + port + "/offer.png";
+            Assert.False(Download(url));
+            Assert.False(DownloadManager.IsFileExit(url));
+            Assert.Empty(Directory.GetFiles(run.DataDir, DownloadManager.PREFIX + "*"));
+        }
+    }
 }
