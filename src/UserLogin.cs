@@ -33,7 +33,10 @@ public class UserLogin : MonoBehaviour
         if (authType == AuthType.Facebook)
         {
             Reg.PlatformAPI.ReportEvent("user", "fb_login", "start");
-            MonoSingleton<SceneNavigator>.Instance.ShowLoadingPanel();
+            if (isShowLoading)
+            {
+                MonoSingleton<SceneNavigator>.Instance.ShowLoadingPanel();
+            }
             var fb = FacebookLogin.Instance(gameObject);
             fb.OnLoginSuccess = (loginUserInfo) =>
             {

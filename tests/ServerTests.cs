@@ -155,6 +155,27 @@ public class ServerTests
         Assert.DoesNotContain("UserAuth", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
     }
 
+    // A login that CheckIsLogin starts shows no loading panel, so none is left on the screen.
+    [Fact]
+    public void CheckIsLoginLeavesNoLoadingPanel()
+    {
+        using (var run = AtHome())
+        {
+            UserLogin login = UserLogin.Instantiate(null);
+            try
+            {
+                Assert.False(login.CheckIsLogin());
+                run.Do("wait 3");
+                Assert.True(LoginHelper.IsLoggedIn(AuthType.Facebook));
+                Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingPanel>());
+            }
+            finally
+            {
+                LoginHelper.Logout(login.gameObject);
+            }
+        }
+    }
+
     // A score upload with nobody logged in sends nothing, as the other requests of a user do.
     [Fact]
     public void ScoreUploadWithNobodyLoggedInSendsNothing()
