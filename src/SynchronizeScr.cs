@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using static Reg;
 using SimpleJSON;
 public class SynchronizeScr:MonoSingleton<SynchronizeScr>{
@@ -246,7 +247,7 @@ public class SynchronizeInfo
                 }  
                 if (jsonNode["challengeWinTime"] != null)
                 {
-                    challengeWinTime =DateTime.Parse( jsonNode["challengeWinTime"].Value);
+                    challengeWinTime =DateTime.Parse( jsonNode["challengeWinTime"].Value, CultureInfo.InvariantCulture);
                 }  
 
                 return new SynchronizeInfo
@@ -273,7 +274,7 @@ public class SynchronizeInfo
                 jsonData.Add("sideStoryLevel", sideStoryLevel);
                 jsonData.Add("challengeLevel", challengeLevel);
                 jsonData.Add("challengeDay", challengeDay);
-                jsonData.Add("challengeWinTime", challengeWinTime.ToString());
+                jsonData.Add("challengeWinTime", challengeWinTime.ToString(CultureInfo.InvariantCulture));
 
                 return jsonData;
             }

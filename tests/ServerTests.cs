@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -185,6 +186,26 @@ public class ServerTests
             Assert.False(LoginHelper.IsLoggedIn());
             new ApiUploadScore(MonoSingleton<SynchronizeScr>.Instance.gameObject).Request(3, 5, 12);
             run.Do("wait 1");
+        }
+    }
+
+    // A cloud save written where dates are day first is read with the same challenge date where
+    // they are month first.
+    [Fact]
+    public void CloudSaveKeepsTheChallengeDateAcrossDateFormats()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            var won = new DateTime(2026, 12, 3, 18, 30, 0);
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            string save = new SynchronizeInfo { currentLevel = 5, challengeWinTime = won }.ConvertToJson().ToString();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal(won, new SynchronizeInfo().Parse(SimpleJSON.JSON.Parse(save)).challengeWinTime);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
