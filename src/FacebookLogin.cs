@@ -146,7 +146,7 @@ public class FacebookLogin : BaseLogin
 
     void HandleProfile(IResult result)
     {
-        if (null != result)
+        if (null != result && string.IsNullOrEmpty(result.Error))
         {
             var aToken = AccessToken.CurrentAccessToken;
             var data = result.ResultDictionary;
@@ -170,7 +170,7 @@ public class FacebookLogin : BaseLogin
         }
         else
         {
-            NotifyError("No IResult!");
+            NotifyError(null != result ? result.Error : "No IResult!");
         }
     }
 

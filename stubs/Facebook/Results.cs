@@ -5,6 +5,7 @@ namespace Facebook.Unity
 {
     public interface IResult
     {
+        string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
     }
 
