@@ -25,6 +25,7 @@ public class VideoRewardUtil : MonoSingleton<VideoRewardUtil>
             {
                 int count = Count - (int)(span.TotalSeconds / recoveryInterval);
                 UpdateCount(count);
+                loadedTime = loadedTime.AddSeconds((int)(span.TotalSeconds / recoveryInterval) * recoveryInterval);
                 if (Count <= 0)
                 {
                     isCountingDown = false;
