@@ -77,7 +77,7 @@ public class SelectProgressDialog : DialogBase<SelectProgressDialogContext>
     public override void Dispose()
     {
         RemoveButtonEvent();
-        Reg.PlatformAPI.ReportEvent("Settings", "close", "");
+        Reg.PlatformAPI.ReportEvent("syncProgress", "close", "");
         base.Dispose();
     }
 
