@@ -54,11 +54,16 @@ public class InHouseAdDialog : DialogBase<InHouseAdDialogContext>
 
     IEnumerator LoadImage(string url)
     {
-        WWW www = new WWW(url);
-        yield return www;
-        largeImg.sprite = Sprite.Create(www.texture,
-            new Rect(0, 0, www.texture.width, www.texture.height), 
-            new Vector2(0, 0));
+        using (WWW www = new WWW(url))
+        {
+            yield return www;
+            if (string.IsNullOrEmpty(www.error))
+            {
+                largeImg.sprite = Sprite.Create(www.texture,
+                    new Rect(0, 0, www.texture.width, www.texture.height), 
+                    new Vector2(0, 0));
+            }
+        }
     }
 
     public void OnPlayBtnClick() {

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.WWW: a GET request (made through UnityWebRequest, as Unity's own WWW is) that a
-// coroutine can wait on; its answer as bytes or a texture.
+// coroutine can wait on; its answer as bytes or a texture, or its error.
 using System;
 using UnityEngine.Networking;
 
@@ -17,6 +17,8 @@ namespace UnityEngine
         }
 
         public bool isDone => m_Request.isDone;
+
+        public string error => m_Request.error;
 
         public override bool keepWaiting => !m_Request.isDone;
 
