@@ -43,22 +43,29 @@ public class DownloadManager
     void DoDownload() {
         WebClient wc = new WebClient();
         wc.DownloadFileCompleted += new AsyncCompletedEventHandler(OnDownloadCompleted);
+        wc.DownloadFileCompleted += delegate { wc.Dispose(); };
         wc.DownloadFileAsync(new System.Uri(url), localFile + TMP);
     }
 
     public void OnDownloadCompleted(System.Object sender, AsyncCompletedEventArgs e)
     {
-        if (e == null || e.Error == null)
+        if (e == null || (e.Error == null && !e.Cancelled))
         {
             File.Move(localFile + TMP, localFile);
             NotifyCompleted(true);
+        }
+        else
+        {
+            File.Delete(localFile + TMP);
+            NotifyCompleted(false);
         }
     }
 
     public static string GetLocalFile(string url)
     { 
         string extension = Path.GetExtension (url);
-        string name = Convert.ToBase64String (Encoding.UTF8.GetBytes (url));
+        // '_' (no Base64 character) for '/', which would name a subfolder; other names stay as they were.
+        string name = Convert.ToBase64String (Encoding.UTF8.GetBytes (url)).Replace('/', '_');
         return Application.persistentDataPath + "/" + PREFIX + name + extension;
     }
 

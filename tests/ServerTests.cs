@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -116,6 +117,29 @@ public class ServerTests
         Assert.Single(Server.Api.Store.Users, u => (string)u.Value["uniqId"] == facebookId);
     }
 
+    // Logging out posts the local progress before the login is forgotten, so the cloud keeps what
+    // changed since the login (here the first login's 200 diamonds).
+    [Fact]
+    public void LogoutPostsTheLocalProgressFirst()
+    {
+        string facebookId = "fb-" + Guid.NewGuid().ToString("N");
+        Environment.SetEnvironmentVariable("FB_USER_ID", facebookId);
+        try
+        {
+            using (var run = AtHome())
+            {
+                run.Do("click Home/settingsButton", "wait 2", "click SettingsDialog(Clone)/loginButton/loginBtn", "wait 3",
+                    "click SettingsDialog(Clone)/logoutButton/logoutBtn", "wait 2", "click LogoutConfirmDialog(Clone)/yesButton", "wait 3");
+                Assert.False(LoginHelper.IsLoggedIn());
+                Assert.Equal(CurrencyManager.DiamondCount, (int?)ServerUser(facebookId)["data"]?["diamondCount"]);
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FB_USER_ID", null);
+        }
+    }
+
     // With the server out of reach, login fails with its tip and nothing is kept.
     [Fact]
     public void LoginWithTheServerOutOfReachShowsItsTipAndStaysLoggedOut()
@@ -130,6 +154,73 @@ public class ServerTests
         Assert.Contains("TipController/tipContainer/tipPrefab(Clone): text \"Login failed, please try again!\"", output);
         Assert.Contains("SettingsDialog(Clone)/loginButton/loginBtn: button", output);
         Assert.DoesNotContain("UserAuth", File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json")));
+    }
+
+    // A login that CheckIsLogin starts shows no loading panel, so none is left on the screen.
+    [Fact]
+    public void CheckIsLoginLeavesNoLoadingPanel()
+    {
+        using (var run = AtHome())
+        {
+            UserLogin login = UserLogin.Instantiate(null);
+            try
+            {
+                Assert.False(login.CheckIsLogin());
+                run.Do("wait 3");
+                Assert.True(LoginHelper.IsLoggedIn(AuthType.Facebook));
+                Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingPanel>());
+            }
+            finally
+            {
+                LoginHelper.Logout(login.gameObject);
+            }
+        }
+    }
+
+    // A score upload with nobody logged in sends nothing, as the other requests of a user do.
+    [Fact]
+    public void ScoreUploadWithNobodyLoggedInSendsNothing()
+    {
+        using (var run = AtHome())
+        {
+            Assert.False(LoginHelper.IsLoggedIn());
+            new ApiUploadScore(MonoSingleton<SynchronizeScr>.Instance.gameObject).Request(3, 5, 12);
+            run.Do("wait 1");
+        }
+    }
+
+    // A cloud save written where dates are day first is read with the same challenge date where
+    // they are month first.
+    [Fact]
+    public void CloudSaveKeepsTheChallengeDateAcrossDateFormats()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            var won = new DateTime(2026, 12, 3, 18, 30, 0);
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            string save = new SynchronizeInfo { currentLevel = 5, challengeWinTime = won }.ConvertToJson().ToString();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal(won, new SynchronizeInfo().Parse(SimpleJSON.JSON.Parse(save)).challengeWinTime);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    // The HTTP cache keeps an answer under a key whose Base64 name holds a '/' and gives it back
+    // as saved.
+    [Fact]
+    public void HttpCacheReadsBackAnAnswerWhoseKeyNameHoldsASlash()
+    {
+        using (new GameRun())
+        {
+            string key = "https://example.com/config?v=1";
+            Assert.Contains("/", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(key)));
+            SimpleCache.Instance.SaveCache(key, "{\"coin\":100}");
+            Assert.Equal("{\"coin\":100}", SimpleCache.Instance.ReadCache(key));
+        }
     }
 
     [Fact]
