@@ -116,7 +116,7 @@ public class FloatVideoAd : MonoBehaviour
 
 
     void OnDownloadCompleted(bool isDownload){
-        isLocalFileDownloaded = true;
+        isLocalFileDownloaded = DownloadManager.IsFileExit(adContent.videoUrl);
         isDownloadCurrently = isDownload;
     }
 
