@@ -27,7 +27,7 @@ public class Spider : MonoBehaviour, IPointerDownHandler
         Reg.EventDispatcher.AddEventListener(AppEventType.NextLevelClick, "Reset", this);
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         Reg.EventDispatcher.RemoveEventListener(AppEventType.NextLevelClick, "Reset", this);
     }
@@ -71,6 +71,8 @@ public class Spider : MonoBehaviour, IPointerDownHandler
     }
 
     void Reset(AppEvent evt){
+        transform.DOKill();
+        OnMove = false;
         transform.rotation = Quaternion.identity;
         transform.position = moveFromTrans.position;
         state = 0;

@@ -147,6 +147,25 @@ public class MainStoryTests
         Assert.Contains("hud/bombFree: text \"FREE(3)\"", again);
     }
 
+    // The spider crawls off when tapped and goes back to its start at each next-level click, also
+    // after it was hidden and shown again (issue 20.24).
+    [Fact]
+    public void SpiderGoesBackToItsStartAtTheNextLevelClickAfterBeingHiddenAndShown()
+    {
+        using (GameRun run = Launch())
+        {
+            run.Do("wait 4");
+            Spider spider = UnityEngine.Object.Instantiate(Resources.Load<Spider>("Spider"));
+            GameObject line = spider.transform.Find("SpiderLine").gameObject;
+            run.Do("click Spider(Clone)", "wait 2.5");
+            Assert.False(line.activeSelf);
+            spider.gameObject.SetActive(false);
+            spider.gameObject.SetActive(true);
+            Reg.EventDispatcher.DispatchEvent(AppEventType.NextLevelClick);
+            Assert.True(line.activeSelf);
+        }
+    }
+
     // Job 5: shuffle moves the letters; the word's explanation costs 20 diamonds once; a bomb clears
     // a useless letter for a free bomb; with none left it opens an answer letter, for a free bomb or
     // 60 diamonds; too few diamonds opens the shop.
