@@ -109,6 +109,7 @@ public class SynopsisController : SceneBaseController<SceneContext> {
 			}
 		}
 		newUnlockObject = null;
+		currentDrama = null;
 		if (ObjectManager.IsUnlockingObjectAtLevel(currentLevelOrder)
 			&& ObjectManager.IsObjectHaveTag(currentLevelOrder)) {
 			ObjectManager.GetRangeObjects(currentLevelOrder, out preCollectableObject, out newUnlockObject);
@@ -223,7 +224,13 @@ public class SynopsisController : SceneBaseController<SceneContext> {
 		            var context = new UpgradeDialogContext {
 		                LevelOrder = currentLevelOrder,
 		                unlockObject = newUnlockObject,
-		                callback = () => { PlayDramas(currentDrama.Steps); }
+		                callback = () => {
+		                    if (currentDrama != null) {
+		                        PlayDramas(currentDrama.Steps);
+		                    } else {
+		                        OnDramaCompleted(null);
+		                    }
+		                }
 		            };
 		            DialogManager.ShowDialog(DialogType.ObjectUpgradeDialog, context);
 		        } else if (currentDrama != null) {

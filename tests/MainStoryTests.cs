@@ -363,6 +363,43 @@ public class MainStoryTests
         }
     }
 
+    // A level that unlocks an object with no drama of its own wins straight to level clear, though
+    // the level before it played a drama (level 12's gate; issue 20.25).
+    [Fact]
+    public void AnUnlockedObjectWithNoDramaWinsStraightToLevelClearAfterALevelWithADrama()
+    {
+        using (GameRun run = InLevel(12))
+        {
+            ObjectManager.GetToolVoById(2).DramaTag = "";
+            Spell(run, "GATE");
+            for (int i = 0; i < 40 && !run.Screen().Contains("LevelClearDialog(Clone)/nextLevelButton"); i++)
+                run.Do("wait 0.5");
+            run.Do("click LevelClearDialog(Clone)/nextLevelButton", "wait 4");
+            Assert.Equal("13", Text(run, "hud/missionText"));
+            Spell(run, "SOUP");
+            run.Do("wait 2.5");
+            Assert.Contains("LevelClearDialog(Clone)/todayText: text \"13\"", run.Screen());
+        }
+    }
+
+    // An unlocked object whose drama tag names no drama: declining its upgrade shows level clear
+    // (issue 20.39).
+    [Fact]
+    public void DecliningTheUpgradeOfAnObjectWhoseTagNamesNoDramaShowsLevelClear()
+    {
+        using (GameRun run = InLevel(13))
+        {
+            ObjectManager.GetToolVoById(2).DramaTag = "A00299";
+            SceneNavigator.GoGame();
+            run.Do("wait 4");
+            Spell(run, "SOUP");
+            run.Do("wait 4");
+            Assert.Equal("A bent spoon from the canteen.", Text(run, "ObjectUpgradeDialog(Clone)/normalDesc"));
+            run.Do("click ObjectUpgradeDialog(Clone)/nothanksButton", "wait 2");
+            Assert.Contains("LevelClearDialog(Clone)/todayText: text \"13\"", run.Screen());
+        }
+    }
+
     // Job 22: on a first launch, level 1's guide lets only the next answer letter be tapped and is
     // done once the answer is in; it is kept as done.
     [Fact]
