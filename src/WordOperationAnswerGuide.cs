@@ -78,9 +78,9 @@ public class WordOperationAnswerGuide : MonoBehaviour
         // Each extra word starts unfound and included; a level entry with no words leaves an empty
         // list, so no extra-word hint appears.
         ExtraWordGuideVO goalVO= extraWordList.ExtraWordGuides.Find(x=>x.Level==level);
+        extraWords = new List<ExtraWords>();
         if (goalVO!=null)
         {
-            extraWords = new List<ExtraWords>();
             if (CollectionHelper.IsNullOrEmpty(goalVO.ExtraWords))
             {
                 return;
@@ -189,12 +189,12 @@ public class WordOperationAnswerGuide : MonoBehaviour
     }
     bool IsContainExtraWordsBox()
     {
+        boxesAnswer = new List<LetterBox>();
         if (CollectionHelper.IsNullOrEmpty(extraWords))
         {
             return false;
         }
         
-        boxesAnswer = new List<LetterBox>();
         foreach (var item in extraWords)
         {
             if (item.isFinded==false&&item.isIncluded==true)

@@ -479,6 +479,40 @@ public class MainStoryTests
         }
     }
 
+    // The idle hint of level 14 looks only for the words its extra-word table entry gives when the
+    // level is entered (Reset and SetData, as the game view calls them): none once the entry is gone
+    // (issue 20.28), and none once it is empty, though a hint was shown before (issue 20.41).
+    [Fact]
+    public void IdleHintShakesOnlyTheWordsTheLevelsEntryGivesWhenItIsEntered()
+    {
+        using (GameRun run = InLevel(14))
+        {
+            var guide = UnityEngine.Object.FindObjectOfType<WordOperationAnswerGuide>();
+            List<ExtraWordGuideVO> table = Resources.Load<ExtraWordGuideVOList>("Levels/ExtraWordGuide").ExtraWordGuides;
+            ExtraWordGuideVO entry = table.Single(e => e.Level == 14);
+            Transform d = OperatingZone.Instance.letterBoxes.Single(b => b.LetterInfo.Letter == 'D').transform;
+            Func<bool> shakesAfterTheWait = () =>
+            {
+                guide.Reset();
+                guide.SetData(GameData.GetLevelInfoByOrder(14));
+                run.Do("wait 10");
+                bool shook = false;
+                for (int f = 0; f < 40; f++)
+                {
+                    run.Do("wait 0.05");
+                    shook |= d.localScale.x > 1.05f;
+                }
+                return shook;
+            };
+            table.Remove(entry);
+            Assert.False(shakesAfterTheWait());
+            table.Add(entry);
+            Assert.True(shakesAfterTheWait());
+            entry.ExtraWords = new List<string>();
+            Assert.False(shakesAfterTheWait());
+        }
+    }
+
     // Job 23: the back key closes the top dialog; the pause dialog ignores it and closes on continue;
     // pausing the app records the level; with no dialog open the back key goes home.
     [Fact]
