@@ -103,7 +103,7 @@ public class ColorGuideDialog : DialogBase<ColorGuideDialogContext> {
         isFreeze = true;
         sequence = DOTween.Sequence();
         sequence.Append(canvasGroup.DOFade(0, 0.1f));
-        sequence.Join(tip.DOAnchorPosX((clueGuideTip.anchoredPosition.x + 1200), 0.2f));
+        sequence.Join(tip.DOAnchorPosX((tip.anchoredPosition.x + 1200), 0.2f));
         sequence.AppendCallback(() => {
             letter.SetActive(false);
         });
