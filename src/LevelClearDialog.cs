@@ -264,6 +264,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
         }
 
         StopAllCoroutines();
+        this.watchVideo.Kill(false);
 
         base.WillClose();
         Reg.EventDispatcher.DispatchEvent(AppEventType.LevelClearDialogEndShow);
@@ -327,6 +328,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
             {
                 nextButtonSeq.AppendCallback(() =>
                 {
+                    this.watchVideo.Kill(false);
                     this.watchVideo = DOTween.Sequence();
                     this.watchVideo.AppendInterval(0.5f);
                     this.watchVideo.Append(this.watchVideoBtn.gameObject.transform.DOScale(1.1f, 0.2f));
@@ -373,6 +375,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
         var seq = DOTween.Sequence();
         seq.AppendCallback(() =>
         {
+            this.watchVideo.Kill(false);
             this.watchVideo = DOTween.Sequence();
             this.watchVideo.AppendInterval(0.5f);
             this.watchVideo.Append(this.watchVideoBtn.gameObject.transform.DOScale(1.1f, 0.2f));
