@@ -136,7 +136,7 @@ public class LevelListDialogB : DialogBase<LevelListDialogBContext>, IPointerDow
             leftButton.gameObject.SetActive(true);
             rightButton.gameObject.SetActive(false);
             CloseLeftAndRightButton();
-            content.DOLocalMoveX(CurIndex * -1080, 0.0f);
+            content.DOLocalMoveX((CurIndex - 1) * -1080, 0.0f);
         }
         else
             content.DOLocalMoveX((CurIndex - 1) * -1080, 0.0f);
