@@ -47,10 +47,11 @@ public class WordOperationGuide : MonoBehaviour
 
         if (!IsActive || IsPaused)
         {
-            // The reset runs once, on leaving an active state, not on every inactive frame.
+            // The count restarts on every inactive frame; the hand is hidden once, on leaving an
+            // active state.
+            accumulatedTime = 0;
             if (currentState != State.None)
             {
-                accumulatedTime = 0;
                 currentState = State.None;
                 handAnim.SetActive(false);
             }
