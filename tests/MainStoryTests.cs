@@ -147,6 +147,25 @@ public class MainStoryTests
         Assert.Contains("hud/bombFree: text \"FREE(3)\"", again);
     }
 
+    // The spider crawls off when tapped and goes back to its start at each next-level click, also
+    // after it was hidden and shown again (issue 20.24).
+    [Fact]
+    public void SpiderGoesBackToItsStartAtTheNextLevelClickAfterBeingHiddenAndShown()
+    {
+        using (GameRun run = Launch())
+        {
+            run.Do("wait 4");
+            Spider spider = UnityEngine.Object.Instantiate(Resources.Load<Spider>("Spider"));
+            GameObject line = spider.transform.Find("SpiderLine").gameObject;
+            run.Do("click Spider(Clone)", "wait 2.5");
+            Assert.False(line.activeSelf);
+            spider.gameObject.SetActive(false);
+            spider.gameObject.SetActive(true);
+            Reg.EventDispatcher.DispatchEvent(AppEventType.NextLevelClick);
+            Assert.True(line.activeSelf);
+        }
+    }
+
     // Job 5: shuffle moves the letters; the word's explanation costs 20 diamonds once; a bomb clears
     // a useless letter for a free bomb; with none left it opens an answer letter, for a free bomb or
     // 60 diamonds; too few diamonds opens the shop.
@@ -344,6 +363,43 @@ public class MainStoryTests
         }
     }
 
+    // A level that unlocks an object with no drama of its own wins straight to level clear, though
+    // the level before it played a drama (level 12's gate; issue 20.25).
+    [Fact]
+    public void AnUnlockedObjectWithNoDramaWinsStraightToLevelClearAfterALevelWithADrama()
+    {
+        using (GameRun run = InLevel(12))
+        {
+            ObjectManager.GetToolVoById(2).DramaTag = "";
+            Spell(run, "GATE");
+            for (int i = 0; i < 40 && !run.Screen().Contains("LevelClearDialog(Clone)/nextLevelButton"); i++)
+                run.Do("wait 0.5");
+            run.Do("click LevelClearDialog(Clone)/nextLevelButton", "wait 4");
+            Assert.Equal("13", Text(run, "hud/missionText"));
+            Spell(run, "SOUP");
+            run.Do("wait 2.5");
+            Assert.Contains("LevelClearDialog(Clone)/todayText: text \"13\"", run.Screen());
+        }
+    }
+
+    // An unlocked object whose drama tag names no drama: declining its upgrade shows level clear
+    // (issue 20.39).
+    [Fact]
+    public void DecliningTheUpgradeOfAnObjectWhoseTagNamesNoDramaShowsLevelClear()
+    {
+        using (GameRun run = InLevel(13))
+        {
+            ObjectManager.GetToolVoById(2).DramaTag = "A00299";
+            SceneNavigator.GoGame();
+            run.Do("wait 4");
+            Spell(run, "SOUP");
+            run.Do("wait 4");
+            Assert.Equal("A bent spoon from the canteen.", Text(run, "ObjectUpgradeDialog(Clone)/normalDesc"));
+            run.Do("click ObjectUpgradeDialog(Clone)/nothanksButton", "wait 2");
+            Assert.Contains("LevelClearDialog(Clone)/todayText: text \"13\"", run.Screen());
+        }
+    }
+
     // Job 22: on a first launch, level 1's guide lets only the next answer letter be tapped and is
     // done once the answer is in; it is kept as done.
     [Fact]
@@ -420,6 +476,40 @@ public class MainStoryTests
             Assert.False(hand.activeSelf);
             run.Do("wait 8");
             Assert.True(hand.activeSelf);
+        }
+    }
+
+    // The idle hint of level 14 looks only for the words its extra-word table entry gives when the
+    // level is entered (Reset and SetData, as the game view calls them): none once the entry is gone
+    // (issue 20.28), and none once it is empty, though a hint was shown before (issue 20.41).
+    [Fact]
+    public void IdleHintShakesOnlyTheWordsTheLevelsEntryGivesWhenItIsEntered()
+    {
+        using (GameRun run = InLevel(14))
+        {
+            var guide = UnityEngine.Object.FindObjectOfType<WordOperationAnswerGuide>();
+            List<ExtraWordGuideVO> table = Resources.Load<ExtraWordGuideVOList>("Levels/ExtraWordGuide").ExtraWordGuides;
+            ExtraWordGuideVO entry = table.Single(e => e.Level == 14);
+            Transform d = OperatingZone.Instance.letterBoxes.Single(b => b.LetterInfo.Letter == 'D').transform;
+            Func<bool> shakesAfterTheWait = () =>
+            {
+                guide.Reset();
+                guide.SetData(GameData.GetLevelInfoByOrder(14));
+                run.Do("wait 10");
+                bool shook = false;
+                for (int f = 0; f < 40; f++)
+                {
+                    run.Do("wait 0.05");
+                    shook |= d.localScale.x > 1.05f;
+                }
+                return shook;
+            };
+            table.Remove(entry);
+            Assert.False(shakesAfterTheWait());
+            table.Add(entry);
+            Assert.True(shakesAfterTheWait());
+            entry.ExtraWords = new List<string>();
+            Assert.False(shakesAfterTheWait());
         }
     }
 
