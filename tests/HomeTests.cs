@@ -154,6 +154,26 @@ public class HomeTests
         }
     }
 
+    // The how-to-play dialog of a level's HUD loops its tutorial animation while it is open, and its
+    // close stops the loop.
+    [Fact]
+    public void HowToPlayDialogStopsItsAnimationWhenItCloses()
+    {
+        using (var run = LaterLaunch())
+        {
+            CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
+            GameData.SetCurrentLevel(14);
+            run.Do("wait 5", "click Home/playButton", "wait 5", "click Synopsis/gameView/hud/howToPlayButton", "wait 2");
+            var dialog = UnityEngine.Object.FindObjectOfType<HowToPlayDialog>();
+            var tutorial = (DG.Tweening.Sequence)typeof(HowToPlayDialog)
+                .GetField("tweenerOne", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog);
+            Assert.True(DG.Tweening.TweenExtensions.IsPlaying(tutorial));
+            run.Do("key escape", "wait 1");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<HowToPlayDialog>());
+            Assert.False(DG.Tweening.TweenExtensions.IsPlaying(tutorial));
+        }
+    }
+
     // Stars are chosen on the slider, then the finger lifts: five
     // stars go on to the store-rating dialog, fewer show submit, which opens the FAQ; lifting with
     // no star chosen does nothing.
