@@ -96,7 +96,7 @@ public class AddDimondsAni : MonoBehaviour
 
         radius = radius > InitRadius ? InitRadius : radius;
 
-        return new Vector3(Random.Range(-radius, radius), Random.Range(-radius, radius), 0) + transform.position;
+        return new Vector3(Random.Range(-radius, radius), Random.Range(-radius, radius), 0);
     }
 
     public void AddDiamond()

@@ -102,6 +102,24 @@ public class HomeTests
         }
     }
 
+    // The reward's coins spread around the coin object, wherever it stands, before they fly to the
+    // counter (the stand-in's spread radius is 0, so they stay on it).
+    [Fact]
+    public void RewardCoinsSpreadAroundTheirCoinObject()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5");
+            var ani = UnityEngine.Object.Instantiate(Resources.Load<AddDiamondsDialog>("Dialogs/AddDiamondsDialog")).GetComponentInChildren<AddDimondsAni>();
+            ani.transform.position = new Vector3(3, 2, 0);
+            ani.Creat(1, null);
+            run.Do("wait 0.8");
+            Transform[] coins = ani.transform.Cast<Transform>().Where(c => c.name == "coinPre(Clone)").ToArray();
+            Assert.Equal(3, coins.Length);
+            Assert.All(coins, c => Assert.Equal(0f, Vector3.Distance(c.position, ani.transform.position), 3));
+        }
+    }
+
     // Each switch flips once in the first run; the second run flips music back on, which it can
     // only do from the stored "off".
     [Fact]
