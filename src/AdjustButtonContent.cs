@@ -40,6 +40,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
 	{
 		if (content != null)
 		{
+			content.transform.DOKill(true);
 			content.transform.DOLocalMoveY(content.transform.localPosition.y - contentMoveOffset, 0.1f);
 		}
 		if (contents != null)
@@ -48,6 +49,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
 			{
 				if (item != null)
 				{
+					item.transform.DOKill(true);
 					item.transform.DOLocalMoveY(item.transform.localPosition.y - contentMoveOffset, 0.1f);
 				}
 			}
@@ -58,6 +60,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
 	{
 		if (content != null)
 		{
+			content.transform.DOKill(true);
 			content.transform.DOLocalMoveY(content.transform.localPosition.y + contentMoveOffset, 0.1f);
 		}
 		if (contents != null)
@@ -66,6 +69,7 @@ public class AdjustButtonContent : MonoBehaviour, IPointerDownHandler, IPointerU
 			{
 				if (item != null)
 				{
+					item.transform.DOKill(true);
 					item.transform.DOLocalMoveY(item.transform.localPosition.y + contentMoveOffset, 0.1f);
 				}
 			}

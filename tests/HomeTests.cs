@@ -157,6 +157,29 @@ public class HomeTests
         }
     }
 
+    // A button's content moves down while pressed and back up on release, to where it was, however
+    // quick the taps.
+    [Fact]
+    public void QuickTapsBringAButtonsContentBackToItsPlace()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5");
+            var press = new GameObject("button", typeof(RectTransform)).AddComponent<AdjustButtonContent>();
+            press.content = new GameObject("content", typeof(RectTransform));
+            press.content.transform.SetParent(press.transform);
+            for (int i = 0; i < 3; i++)
+            {
+                press.OnPointerDown(null);
+                run.Do("wait 0.05");
+                press.OnPointerUp(null);
+                run.Do("wait 0.05");
+            }
+            run.Do("wait 0.5");
+            Assert.Equal(0f, press.content.transform.localPosition.y, 3);
+        }
+    }
+
     [Fact]
     public void BackKeyClosesTheTopDialogThenAsksToQuit()
     {
