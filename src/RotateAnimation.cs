@@ -42,5 +42,6 @@ public class RotateAnimation : MonoBehaviour
     public void StartAnim()
     {
         this.isCancled = false;
+        lastTime = Time.realtimeSinceStartup;
     }
 }
