@@ -13,6 +13,7 @@ public class MButton : Button
 
         if (null == tweener || !tweener.IsPlaying())
         {
+            if (null != tweener) tweener.Kill();
             tweener = transform.DOPunchScale(Vector2.one * 0.1f, aniDuration, 20, 0f)
                 .SetEase(Ease.OutBack)
                 .OnComplete(() =>
