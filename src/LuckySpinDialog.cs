@@ -367,9 +367,9 @@ public class LuckySpinDialog : DialogBase<DialogContext>
 
         float range = gridAngle / 2 - 3;
         targetAngle += Random.Range(-range, range);
-        if (targetAngle >= SPIN_SPEED)
+        if (targetAngle < 0)
         {
-            targetAngle -= 360;
+            targetAngle += 360;
         }
 
         return targetAngle;
