@@ -62,6 +62,7 @@ public class HomeController : SceneBaseController<SceneContext>
     private float bottomPanelHeight;
     private int crossChallengeUnlockLevel = 20;
     private Sequence showFinishGuideSeq;
+    private Sequence playButtonSeq;
 
 
     public override void Initialize(SceneContext context)
@@ -144,6 +145,7 @@ public class HomeController : SceneBaseController<SceneContext>
     public override void Dispose()
     {
         UnRegisterUIEvents();
+        if (playButtonSeq != null) playButtonSeq.Kill();
         base.Dispose();
     }
 
@@ -315,6 +317,7 @@ public class HomeController : SceneBaseController<SceneContext>
         seq1.Append(seq);
         seq1.Join(starAllSeq);
         seq1.SetLoops(-1);
+        playButtonSeq = seq1;
     }
 
     #endregion
