@@ -86,7 +86,7 @@ public class NewIdeaDialog : DialogBase<NewIdeaDialogContext>
 
 	bool IsValidEmail(string email)
 	{
-		return System.Text.RegularExpressions.Regex.IsMatch(email, @"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+		return System.Text.RegularExpressions.Regex.IsMatch(email, @"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
 	}
 
     public void OnCloseClicked()
