@@ -134,6 +134,24 @@ public class HomeTests
         }
     }
 
+    // The reward's coins spread around the coin object, wherever it stands, before they fly to the
+    // counter (the stand-in's spread radius is 0, so they stay on it).
+    [Fact]
+    public void RewardCoinsSpreadAroundTheirCoinObject()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5");
+            var ani = UnityEngine.Object.Instantiate(Resources.Load<AddDiamondsDialog>("Dialogs/AddDiamondsDialog")).GetComponentInChildren<AddDimondsAni>();
+            ani.transform.position = new Vector3(3, 2, 0);
+            ani.Creat(1, null);
+            run.Do("wait 0.8");
+            Transform[] coins = ani.transform.Cast<Transform>().Where(c => c.name == "coinPre(Clone)").ToArray();
+            Assert.Equal(3, coins.Length);
+            Assert.All(coins, c => Assert.Equal(0f, Vector3.Distance(c.position, ani.transform.position), 3));
+        }
+    }
+
     // Each switch flips once in the first run; the second run flips music back on, which it can
     // only do from the stored "off".
     [Fact]
@@ -195,6 +213,29 @@ public class HomeTests
         }
     }
 
+    // A button's content moves down while pressed and back up on release, to where it was, however
+    // quick the taps.
+    [Fact]
+    public void QuickTapsBringAButtonsContentBackToItsPlace()
+    {
+        using (var run = LaterLaunch())
+        {
+            run.Do("wait 5");
+            var press = new GameObject("button", typeof(RectTransform)).AddComponent<AdjustButtonContent>();
+            press.content = new GameObject("content", typeof(RectTransform));
+            press.content.transform.SetParent(press.transform);
+            for (int i = 0; i < 3; i++)
+            {
+                press.OnPointerDown(null);
+                run.Do("wait 0.05");
+                press.OnPointerUp(null);
+                run.Do("wait 0.05");
+            }
+            run.Do("wait 0.5");
+            Assert.Equal(0f, press.content.transform.localPosition.y, 3);
+        }
+    }
+
     [Fact]
     public void BackKeyClosesTheTopDialogThenAsksToQuit()
     {
@@ -207,6 +248,26 @@ public class HomeTests
             Assert.False(Application.QuitRequested);
             run.Do("key escape", "wait 1", "click QuitGameDialog(Clone)/yesButton");
             Assert.True(Application.QuitRequested);
+        }
+    }
+
+    // The how-to-play dialog of a level's HUD loops its tutorial animation while it is open, and its
+    // close stops the loop.
+    [Fact]
+    public void HowToPlayDialogStopsItsAnimationWhenItCloses()
+    {
+        using (var run = LaterLaunch())
+        {
+            CPlayerPrefs.SetDateTime("landing_show_date_time", DateTime.Now);
+            GameData.SetCurrentLevel(14);
+            run.Do("wait 5", "click Home/playButton", "wait 5", "click Synopsis/gameView/hud/howToPlayButton", "wait 2");
+            var dialog = UnityEngine.Object.FindObjectOfType<HowToPlayDialog>();
+            var tutorial = (DG.Tweening.Sequence)typeof(HowToPlayDialog)
+                .GetField("tweenerOne", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog);
+            Assert.True(DG.Tweening.TweenExtensions.IsPlaying(tutorial));
+            run.Do("key escape", "wait 1");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<HowToPlayDialog>());
+            Assert.False(DG.Tweening.TweenExtensions.IsPlaying(tutorial));
         }
     }
 
