@@ -83,6 +83,11 @@ public static class Player
         Engine.SetPlaceholderLength(typeof(FeedbackDialog), "tipsToggle", 9);
         Engine.SetPlaceholderLength(typeof(LuckySpinDialog), "resultObjs", 6);
         Engine.SetPlaceholderLength(typeof(AdRewardDialog), "iconSprites", 4);
+        Engine.SetPlaceholderLength(typeof(HowToPlayDialog), "letterImages", 4);
+        Engine.SetPlaceholderLength(typeof(HowToPlayDialog), "wrongLetterImages", 4);
+        Engine.SetPlaceholderLength(typeof(HowToPlayDialog), "recallImages", 3);
+        Engine.SetPlaceholderLength(typeof(HowToPlayDialog), "writeCurrectImages", 4);
+        Engine.SetPlaceholderLength(typeof(HowToPlayDialog), "greenCurrectImages", 4);
         // Home's escape objects, one per tool and item of the game's data table with its Id (a tool with no
         // default sprite: it shows its own), and the ObjectList prefab's sprites of them, named after their assets.
         Func<ObjectListVO> objects = () => Resources.Load<ObjectListVO>("Objects/GameObjects");
