@@ -491,7 +491,7 @@ public class OperatingZone : MonoBehaviour
     {
         lastEndLetterBox.Clear();
         lastEndLetterBox = endLetterBox;
-        endLetterBox.Clear();
+        endLetterBox = new List<LetterBox>();
 
         //无用字符
         string uselessLetter = GetAllUselessletter();
@@ -524,7 +524,7 @@ public class OperatingZone : MonoBehaviour
                 }
 
         }
-        if (CharLength == 0)
+        if (CharLength == 0 || uselessLetter.Length == 0)
         {
             return null;
         }

@@ -208,6 +208,23 @@ public class MainStoryTests
         }
     }
 
+    // Issue 20: a bomb flies from the bomb button to the useless letter before it greys it; once no
+    // useless letter is left, the bomb's targets are none.
+    [Fact]
+    public void ABombFliesToTheUselessLetterAndFindsNoTargetOnceNoneIsLeft()
+    {
+        using (GameRun run = InLevel(14))
+        {
+            CurrencyManager.ClearFreeBomb();
+            CurrencyManager.AddFreeBomb(1);
+            run.Do("click Synopsis/gameView/hud/bombButton", "wait 0.2");
+            Assert.NotNull(Player.Find("Synopsis/gameView/hud/bombButton/bombIcon(Clone)"));
+            run.Do("wait 3");
+            Assert.Equal(ColorState.GRAY, OperatingZone.Instance.letterBoxes.Single(b => b.LetterInfo.Letter == 'Y').LetterInfo.state);
+            Assert.Null(OperatingZone.Instance.GetBombDestinationLetterBoxs());
+        }
+    }
+
     // Issue 15: a hint paid with diamonds keeps its letter open across a restart.
     [Fact]
     public void PaidHintKeepsItsLetterAcrossARestart()
