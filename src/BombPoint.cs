@@ -83,6 +83,8 @@ public class BombPoint : MonoBehaviour
 		if (null != this.sequence)
 		{
 			this.sequence.Kill(false);
+			this.bombImage.transform.localScale = Vector3.one;
+			this.isIdelState = true;
 		}
 	}
 
@@ -128,7 +130,7 @@ public class BombPoint : MonoBehaviour
 			});
 		});
 		// The bomb grows to 1.3 and back in 1 s per loop. Three loops take about 3 s, and only
-		// then does OnComplete re-arm the pulse and restart the count.
+		// then does OnComplete re-arm the pulse and restart the count, unless a reset kills it sooner.
 		this.sequence.Append(this.bombImage.transform.DOScale(1.3f, 0.5f).SetLoops(2, LoopType.Yoyo)).OnComplete(delegate
 		{
 			this.isIdelState = true;

@@ -225,6 +225,40 @@ public class MainStoryTests
         }
     }
 
+    // Issue 20: a bomb used while the bomb icon pulses cuts the pulse short, and the next level
+    // pulses again at its threshold.
+    [Fact]
+    public void BombPointPulsesAgainOnTheNextLevelAfterABombCutItsPulseShort()
+    {
+        using (GameRun run = InLevel(5, diamonds: 300))
+        {
+            TalkThrough(run);
+            Transform bomb = Player.Find("BombPoint/bombImage").transform;
+            for (int i = 0; i < 5; i++)
+            {
+                Spell(run, "GDI");
+                run.Do("wait 1");
+            }
+            Assert.True(bomb.localScale.x > 1.01f);
+            run.Do("click Synopsis/gameView/hud/bombButton", "wait 3");
+            Spell(run, "DIG");
+            run.Do("wait 4", "click LevelClearDialog(Clone)/nextLevelButton", "wait 4");
+            Assert.Equal("6", Text(run, "hud/missionText"));
+            Assert.Equal(1f, bomb.localScale.x);
+            bool pulsed = false;
+            for (int i = 0; i < 5; i++)
+            {
+                Spell(run, "TBRE");
+                for (int f = 0; f < 30; f++)
+                {
+                    run.Do("wait 0.05");
+                    pulsed |= bomb.localScale.x > 1.01f;
+                }
+            }
+            Assert.True(pulsed);
+        }
+    }
+
     // Issue 15: a hint paid with diamonds keeps its letter open across a restart.
     [Fact]
     public void PaidHintKeepsItsLetterAcrossARestart()
