@@ -77,7 +77,7 @@ public class LetterTextCell : MonoBehaviour, ILetterCell
         {
             letterText.text = LetterInfo.Letter.ToString();
 
-            letterText.gameObject.SetActive(false);
+            letterText.gameObject.SetActive(true);
         }
     }
 

@@ -66,10 +66,11 @@ public class PreviewLetterCell : MonoBehaviour, ILetterCell
 
     public void SetSize(Vector2 size)
     {
+        float height = myTransform.sizeDelta.y;
         MyTransform.sizeDelta = size;
         letterCell.SetSize(size);
         var cursorT = Cursor.GetComponent<RectTransform>();
-        cursorT.anchoredPosition = new Vector2(cursorT.anchoredPosition.x, cursorT.anchoredPosition.y * size.y / myTransform.sizeDelta.y);
+        cursorT.anchoredPosition = new Vector2(cursorT.anchoredPosition.x, cursorT.anchoredPosition.y * size.y / height);
     }
 
     public void SetClickable(bool clickable)

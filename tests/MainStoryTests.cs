@@ -166,6 +166,26 @@ public class MainStoryTests
         }
     }
 
+    // Issue 20: a text cell shows the letter it is given; a preview cell's cursor keeps its place
+    // under the cell when the cell's height changes.
+    [Fact]
+    public void LetterCellsShowTheirLetterAndKeepTheCursorUnderTheResizedCell()
+    {
+        using (new GameRun())
+        {
+            var text = UnityEngine.Object.Instantiate(Resources.Load<LetterTextCell>("LetterTextCell"));
+            text.SetLetter(LetterInfo.Create('K', 0, ColorState.HINT));
+            Assert.Contains("LetterTextCell(Clone)/letterText: text \"K\"", Player.Screen());
+
+            var preview = UnityEngine.Object.Instantiate(Resources.Load<PreviewLetterCell>("PreviewLetterCell"));
+            preview.SetSize(new Vector2(100f, 100f));
+            RectTransform cursor = preview.Cursor.GetComponent<RectTransform>();
+            cursor.anchoredPosition = new Vector2(0f, -60f);
+            preview.SetSize(new Vector2(100f, 150f));
+            Assert.Equal(-90f, cursor.anchoredPosition.y, 3);
+        }
+    }
+
     // Job 5: shuffle moves the letters; the word's explanation costs 20 diamonds once; a bomb clears
     // a useless letter for a free bomb; with none left it opens an answer letter, for a free bomb or
     // 60 diamonds; too few diamonds opens the shop.
