@@ -29,6 +29,7 @@ public class LevelListPage : MonoBehaviour
                 if (startIndex + i <= totalLevelSize)
                 {
                     var item = Instantiate(levelListItem, scrollRect.content);
+                    item.SetData(GameData.MaxPassedLevel, GameData.CurrentLevel, startIndex + i);
                     if (item.IsUnlocked)
                     {
                         item.MyButton.onClick.AddListener(() => { OnItemClicked(item); });

@@ -377,6 +377,22 @@ public class MainStoryTests
         }
     }
 
+    // Issue 20: the level list dialog's page gives each item its level, so a passed level shows its
+    // number and a later one stays locked.
+    [Fact]
+    public void LevelListDialogPageShowsItsLevelsAndLocksLaterOnes()
+    {
+        using (GameRun run = InLevel(14))
+        {
+            TalkThrough(run);
+            DialogManager.ShowDialog(DialogType.LevelListDialog, new LevelListDialogContext(false));
+            run.Do("wait 2");
+            string screen = run.Screen();
+            Assert.Equal(new[] { "13", "14" }, Regex.Matches(screen, "LevelListDialog\\(Clone\\)\\S*levelListItem\\(Clone\\)\\[\\d+\\]/levelText: text \"(\\d+)\"").Select(m => m.Groups[1].Value));
+            Assert.Equal(10, Regex.Matches(screen, "LevelListDialog\\(Clone\\)\\S*levelListItem\\(Clone\\)\\[\\d+\\]/MyButton: button disabled").Count);
+        }
+    }
+
     // Job 12: a level whose data names a progress drama plays it, then the tunnel progress, then
     // the level-clear dialog.
     [Fact]
