@@ -13,7 +13,9 @@ public class AnswerInfo {
 			}
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
 			Letters.ForEach(x => {
-					sb.Append(x.Letter);
+					if (null != x) {
+						sb.Append(x.Letter);
+					}
 				});
 			return sb.ToString();
 		}
@@ -51,8 +53,10 @@ public class AnswerInfo {
 		while (Letters.Count <= slot) {
 			Letters.Add(null);
 		}
+		if (Letters[slot] == null) {
+			NumLetters++;
+		}
 		Letters[slot] = letterInfo;
-		NumLetters++;
 	}
 
 	public void Clear() {

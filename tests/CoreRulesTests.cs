@@ -102,6 +102,17 @@ public class CoreRulesTests
         Assert.Equal(new[] { "a", "b", "b", "c" }, calls);
     }
 
+    // Issue 20: the answer reads the letters it holds, past the empty slots that an insert into a
+    // later slot leaves.
+    [Fact]
+    public void AnswerReadsItsLettersPastEmptySlots()
+    {
+        var answer = new AnswerInfo();
+        answer.Insert(2, LetterInfo.Create('T', 2));
+        answer.Append(LetterInfo.Create('C', 0));
+        Assert.Equal("CT", answer.Value);
+    }
+
     // Origami values convert linearly (zero stays zero) and convert back; SpringConfig takes them.
     [Theory]
     [InlineData(40f, 7f, 230.2f, 22f)]
