@@ -99,7 +99,7 @@ public abstract class GuideObject : MonoBehaviour, IGuideObject
             guideRecord.StepId = stepId;
             GuideManager.SaveGuideRecord(GroupKey, guideRecord, true);
             DoAction();
-            GuideStepVO step = GroupVo.GetNextStep(guideRecord.StepId);
+            GuideStepVO step = GroupVo.GetStep(guideRecord.StepId);
             if (step.IsEnd)
             {
                 if (GroupVo.HasNext())
