@@ -59,6 +59,10 @@ public class BombButton : MonoBehaviour
 	{
 		Reg.EventDispatcher.RemoveEventListener(AppEventType.EnterLevel, "OnEnterLevel", this, false);
 		Reg.EventDispatcher.RemoveEventListener(AppEventType.ClickBomb, "OnBombClick", this, false);
+		if (null != sequence)
+		{
+			sequence.Kill(false);
+		}
 	}
 
 	private void OnEnterLevel(AppEvent evt)
