@@ -50,7 +50,7 @@ public class ObjectList : MonoSingleton<ObjectList>
     public Sprite GetHoleSprite()
     {
         if (ObjectManager.CurrentTunnelLength == 0) return null;
-        float ab = 51 / holeSprites.Length;
+        float ab = 51f / holeSprites.Length;
         int index = (int)(GameData.MaxPassedLevel / ab);
         if (index > holeSprites.Length) index = holeSprites.Length;
         return holeSprites[index - 1 < 0 ? 0 : index - 1];
