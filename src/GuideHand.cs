@@ -15,6 +15,7 @@ public class GuideHand : MonoBehaviour
 
     public virtual void Dispose()
     {
+        img.DOKill();
         if (tweener != null)
         {
             tweener.Kill();
@@ -48,6 +49,7 @@ public class GuideHand : MonoBehaviour
 
     public void StopGuide()
     {
+        img.DOKill();
         if (tweener != null)
         {
             tweener.Kill();
