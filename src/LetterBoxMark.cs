@@ -47,6 +47,7 @@ public class LetterBoxMark : MonoBehaviour
         particle.gameObject.SetActive(true);
         if (tweener != null)
         {
+            tweener.Kill();
             tweener = null;
         }
         tweener = DOTween.Sequence();
