@@ -83,6 +83,7 @@ public class LevelListDialog : DialogBase<LevelListDialogContext>, IPointerDownH
 
         freeze = false;
         levelListPage.Freeze = freeze;
+        levelLists.ForEach(x => x.Freeze = freeze);
 
         if(isFinalLevel)
         {
@@ -105,6 +106,7 @@ public class LevelListDialog : DialogBase<LevelListDialogContext>, IPointerDownH
     {
         freeze = true;
         levelListPage.Freeze = freeze;
+        levelLists.ForEach(x => x.Freeze = freeze);
 
         closeButton.onClick.RemoveAllListeners();
         leftButton.onClick.RemoveAllListeners();

@@ -378,7 +378,7 @@ public class MainStoryTests
     }
 
     // Issue 20: the level list dialog's page gives each item its level, so a passed level shows its
-    // number and a later one stays locked.
+    // number and takes the player to it, and a later one stays locked.
     [Fact]
     public void LevelListDialogPageShowsItsLevelsAndLocksLaterOnes()
     {
@@ -390,6 +390,10 @@ public class MainStoryTests
             string screen = run.Screen();
             Assert.Equal(new[] { "13", "14" }, Regex.Matches(screen, "LevelListDialog\\(Clone\\)\\S*levelListItem\\(Clone\\)\\[\\d+\\]/levelText: text \"(\\d+)\"").Select(m => m.Groups[1].Value));
             Assert.Equal(10, Regex.Matches(screen, "LevelListDialog\\(Clone\\)\\S*levelListItem\\(Clone\\)\\[\\d+\\]/MyButton: button disabled").Count);
+            // A passed level's item takes the player to it.
+            string item = Regex.Match(screen, "^(\\S*levelListItem\\(Clone\\)\\[\\d+\\])/levelText: text \"13\"", RegexOptions.Multiline).Groups[1].Value;
+            run.Do("click " + item + "/MyButton", "wait 4");
+            Assert.Equal(13, GameData.CurrentLevel);
         }
     }
 
