@@ -64,8 +64,7 @@ public class DownloadManager
     public static string GetLocalFile(string url)
     { 
         string extension = Path.GetExtension (url);
-        // '_' (no Base64 character) for '/', which would name a subfolder; other names stay as they were.
-        string name = Convert.ToBase64String (Encoding.UTF8.GetBytes (url)).Replace('/', '_');
+        string name = SimpleCache.GetCacheFileName (url);
         return Application.persistentDataPath + "/" + PREFIX + name + extension;
     }
 
