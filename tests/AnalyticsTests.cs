@@ -3,7 +3,7 @@ using System.Linq;
 using AndroidStandIn;
 using Xunit;
 
-// Analytics, remote config and the ad schedule (issue 11): events reach the Android stand-in,
+// Analytics, remote config and the ad schedule: events reach the Android stand-in,
 // milestones fire once, remote keys fall back to their defaults; UserStrategy's schedule of
 // level-clear videos and interstitials.
 public class AnalyticsTests

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-// Rules of the first commit's code that the jobs rest on.
+// Rules of the game's code that the other tests rest on.
 public class CoreRulesTests
 {
     class Listener
@@ -102,7 +102,7 @@ public class CoreRulesTests
         Assert.Equal(new[] { "a", "b", "b", "c" }, calls);
     }
 
-    // Issue 20: the answer reads the letters it holds, past the empty slots that an insert into a
+    // The answer reads the letters it holds, past the empty slots that an insert into a
     // later slot leaves.
     [Fact]
     public void AnswerReadsItsLettersPastEmptySlots()

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// Job 10: the cross challenge (crossword board, swiped words, hints, bonus words, win and reward).
+// The cross challenge (crossword board, swiped words, hints, bonus words, win and reward).
 public class CrossChallengeTests
 {
     const string Box = "CrossChallenge/_operatingZone/LetterBox_";

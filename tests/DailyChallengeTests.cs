@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Job 9: the daily challenge (entrance, three levels a day with submit, the day-1 guide, win and day
+// The daily challenge (entrance, three levels a day with submit, the day-1 guide, win and day
 // rewards, the seven-day streak strip).
 public class DailyChallengeTests
 {

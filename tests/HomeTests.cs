@@ -5,7 +5,7 @@ using AndroidStandIn;
 using UnityEngine;
 using Xunit;
 
-// Home and its dialogs (issue 11): Home's level and diamonds, the prelude guide of a first launch,
+// Home and its dialogs: Home's level and diamonds, the prelude guide of a first launch,
 // the day's sign-in reward by the stored streak, the welcome-back reward, settings kept across
 // restarts, and Home's back key with the quit dialog.
 public class HomeTests

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// The main story (issue 7): a level played from Home's play button with its answer, wrong and
+// The main story: a level played from Home's play button with its answer, wrong and
 // illegal words; hints, bombs and shuffle; extra words; level clear and the next level; dramas,
 // next animations and lyrics; chapters and the level list; escape objects and their upgrade; the
 // guides of the first levels; the back key and pause. Then the rules these rest on.
@@ -95,7 +95,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 4: from Home's play button, a wrong word and an illegal one are told apart, the answer
+    // From Home's play button, a wrong word and an illegal one are told apart, the answer
     // wins, the level-clear dialog continues to the next level, and a restart keeps it.
     [Fact]
     public void PlayFromHomeTellsWordsApartWinsAndKeepsTheNextLevelAcrossARestart()
@@ -148,7 +148,7 @@ public class MainStoryTests
     }
 
     // The spider crawls off when tapped and goes back to its start at each next-level click, also
-    // after it was hidden and shown again (issue 20.24).
+    // after it was hidden and shown again.
     [Fact]
     public void SpiderGoesBackToItsStartAtTheNextLevelClickAfterBeingHiddenAndShown()
     {
@@ -166,7 +166,7 @@ public class MainStoryTests
         }
     }
 
-    // Issue 20: a text cell shows the letter it is given; a preview cell's cursor keeps its place
+    // A text cell shows the letter it is given; a preview cell's cursor keeps its place
     // under the cell when the cell's height changes.
     [Fact]
     public void LetterCellsShowTheirLetterAndKeepTheCursorUnderTheResizedCell()
@@ -186,7 +186,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 5: shuffle moves the letters; the word's explanation costs 20 diamonds once; a bomb clears
+    // Shuffle moves the letters; the word's explanation costs 20 diamonds once; a bomb clears
     // a useless letter for a free bomb; with none left it opens an answer letter, for a free bomb or
     // 60 diamonds; too few diamonds opens the shop.
     [Fact]
@@ -228,7 +228,7 @@ public class MainStoryTests
         }
     }
 
-    // Issue 20: a bomb flies from the bomb button to the useless letter before it greys it; once no
+    // A bomb flies from the bomb button to the useless letter before it greys it; once no
     // useless letter is left, the bomb's targets are none.
     [Fact]
     public void ABombFliesToTheUselessLetterAndFindsNoTargetOnceNoneIsLeft()
@@ -245,7 +245,7 @@ public class MainStoryTests
         }
     }
 
-    // Issue 20: a bomb used while the bomb icon pulses cuts the pulse short, and the next level
+    // A bomb used while the bomb icon pulses cuts the pulse short, and the next level
     // pulses again at its threshold.
     [Fact]
     public void BombPointPulsesAgainOnTheNextLevelAfterABombCutItsPulseShort()
@@ -279,7 +279,7 @@ public class MainStoryTests
         }
     }
 
-    // Issue 15: a hint paid with diamonds keeps its letter open across a restart.
+    // A hint paid with diamonds keeps its letter open across a restart.
     [Fact]
     public void PaidHintKeepsItsLetterAcrossARestart()
     {
@@ -296,7 +296,7 @@ public class MainStoryTests
         Assert.Contains("letterCellPrefab(Clone)[0]/letterCell/letterImage: image \"S\"", again);
     }
 
-    // Job 6, and the extra-word count: a valid word that is not the answer counts once; the dialog
+    // The extra-word count: a valid word that is not the answer counts once; the dialog
     // shows the found words against a quota of 10 + 5 per reward taken, and pays 25 + 10 per reward
     // taken when the quota is full.
     [Fact]
@@ -332,7 +332,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 7: at a chapter's end the level-clear video pays 35 diamonds and goes on by itself to the
+    // At a chapter's end the level-clear video pays 35 diamonds and goes on by itself to the
     // chapter list, where the next chapter opens.
     [Fact]
     public void ChapterEndLevelClearPaysItsVideoGiftAndContinuesToTheChapterList()
@@ -354,7 +354,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 8: the level list from the game shows the chapter's passed levels, locks the later ones,
+    // The level list from the game shows the chapter's passed levels, locks the later ones,
     // and replays a passed one; the chapter list locks chapters not reached.
     [Fact]
     public void LevelListReplaysAPassedLevelAndKeepsLaterOnesLocked()
@@ -377,7 +377,7 @@ public class MainStoryTests
         }
     }
 
-    // Issue 20: the level list dialog's page gives each item its level, so a passed level shows its
+    // The level list dialog's page gives each item its level, so a passed level shows its
     // number and takes the player to it, and a later one stays locked.
     [Fact]
     public void LevelListDialogPageShowsItsLevelsAndLocksLaterOnes()
@@ -397,7 +397,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 12: a level whose data names a progress drama plays it, then the tunnel progress, then
+    // A level whose data names a progress drama plays it, then the tunnel progress, then
     // the level-clear dialog.
     [Fact]
     public void AProgressDramaPlaysItsStepsThenTheTunnelProgressThenLevelClear()
@@ -432,7 +432,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 13: a tool unlocked at its level offers the upgrade video; the video shows the success
+    // A tool unlocked at its level offers the upgrade video; the video shows the success
     // dialog, then the tool's drama and the level-clear dialog; the tool is then among the tools.
     [Fact]
     public void AnUnlockedToolOffersItsUpgradeVideoThenPlaysItsDramaAndLevelClear()
@@ -455,7 +455,7 @@ public class MainStoryTests
     }
 
     // A level that unlocks an object with no drama of its own wins straight to level clear, though
-    // the level before it played a drama (level 12's gate; issue 20.25).
+    // the level before it played a drama (level 12's gate).
     [Fact]
     public void AnUnlockedObjectWithNoDramaWinsStraightToLevelClearAfterALevelWithADrama()
     {
@@ -473,8 +473,7 @@ public class MainStoryTests
         }
     }
 
-    // An unlocked object whose drama tag names no drama: declining its upgrade shows level clear
-    // (issue 20.39).
+    // An unlocked object whose drama tag names no drama: declining its upgrade shows level clear.
     [Fact]
     public void DecliningTheUpgradeOfAnObjectWhoseTagNamesNoDramaShowsLevelClear()
     {
@@ -491,7 +490,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 22: on a first launch, level 1's guide lets only the next answer letter be tapped and is
+    // On a first launch, level 1's guide lets only the next answer letter be tapped and is
     // done once the answer is in; it is kept as done.
     [Fact]
     public void LevelOneGuideLeadsTapByTapAndIsRememberedAsDone()
@@ -514,7 +513,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 22: level 3 changes its answer away from the first word tried, and that word starts the
+    // Level 3 changes its answer away from the first word tried, and that word starts the
     // blow-up guide once; level 4 points at the bomb once, and a bomb tap moves it on.
     [Fact]
     public void BlowUpAndBombGuidesStartAtTheirLevelsAndStepOnce()
@@ -541,7 +540,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 22: idle guides. On levels 5-20, after 10 s without input (from level 14) the letters of
+    // Idle guides. On levels 5-20, after 10 s without input (from level 14) the letters of
     // an unfound extra word of the level shake; above level 20 a hand points at the bomb after 10 s.
     [Fact]
     public void IdleGuidesShakeAnExtraWordsLettersThenPointAtTheBombOnLaterLevels()
@@ -571,8 +570,8 @@ public class MainStoryTests
     }
 
     // The idle hint of level 14 looks only for the words its extra-word table entry gives when the
-    // level is entered (Reset and SetData, as the game view calls them): none once the entry is gone
-    // (issue 20.28), and none once it is empty, though a hint was shown before (issue 20.41).
+    // level is entered (Reset and SetData, as the game view calls them): none once the entry is gone,
+    // and none once it is empty, though a hint was shown before.
     [Fact]
     public void IdleHintShakesOnlyTheWordsTheLevelsEntryGivesWhenItIsEntered()
     {
@@ -604,7 +603,7 @@ public class MainStoryTests
         }
     }
 
-    // Job 23: the back key closes the top dialog; the pause dialog ignores it and closes on continue;
+    // The back key closes the top dialog; the pause dialog ignores it and closes on continue;
     // pausing the app records the level; with no dialog open the back key goes home.
     [Fact]
     public void BackKeyClosesTheTopDialogIgnoresPauseAndGoesHome()

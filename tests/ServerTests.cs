@@ -10,7 +10,7 @@ using System.Text.Json.Nodes;
 using AndroidStandIn;
 using Xunit;
 
-// The game's server (issue 6): Facebook login, the progress posted on pause, another device taking
+// The game's server: Facebook login, the progress posted on pause, another device taking
 // the server's progress through ChooseSyncDialog and SelectProgressDialog, logout after
 // LogoutConfirmDialog, and gift codes from GiftCodeDialog and from the launch link, all against
 // the server stand-in started here.

@@ -3,7 +3,7 @@ using System.Linq;
 using AndroidStandIn;
 using Xunit;
 
-// The shop and the offers (issue 11): ShopDialog built from IapStrategy's units, purchases through
+// The shop and the offers: ShopDialog built from IapStrategy's units, purchases through
 // PaymentController and the billing stand-in (unpaid, or paid by the test-only switch), the
 // payment-failed dialog, the new-idea row, and the timed offer with its float entry.
 public class ShopTests

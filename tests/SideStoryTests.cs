@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Job 11: the side story (unlock prompt, SideStory scene with its levels and dramas, the corridor
-// drama, the end dialog back into the game); job 12's drama dialogs and their chains.
+// The side story (unlock prompt, SideStory scene with its levels and dramas, the corridor
+// drama, the end dialog back into the game); the drama dialogs and their chains.
 public class SideStoryTests
 {
     // A data folder of a player at level 11 of the main story, installed under the keyword that
@@ -148,7 +148,7 @@ public class SideStoryTests
         }
     }
 
-    // Job 12: each drama dialog plays its steps through the animation events and goes on to the
+    // Each drama dialog plays its steps through the animation events and goes on to the
     // level clear dialog, through the drama it skips to where it names one.
     [Theory]
     [InlineData(6, "B00206", "PrisonAnimDialog", null)]

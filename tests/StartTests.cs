@@ -7,7 +7,7 @@ using Xunit;
 
 public class StartTests
 {
-    // Issue 3: started as a user starts it, the game reaches Home (level, diamonds, buttons); started
+    // Started as a user starts it, the game reaches Home (level, diamonds, buttons); started
     // again on the same data it goes straight to Home and shows the same level and diamonds.
     [Fact]
     public void AStartReachesHomeAndTheNextStartShowsTheSameLevelAndDiamonds()

@@ -4,7 +4,7 @@ using System.Linq;
 using AndroidStandIn;
 using Xunit;
 
-// Rewarded videos and the spins (issue 11): the free-coins video, the lucky spin with its ad
+// Rewarded videos and the spins: the free-coins video, the lucky spin with its ad
 // reward, the spin-reward wheel with its spin again behind a video; each pays what it promises,
 // once.
 public class VideoTests
