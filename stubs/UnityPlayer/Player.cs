@@ -33,7 +33,7 @@ public static class Player
         typeof(SceneNavigator), typeof(AudioManager), typeof(AndroidAdBridge), typeof(Alphabet), typeof(CacheManager), typeof(ObjectList), typeof(GiftCodeManager), typeof(TipController),
     };
 
-    // Scene components that no field points to, which a job needs in its scene.
+    // Scene components that no field points to, which the game needs in its scene.
     public static readonly Dictionary<string, Type[]> SceneExtras = new Dictionary<string, Type[]>
     {
         { "DailyChallenge", new[] { typeof(BlockLayer), typeof(ChallengeNumberGuide), typeof(ChallengeLetterGuide1) } },
