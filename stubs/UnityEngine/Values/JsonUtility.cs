@@ -39,8 +39,7 @@ namespace UnityEngine
                 throw new ArgumentException("JsonUtility.FromJson: " + type.FullName + " is not a serializable class or struct");
             JsonObject root = Parse(json);
             object obj = NewInstance(type);
-            obj = ReadObject(root, obj, type, 0);
-            return obj;
+            return ReadObject(root, obj, type, 0);
         }
 
         private const int MaxDepth = 10;
