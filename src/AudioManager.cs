@@ -26,13 +26,13 @@ public class AudioManager : MonoSingleton<AudioManager>
 		{
 			if (this.clipLasttime == null)
 			{
-				this.clipLasttime = (Resources.Load<AudioClip>(path) as AudioClip);
+				this.clipLasttime = Resources.Load<AudioClip>(path);
 			}
 			clip = this.clipLasttime;
 		}
 		else
 		{
-			clip = (Resources.Load<AudioClip>(path) as AudioClip);
+			clip = Resources.Load<AudioClip>(path);
 		}
 		base.GetComponent<AudioSource>().volume = volume;
 
