@@ -25,7 +25,7 @@ public class DialogManager
         }
         if (dialogPrefab != null)
         {
-            DialogBase dialog = GameObject.Instantiate(dialogPrefab) as DialogBase;
+            DialogBase dialog = GameObject.Instantiate(dialogPrefab);
             dialog.Initialize(context);
             ShowDialog(dialog, option);
         }
@@ -42,7 +42,7 @@ public class DialogManager
             Toast toaster = Resources.Load<Toast>(string.Format("Dialogs/{0}", "Toast"));
             if (toaster != null)
             {
-                toastObject = GameObject.Instantiate(toaster) as Toast;
+                toastObject = GameObject.Instantiate(toaster);
                 toastObject.Initialize(null);
                 toastObject.UpdateToast(toast, dismissCallback);
                 ShowDialog(toastObject, DialogShowOption.TOAST);
