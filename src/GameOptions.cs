@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GameOptions
 {
-    private static GameOptions instance = (GameOptions) null;
+    private static GameOptions instance = null;
     private bool _isBgMusicOn;
     private bool _isBtnSoundOn;
     private bool isNotificationOn;
