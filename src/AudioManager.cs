@@ -12,7 +12,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 	[SerializeField]
 	private AudioSource mergeBgmAudioSource;
 
-	private AudioClip clipLasttime;
+	private AudioClip spinClip;
 
 	public void PlaySound(string path)
 	{
@@ -24,11 +24,11 @@ public class AudioManager : MonoSingleton<AudioManager>
 		AudioClip clip = null;
 		if ("Sound/Spin".Equals(path))
 		{
-			if (this.clipLasttime == null)
+			if (this.spinClip == null)
 			{
-				this.clipLasttime = Resources.Load<AudioClip>(path);
+				this.spinClip = Resources.Load<AudioClip>(path);
 			}
-			clip = this.clipLasttime;
+			clip = this.spinClip;
 		}
 		else
 		{
