@@ -35,8 +35,7 @@ public static class CPlayerPrefs
 
 	public static void AddInt (string key, int value=1)
 	{
-		var intValue = GetInt (key);
-		SetInt (key, intValue + value);
+		SetInt (key, GetInt (key) + value);
 	}
 
 	public static float GetFloat (string key, float defaultValue=0)
