@@ -124,11 +124,11 @@ public class AppEventDispatcher : IDisposable
                         items[count] = listener;
                         items[i] = null;
                     }
-                    var strongContext = listener.isStatic ? (listener.context as Type) : (listener.context.GetType());
+                    var targetType = listener.isStatic ? (listener.context as Type) : (listener.context.GetType());
                     // If no method of that name exists, GetMethod returns null and this call
                     // throws; an exception inside a handler reaches the caller wrapped by Invoke
                     // and stops the rest of the dispatch.
-                    strongContext.GetMethod(listener.method, bindingFlags).Invoke(listener.isStatic ? null : listener.context, new object[] { evt });
+                    targetType.GetMethod(listener.method, bindingFlags).Invoke(listener.isStatic ? null : listener.context, new object[] { evt });
 
                     count++;
                     // Returning here skips compaction, so nulls stay until a later dispatch.
