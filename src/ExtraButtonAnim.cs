@@ -82,10 +82,10 @@ public class ExtraButtonAnim : MonoBehaviour
 
     public bool CheckProgress()
     {
-        var targetCount = ExtraWordsManager.GetAllUnRewardedExtraWordsCount();
-        var curCount = ExtraWordsManager.GetCanRewardCount();
+        var curCount = ExtraWordsManager.GetAllUnRewardedExtraWordsCount();
+        var targetCount = ExtraWordsManager.GetCanRewardCount();
 
-        return targetCount >= curCount;
+        return curCount >= targetCount;
     }
 
     public void Reset()
