@@ -103,8 +103,8 @@ public class WordPreviewer : MonoBehaviour
     {
         ClearInfo();
         progressInfo = info;
-        int num = progressInfo.LengthOfAnswer;
-        for (int i = 0; i < num; i++)
+        int numOfCells = progressInfo.LengthOfAnswer;
+        for (int i = 0; i < numOfCells; i++)
         {
             allLetterInfos.Add(null);
         }
@@ -113,8 +113,8 @@ public class WordPreviewer : MonoBehaviour
 
 
         //计算每个letterCell的尺寸
-        CalculateCellSize(num);
-        for (int i = 0; i < num; i++)
+        CalculateCellSize(numOfCells);
+        for (int i = 0; i < numOfCells; i++)
         {
             var letterCellObj = GameObject.Instantiate(letterCellPrefab);
             var letterCell = letterCellObj.GetComponent<PreviewLetterCell>();
@@ -127,7 +127,7 @@ public class WordPreviewer : MonoBehaviour
             {
                 OnCellClicked(letterCell);
             });
-            if (i == num - 1)
+            if (i == numOfCells - 1)
             {
                 letterCell.SetExp(progressInfo.exp, true);
             }
@@ -137,7 +137,7 @@ public class WordPreviewer : MonoBehaviour
             }
             letterCells.Add(letterCell);
         }
-        containerTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, cellSize.x * num + gap * (num - 1));
+        containerTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, cellSize.x * numOfCells + gap * (numOfCells - 1));
         containerTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, cellSize.y);
         Layout();
         UpdateCursor();
@@ -165,12 +165,11 @@ public class WordPreviewer : MonoBehaviour
 
     private void CalculateCellSize(int numOfCells)
     {
-        int num = numOfCells;
         //w*n+(n-1)*gwidth=total
-        float size = (containerOriginalSize.x - (num - 1) * 10) / num;
+        float size = (containerOriginalSize.x - (numOfCells - 1) * 10) / numOfCells;
         size = Mathf.Min(containerOriginalSize.y , size);
         float height = size + 8;
-        gap = (containerOriginalSize.x - size * num) / (num - 1);
+        gap = (containerOriginalSize.x - size * numOfCells) / (numOfCells - 1);
         cellSize = new Vector2(size, height);
     }
 
