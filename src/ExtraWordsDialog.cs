@@ -66,7 +66,7 @@ public class ExtraWordsDialog : DialogBase<DialogContext>
 		}
 		else
 		{
-			progress.value = (float)allUnRewardedExtraWordsCount / (float)allRewardedNumber;
+			progress.value = (float)allUnRewardedExtraWordsCount / allRewardedNumber;
 		}
 		rewardCountText.text = rewardCoins.ToString();
 		progressText.text = $"{allUnRewardedExtraWordsCount}/{allRewardedNumber}";
@@ -126,9 +126,9 @@ public class ExtraWordsDialog : DialogBase<DialogContext>
 		{
 			if (boxes != null)
 			{
-				for (int num = boxes.Count - 1; num >= 0; num--)
+				for (int i = boxes.Count - 1; i >= 0; i--)
 				{
-					Object.Destroy(boxes[num].gameObject);
+					Object.Destroy(boxes[i].gameObject);
 				}
 				boxes.Clear();
 			}
@@ -136,8 +136,7 @@ public class ExtraWordsDialog : DialogBase<DialogContext>
 			foreach (string word in words)
 			{
 				ExtraWordBox extraWordBox = Object.Instantiate(boxPrefab);
-				Transform transform = extraWordBox.transform;
-				transform.SetParent(wordsContinaer, worldPositionStays: false);
+				extraWordBox.transform.SetParent(wordsContinaer, worldPositionStays: false);
 				extraWordBox.UpdateStr(word);
 				extraWordBox.gameObject.SetActive(value: true);
 				boxes.Add(extraWordBox);
