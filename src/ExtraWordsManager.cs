@@ -44,13 +44,13 @@ public class ExtraWordsManager
 
 	public static bool ReceiveExtraWords(int count)
 	{
-		List<ExtraWordRecord> list = ExtraWordsManager.extraWordProgressInfo.extraWordRecords.FindAll((ExtraWordRecord x) => !x.rewarded);
+		List<ExtraWordRecord> unrewardedRecords = ExtraWordsManager.extraWordProgressInfo.extraWordRecords.FindAll((ExtraWordRecord x) => !x.rewarded);
 
-		if (list.Count >= count)
+		if (unrewardedRecords.Count >= count)
 		{
 			for (int i = 0; i < count; i++)
 			{
-				list[i].rewarded = true;
+				unrewardedRecords[i].rewarded = true;
 			}
 			ExtraWordsManager.extraWordProgressInfo.rewardedCount++;
 			ExtraWordsManager.SaveExtraWords();
