@@ -158,8 +158,6 @@ public class LetterBox : MonoBehaviour
 
     public void UpdateUIChallenge()
     {
-        var kind = BgKinds;
-
         if (LetterInfo.state == ColorState.GRAY)
         {
             ChangeButtonState(stateBgSprites[1]);
@@ -189,8 +187,6 @@ public class LetterBox : MonoBehaviour
 
     public void UpdateUI(bool isClickBomb = false)
     {
-        var kind = BgKinds;
-        
         if (challengeMode)
         {
             UpdateUIChallenge();
