@@ -14,7 +14,7 @@ public class TipController : MonoBehaviour {
     public void ShowTip(string message) {
         KillTween();
         
-        tip = Instantiate(tipPrefab) as GameObject;
+        tip = Instantiate(tipPrefab);
         tip.transform.SetParent(tipContainer, false);
         tip.GetComponentInChildren<Text>().text = message;
         tip.GetComponent<Canvas>().overrideSorting = true;
