@@ -473,17 +473,17 @@ public class GameView : MonoBehaviour {
 
         if(inputAnswer.NumLetters >= currentLevelVo.LengthOfAnswer) return;
 
-        LetterInfo LetterInfo = evt.First;
+        LetterInfo letterInfo = evt.First;
         int lastLetterIndex = evt.Second;
 
         //此次被加载的参照word，因为这样便可以知道知道dropPosition的计算方式
-        inputAnswer.Insert(lastLetterIndex, LetterInfo);
-        wordPreviewer.Insert(lastLetterIndex, LetterInfo);
+        inputAnswer.Insert(lastLetterIndex, letterInfo);
+        wordPreviewer.Insert(lastLetterIndex, letterInfo);
 
         Sequence dragSeq = DOTween.Sequence();
         dragSeq.AppendInterval(0.1f);
         dragSeq.AppendCallback(()=>{
-            operatingZone.OnWordPreviewed(LetterInfo, -1);
+            operatingZone.OnWordPreviewed(letterInfo, -1);
 
             //所有的核对逻辑
             if (inputAnswer.NumLetters == currentLevelVo.LengthOfAnswer) {
