@@ -96,10 +96,9 @@ public class BombButton : MonoBehaviour
 				this.freeBombProgress.fillAmount = x;
 			}, 1f, this.powerStorageCycle).SetEase(Ease.Linear).OnComplete(delegate
 			{
-				JSONObject value_param2 = new JSONObject();
-				string levelName2 = GameData.GetLevelName(GameData.CurrentLevel);
-				value_param2.Add("level_name", levelName2);
-				FirebaseAnalyticsUtil.SendEvent("get_free_bomb_onlevel", value_param2.ToString());
+				JSONObject rechargeParam = new JSONObject();
+				rechargeParam.Add("level_name", GameData.GetLevelName(GameData.CurrentLevel));
+				FirebaseAnalyticsUtil.SendEvent("get_free_bomb_onlevel", rechargeParam.ToString());
 				Reg.PlatformAPI.ReportEvent("bomb_test", "get_free_bomb_onlevel", GameData.GetLevelName(GameData.CurrentLevel));
 				BombButton.bl_isFree = true;
 			}));
