@@ -707,12 +707,12 @@ public class GameView : MonoBehaviour {
     void HandleExtraAlready() {
         extraAlreadyFound.DOFade(1, 0);
         extraAlreadyFound.transform.DOScale(0, 0);
-        Sequence ST = DOTween.Sequence();
-        ST.AppendInterval(0.2f);
-        ST.Append(extraAlreadyFound.transform.DOScale(1, 0.4f));
-        ST.AppendInterval(0.5f);
-        ST.Append(extraAlreadyFound.DOFade(0, 0.6f));
-        ST.SetUpdate(true);
+        Sequence alreadyFoundSeq = DOTween.Sequence();
+        alreadyFoundSeq.AppendInterval(0.2f);
+        alreadyFoundSeq.Append(extraAlreadyFound.transform.DOScale(1, 0.4f));
+        alreadyFoundSeq.AppendInterval(0.5f);
+        alreadyFoundSeq.Append(extraAlreadyFound.DOFade(0, 0.6f));
+        alreadyFoundSeq.SetUpdate(true);
     }
 
     /// <summary>
