@@ -473,17 +473,17 @@ public class GameView : MonoBehaviour {
 
         if(inputAnswer.NumLetters >= currentLevelVo.LengthOfAnswer) return;
 
-        LetterInfo LetterInfo = evt.First;
+        LetterInfo letterInfo = evt.First;
         int lastLetterIndex = evt.Second;
 
         //此次被加载的参照word，因为这样便可以知道知道dropPosition的计算方式
-        inputAnswer.Insert(lastLetterIndex, LetterInfo);
-        wordPreviewer.Insert(lastLetterIndex, LetterInfo);
+        inputAnswer.Insert(lastLetterIndex, letterInfo);
+        wordPreviewer.Insert(lastLetterIndex, letterInfo);
 
         Sequence dragSeq = DOTween.Sequence();
         dragSeq.AppendInterval(0.1f);
         dragSeq.AppendCallback(()=>{
-            operatingZone.OnWordPreviewed(LetterInfo, -1);
+            operatingZone.OnWordPreviewed(letterInfo, -1);
 
             //所有的核对逻辑
             if (inputAnswer.NumLetters == currentLevelVo.LengthOfAnswer) {
@@ -707,12 +707,12 @@ public class GameView : MonoBehaviour {
     void HandleExtraAlready() {
         extraAlreadyFound.DOFade(1, 0);
         extraAlreadyFound.transform.DOScale(0, 0);
-        Sequence ST = DOTween.Sequence();
-        ST.AppendInterval(0.2f);
-        ST.Append(extraAlreadyFound.transform.DOScale(1, 0.4f));
-        ST.AppendInterval(0.5f);
-        ST.Append(extraAlreadyFound.DOFade(0, 0.6f));
-        ST.SetUpdate(true);
+        Sequence alreadyFoundSeq = DOTween.Sequence();
+        alreadyFoundSeq.AppendInterval(0.2f);
+        alreadyFoundSeq.Append(extraAlreadyFound.transform.DOScale(1, 0.4f));
+        alreadyFoundSeq.AppendInterval(0.5f);
+        alreadyFoundSeq.Append(extraAlreadyFound.DOFade(0, 0.6f));
+        alreadyFoundSeq.SetUpdate(true);
     }
 
     /// <summary>
