@@ -59,18 +59,18 @@ public class ChapterListItem : MonoBehaviour
 		this.maxLevel = GameData.MaxPassedLevel;
 		int chapterCount = GameData.GetChapterCount();
 		// Stays 0 when no chapter range contains the current level.
-		int num = 0;
+		int highlightedIndex = 0;
 		for (int i = 0; i < chapterCount; i++)
 		{
-			ChapterInfo chapterByIndex2 = GameData.GetChapterByIndex(i);
-			if (this.currentLevel >= chapterByIndex2.startLevel && this.currentLevel <= chapterByIndex2.endLevel)
+			ChapterInfo candidate = GameData.GetChapterByIndex(i);
+			if (this.currentLevel >= candidate.startLevel && this.currentLevel <= candidate.endLevel)
 			{
-				num = i;
+				highlightedIndex = i;
 				break;
 			}
 		}
-		num = ((Reg.chapterIndex >= 0) ? Reg.chapterIndex : num);
-		if (chapterIndex == num)
+		highlightedIndex = ((Reg.chapterIndex >= 0) ? Reg.chapterIndex : highlightedIndex);
+		if (chapterIndex == highlightedIndex)
 		{
 			this.text.text = string.Format("{0}. {1}", chapterByIndex.id, chapterByIndex.Name.ToUpper());
 			if (!isEndLevel)
