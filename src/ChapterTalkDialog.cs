@@ -43,8 +43,8 @@ public class ChapterTalkDialog : DialogBase<ChapterTalkDialogContext> {
 
 	public override void Initialize(DialogContext context) {
 		base.Initialize(context);
-		float originalSizeX = npcSayBg.rectTransform.sizeDelta.y;
-		hightDifference = originalSizeX - NPCSayText.rectTransform.sizeDelta.y;
+		float bgHeight = npcSayBg.rectTransform.sizeDelta.y;
+		hightDifference = bgHeight - NPCSayText.rectTransform.sizeDelta.y;
 		isNewMission = dialogContext.IsNew; 
 		chapterInfo = dialogContext.CurrentChapterInfo;
 		lastChapterInfo = dialogContext.LastChapterInfo;
@@ -115,9 +115,9 @@ public class ChapterTalkDialog : DialogBase<ChapterTalkDialogContext> {
 		Sequence sequence = DOTween.Sequence();
 		sequence.AppendInterval(0.1f);
 		sequence.Append(NPCSayText.DOText(msg, 2f).OnUpdate(() => {
-			float originalSizeX = NPCSayText.rectTransform.sizeDelta.y;
+			float textHeight = NPCSayText.rectTransform.sizeDelta.y;
 			var rect = npcSayBg.rectTransform;
-			rect.sizeDelta = new Vector2(rect.sizeDelta.x, originalSizeX + hightDifference);
+			rect.sizeDelta = new Vector2(rect.sizeDelta.x, textHeight + hightDifference);
 		}));
 		sequence.Insert(0, NPCSayCanvasGroup.DOFade(1f, 0.3f));
 		sequence.OnComplete(ShowNextButton);
