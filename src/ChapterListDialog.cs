@@ -85,8 +85,8 @@ public class ChapterListDialog : DialogBase<ChapterListDialogContext> {
 
 	public void OnChapterClicked(int index) {
 		Reg.chapterIndex = index;
-		LevelListDialogBContext leveldict = new LevelListDialogBContext(currentStory,index,"main");
-		DialogManager.ShowDialog(DialogType.LevelListDialogB, leveldict, DialogShowOption.STACK);
+		LevelListDialogBContext levelListContext = new LevelListDialogBContext(currentStory,index,"main");
+		DialogManager.ShowDialog(DialogType.LevelListDialogB, levelListContext, DialogShowOption.STACK);
 		Close();
 		SceneNavigator.ShowTransation(null);
 	}
