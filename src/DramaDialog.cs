@@ -60,26 +60,24 @@ public abstract class DramaDialog : DialogBase<DramaContext>
     public override void Initialize(DialogContext context)
     {
         base.Initialize(context);
-        currentLevelOrder = (dialogContext).CurrentLevelOrder;
-        ignoreProgress = (dialogContext).IgnoreProgress;
-        if ((dialogContext).CurrentDrama.ShouldReset)
+        currentLevelOrder = dialogContext.CurrentLevelOrder;
+        ignoreProgress = dialogContext.IgnoreProgress;
+        if (dialogContext.CurrentDrama.ShouldReset)
         {
-            DramaVO defaultDramaVo = DramaManager.GetDefaultDramaVo((dialogContext).CurrentDrama.Scene);
+            DramaVO defaultDramaVo = DramaManager.GetDefaultDramaVo(dialogContext.CurrentDrama.Scene);
             PlayDramas(defaultDramaVo.Steps);
         }
         int toolId = global::ObjectManager.GetToolId(currentLevelOrder);
         if (!CollectionHelper.IsNullOrEmpty(escapeTools))
         {
-            Tool[] array = escapeTools;
-            foreach (Tool tool in array)
+            foreach (Tool tool in escapeTools)
             {
                 tool.gameObject.SetActive(toolId == tool.Id);
             }
         }
         if (!CollectionHelper.IsNullOrEmpty(escapeItems))
         {
-            Item[] array2 = escapeItems;
-            foreach (Item item in array2)
+            foreach (Item item in escapeItems)
             {
                 item.gameObject.SetActive(global::ObjectManager.CurrentItems.Exists((ItemVO x) => x.Id == item.Id));
             }
@@ -87,14 +85,13 @@ public abstract class DramaDialog : DialogBase<DramaContext>
         gameProgress.gameObject.SetActive(value: false);
         if (!ignoreProgress)
         {
-            ToolVO toolVoById = global::ObjectManager.GetToolVoById(toolId);
-            gameProgress.SetData(toolVoById, currentLevelOrder);
+            ToolVO toolVo = global::ObjectManager.GetToolVoById(toolId);
+            gameProgress.SetData(toolVo, currentLevelOrder);
             quickButton.onClick.AddListener(OnSkipClicked);
         }
         if (nextButtons != null)
         {
-            Button[] array3 = nextButtons;
-            foreach (Button button in array3)
+            foreach (Button button in nextButtons)
             {
                 button.onClick.AddListener(OnNextDialogClicked);
                 button.gameObject.SetActive(value: false);
@@ -110,8 +107,7 @@ public abstract class DramaDialog : DialogBase<DramaContext>
         isSkipping = true;
         if (nextButtons != null)
         {
-            Button[] array = nextButtons;
-            foreach (Button button in array)
+            foreach (Button button in nextButtons)
             {
                 button.onClick.RemoveAllListeners();
             }
@@ -124,7 +120,7 @@ public abstract class DramaDialog : DialogBase<DramaContext>
         if (!isPlaying)
         {
             isPlaying = true;
-            PlayDramas((dialogContext).CurrentDrama.Steps);
+            PlayDramas(dialogContext.CurrentDrama.Steps);
         }
     }
 
@@ -155,8 +151,7 @@ public abstract class DramaDialog : DialogBase<DramaContext>
                         var count = -1;
                         callback.OnDramaStepCompleted = delegate (int loops)
                         {
-                            int num = count + 1;
-                            count = num;
+                            count++;
                             if (count == loops)
                             {
                                 callback.OnDramaStepCompleted = null;
@@ -194,7 +189,7 @@ public abstract class DramaDialog : DialogBase<DramaContext>
         {
             return;
         }
-        if (string.IsNullOrEmpty((dramaStepVo).SkipTo))
+        if (string.IsNullOrEmpty(dramaStepVo.SkipTo))
         {
             if (ignoreProgress)
             {
@@ -216,8 +211,8 @@ public abstract class DramaDialog : DialogBase<DramaContext>
                 Name = "game",
                 Parent = dialogContext.From,
             };
-            DramaVO dramaVoByTag = DramaManager.GetDramaVoByTag((dramaStepVo).SkipTo);
-            DramaManager.ShowDramaAnimDialog(new DramaContext(currentLevelOrder, dramaVoByTag, dialogContext?.FloatVideoAd, dialogContext?.InHouseAdLargeImg, ignoreProgress, context), delegate
+            DramaVO nextDrama = DramaManager.GetDramaVoByTag(dramaStepVo.SkipTo);
+            DramaManager.ShowDramaAnimDialog(new DramaContext(currentLevelOrder, nextDrama, dialogContext?.FloatVideoAd, dialogContext?.InHouseAdLargeImg, ignoreProgress, context), delegate
             {
                     Close();
             });
@@ -228,8 +223,7 @@ public abstract class DramaDialog : DialogBase<DramaContext>
     {
         if (global::NextAnimationManager.IsShowAnimation(currentLevelOrder) && nextButtons != null)
         {
-            Button[] array = nextButtons;
-            foreach (Button button in array)
+            foreach (Button button in nextButtons)
             {
                 button.gameObject.SetActive(value: true);
             }
@@ -261,8 +255,8 @@ public abstract class DramaDialog : DialogBase<DramaContext>
     {
         OnSkip();
         Close();
-        NextAnimationDialogContext dialogContext = new NextAnimationDialogContext(currentLevelOrder);
-        DialogManager.ShowDialog(global::DialogType.NextAnimationDialog, dialogContext, DialogShowOption.STACK);
+        NextAnimationDialogContext nextAnimationContext = new NextAnimationDialogContext(currentLevelOrder);
+        DialogManager.ShowDialog(global::DialogType.NextAnimationDialog, nextAnimationContext, DialogShowOption.STACK);
     }
 
     public override bool Closable()
