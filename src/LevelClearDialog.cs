@@ -175,8 +175,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
 	private void SetVideoButtonType()
 	{
 		var coinImageRectTransform = this.coinImageInVideoBtn.GetComponent<RectTransform>();
-        var theMCurGiftType = this.mCurGiftType;
-        switch (theMCurGiftType)
+        switch (this.mCurGiftType)
 		{
             case GiftType.SpinReward:
                 if (luckySpin) {
@@ -217,8 +216,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
 
     private void OnGiftGot()
     {
-		var theMCurGiftType = this.mCurGiftType;
-		switch (theMCurGiftType)
+		switch (this.mCurGiftType)
 		{
 			
 			case GiftType.SpinReward:
@@ -410,8 +408,8 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
         FirebaseAnalyticsUtil.recordUserBehavior("Finish_head_coin");
         SoundHelper.Button();
 
-        DialogContext dialogContext = new DialogContext("levelClearDialog");
-        DialogManager.ShowDialog(DialogType.ShopDialog, dialogContext, DialogShowOption.STACK);
+        DialogContext shopContext = new DialogContext("levelClearDialog");
+        DialogManager.ShowDialog(DialogType.ShopDialog, shopContext, DialogShowOption.STACK);
 
         Reg.PlatformAPI.ReportEvent("level_clear", "click_shop", GameData.CurrentLevel.ToString());
         UserBehaviorUtil.TrackUserBehavior("level_clear", "click_shop", GameData.GetLevelName(currentLevelOrder));
@@ -600,11 +598,11 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
 
         if (UserStrategy.ShouldShowInterstialAd(this.currentLevelOrder))
         {
-            if (AppInterstialAd.isAdLoadedWhenShow(2))
+            if (AppInterstialAd.isAdLoadedWhenShow(AdViewIDConstants.Interstitial))
             {
                 Timer.Schedule(0.7f, () =>
                 {
-                    AppInterstialAd.ShowAd(2);
+                    AppInterstialAd.ShowAd(AdViewIDConstants.Interstitial);
                     CPlayerPrefs.RecordInterstialShowTime();
                     Reg.PlatformAPI.ReportEvent("level_clear", "inters_show", this.isChapterEnd.ToString());
                     UserBehaviorUtil.TrackUserBehavior("level_clear", "intertitial_show", GameData.GetLevelName(currentLevelOrder));
@@ -614,7 +612,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
             }
             else
             {
-                AppInterstialAd.LoadAd(2);
+                AppInterstialAd.LoadAd(AdViewIDConstants.Interstitial);
             }
         }
     }
@@ -630,7 +628,7 @@ public class LevelClearDialog : DialogBase<LevelClearDialogContext>
     {
         ShowFloatVideoAd();
 
-        inHouseCoroutine = inHouseCoroutine = Timer.Schedule(3f, () =>
+        inHouseCoroutine = Timer.Schedule(3f, () =>
 {
     ShowInHouseAd();
 }, this);
