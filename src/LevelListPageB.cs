@@ -30,11 +30,11 @@ public class LevelListPageB : MonoBehaviour
             int totalLevelSize = GameData.GetLevelsCount();
             for (int i = 0; i < countPerPage; i++)
             {
-                int i1 = startIndex + i;
-                if (i1 <= totalLevelSize)
+                int levelOrder = startIndex + i;
+                if (levelOrder <= totalLevelSize)
                 {
                     var item = Instantiate(levelListItem, scrollRect.content);
-                    item.SetData(maxPassedLevel, currentLevelOrder, i1);
+                    item.SetData(maxPassedLevel, currentLevelOrder, levelOrder);
                     if (item.IsUnlocked)
                     {
                         item.MyButton.onClick.AddListener(() => { OnItemClicked(item); });
