@@ -50,8 +50,8 @@ public class ObjectList : MonoSingleton<ObjectList>
     public Sprite GetHoleSprite()
     {
         if (ObjectManager.CurrentTunnelLength == 0) return null;
-        float ab = 51f / holeSprites.Length;
-        int index = (int)(GameData.MaxPassedLevel / ab);
+        float levelsPerSprite = 51f / holeSprites.Length;
+        int index = (int)(GameData.MaxPassedLevel / levelsPerSprite);
         if (index > holeSprites.Length) index = holeSprites.Length;
         return holeSprites[index - 1 < 0 ? 0 : index - 1];
     }
