@@ -106,10 +106,10 @@ public static class ObjectManager
 
 	public static int GetItemId(int level)
 	{
-		var ItemVo = ObjectListVo.Items.FindLast(x => x.UnlockLevel <= level);
-		if (ItemVo == null)
+		var itemVo = ObjectListVo.Items.FindLast(x => x.UnlockLevel <= level);
+		if (itemVo == null)
 		return 0;
-		return ItemVo.Id;
+		return itemVo.Id;
 	}
 
 	public static void GetRangeToolVos(int level, out ToolVO preToolVo, out ToolVO nextToolVo)
