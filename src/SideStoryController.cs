@@ -145,10 +145,10 @@ public class SideStoryController : SceneBaseController<SceneContext>
                                 callback.OnDramaStepCompleted = null;
                                 callback = null;
 
-                                var s = step as DramaStepSetVO;
-                                if (null != s)
+                                var stepSet = step as DramaStepSetVO;
+                                if (null != stepSet)
                                 {
-                                    PlayDramas(s.NextDramas);
+                                    PlayDramas(stepSet.NextDramas);
                                 }
 
                                 if (step.TriggerComplete)

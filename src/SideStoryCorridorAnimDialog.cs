@@ -60,12 +60,12 @@ public class SideStoryCorridorAnimDialog : DialogBase<DramaContext>
                                 {
                                     callback.OnDramaStepCompleted = null;
                                     callback = null;
-                                    var vo2 = vo as DramaStepSetVO;
-                                    if (null != vo2)
+                                    var stepSet = vo as DramaStepSetVO;
+                                    if (null != stepSet)
                                     {
                                         // Follow-up steps of a set start only after this animation
                                         // finishes, by recursing into PlayDramas.
-                                        PlayDramas(vo2.NextDramas);
+                                        PlayDramas(stepSet.NextDramas);
                                     }
                                     if (vo.TriggerComplete)
                                     {

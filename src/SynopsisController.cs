@@ -136,10 +136,10 @@ public class SynopsisController : SceneBaseController<SceneContext> {
 			PlayDramas(defaultDramaVo.Steps);
 		}
 
-		var currentTool = ObjectManager.GetToolId(currentLevelOrder - 1);
+		var currentToolId = ObjectManager.GetToolId(currentLevelOrder - 1);
 		if (!CollectionHelper.IsNullOrEmpty(escapeTools)) {
 			foreach (Tool tool in escapeTools) {
-				tool.gameObject.SetActive(currentTool == tool.Id);
+				tool.gameObject.SetActive(currentToolId == tool.Id);
 			}
 		}
 		if (!CollectionHelper.IsNullOrEmpty(escapeItems)) {
@@ -272,9 +272,9 @@ public class SynopsisController : SceneBaseController<SceneContext> {
 								callback.OnDramaStepCompleted = null;
 								callback = null;
 
-								var step = vo as DramaStepSetVO;
-								if (step != null) {
-									PlayDramas(step.NextDramas);
+								var stepSet = vo as DramaStepSetVO;
+								if (stepSet != null) {
+									PlayDramas(stepSet.NextDramas);
 								}
 
 								if (vo.TriggerComplete) {
