@@ -170,12 +170,12 @@ public class SideStoryGameView : MonoBehaviour
             isFreeCoinRewarded = false;
             DialogContext context = new DialogContext("game");
             int coins = MonoSingleton<FreeCoinRewardUtil>.Instance.GetRewardNum();
-            FreeCoinsClamDialogContext contetxt = new FreeCoinsClamDialogContext
+            FreeCoinsClamDialogContext claimContext = new FreeCoinsClamDialogContext
             {
                 coins = coins,
                 type = FreeCoinsType.VideoReward,
             };
-            DialogManager.ShowDialog(DialogType.FreeCoinsClamDialog, contetxt, DialogShowOption.STACK);
+            DialogManager.ShowDialog(DialogType.FreeCoinsClamDialog, claimContext, DialogShowOption.STACK);
             FirebaseAnalyticsUtil.SendEvent("freehint_1", "");
         }
     }
