@@ -219,8 +219,8 @@ public class GameData
 	{
 		SupplyLetters.Clear();
 		string supplyText = Resources.Load<TextAsset>("Configs/letters_appear").text;
-		var N = SimpleJSON.JSON.Parse(supplyText);
-		var dataArray = N["data"].AsArray;
+		var json = SimpleJSON.JSON.Parse(supplyText);
+		var dataArray = json["data"].AsArray;
 		foreach (SimpleJSON.JSONNode jsonNode in dataArray)
 		{
 			SupplyLetter supplyLetter = SupplyLetter.ParseInfo(jsonNode);
