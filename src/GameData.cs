@@ -70,7 +70,7 @@ public class GameData
 		LoadSupplyLetter();
 		LoadProgress();
 		CrossChallenge.CrossGameData.Init();
-		CheckUserGroup();
+		LoadChapters();
 		IapStrategy.ArrivalDoor();
 	}
 
@@ -86,7 +86,7 @@ public class GameData
 		}
 	}
 
-	private static void CheckUserGroup()
+	private static void LoadChapters()
 	{
 		gameVO = Resources.Load<GameVO>("Levels/GameChapters");
 		ChapterInfos.Clear();
