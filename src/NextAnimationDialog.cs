@@ -36,7 +36,7 @@ public class NextAnimationDialog : DialogBase<NextAnimationDialogContext>
 		}
 		else
 		{
-			bg.texture = NextAnimationManager.GetTextWithName("Level_" + nextVo.Level.ToString());
+			bg.texture = NextAnimationManager.GetTextureWithName("Level_" + nextVo.Level.ToString());
 			myAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("NextAnim/Level_" + nextVo.Level.ToString());
 		}
 		showLevelClear.Init(currentLevel, this);

@@ -53,7 +53,7 @@ public static class NextAnimationManager
         return null;
     }
 
-    public static Texture GetTextWithName(string name)
+    public static Texture GetTextureWithName(string name)
     {
         byte[] bytes = Resources.Load<TextAsset>("AnimationScence/" + name).bytes;
         Texture2D tex = new Texture2D(1, 1);
