@@ -122,7 +122,7 @@ public static class DramaManager
 			{
 				foreach (KeyValuePair<string, JSONNode> kv in configJson["refs"].AsObject)
 				{
-					refsDict[kv.Key] = (string)kv.Value;
+					refsDict[kv.Key] = kv.Value;
 				}
 			}
 
