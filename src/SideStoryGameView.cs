@@ -168,7 +168,6 @@ public class SideStoryGameView : MonoBehaviour
         if (isFreeCoinRewarded)
         {
             isFreeCoinRewarded = false;
-            DialogContext context = new DialogContext("game");
             int coins = MonoSingleton<FreeCoinRewardUtil>.Instance.GetRewardNum();
             FreeCoinsClamDialogContext claimContext = new FreeCoinsClamDialogContext
             {
