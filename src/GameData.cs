@@ -70,7 +70,7 @@ public class GameData
 		LoadSupplyLetter();
 		LoadProgress();
 		CrossChallenge.CrossGameData.Init();
-		CheckUserGroup();
+		LoadChapters();
 		IapStrategy.ArrivalDoor();
 	}
 
@@ -86,7 +86,7 @@ public class GameData
 		}
 	}
 
-	private static void CheckUserGroup()
+	private static void LoadChapters()
 	{
 		gameVO = Resources.Load<GameVO>("Levels/GameChapters");
 		ChapterInfos.Clear();
@@ -219,8 +219,8 @@ public class GameData
 	{
 		SupplyLetters.Clear();
 		string supplyText = Resources.Load<TextAsset>("Configs/letters_appear").text;
-		var N = SimpleJSON.JSON.Parse(supplyText);
-		var dataArray = N["data"].AsArray;
+		var json = SimpleJSON.JSON.Parse(supplyText);
+		var dataArray = json["data"].AsArray;
 		foreach (SimpleJSON.JSONNode jsonNode in dataArray)
 		{
 			SupplyLetter supplyLetter = SupplyLetter.ParseInfo(jsonNode);

@@ -168,14 +168,13 @@ public class SideStoryGameView : MonoBehaviour
         if (isFreeCoinRewarded)
         {
             isFreeCoinRewarded = false;
-            DialogContext context = new DialogContext("game");
             int coins = MonoSingleton<FreeCoinRewardUtil>.Instance.GetRewardNum();
-            FreeCoinsClamDialogContext contetxt = new FreeCoinsClamDialogContext
+            FreeCoinsClamDialogContext claimContext = new FreeCoinsClamDialogContext
             {
                 coins = coins,
                 type = FreeCoinsType.VideoReward,
             };
-            DialogManager.ShowDialog(DialogType.FreeCoinsClamDialog, contetxt, DialogShowOption.STACK);
+            DialogManager.ShowDialog(DialogType.FreeCoinsClamDialog, claimContext, DialogShowOption.STACK);
             FirebaseAnalyticsUtil.SendEvent("freehint_1", "");
         }
     }
