@@ -118,8 +118,8 @@ public class CrossChallengeRewardDialog : DialogBase<CrossChallengeRewardContext
 
 	private void CheckTime()
 	{
-		DateTime dateTime = CPlayerPrefs.GetDateTime("last_cross_challenge_time", null);
-		if (TimeUtil.CalculateDays(DateTime.Now, dateTime) >= 1)
+		DateTime lastTime = CPlayerPrefs.GetDateTime("last_cross_challenge_time", null);
+		if (TimeUtil.CalculateDays(DateTime.Now, lastTime) >= 1)
 		{
 			remainingTime = 0f;
 			isCountingDown = false;
@@ -127,9 +127,9 @@ public class CrossChallengeRewardDialog : DialogBase<CrossChallengeRewardContext
 		}
 		else
 		{
-			DateTime dateTime2 = dateTime.AddDays(1.0);
-			DateTime dateTime3 = new DateTime(dateTime2.Year, dateTime2.Month, dateTime2.Day);
-			TimeSpan timeSpan = ((!(DateTime.Now < dateTime)) ? (dateTime3 - DateTime.Now) : (dateTime3 - dateTime));
+			DateTime nextDay = lastTime.AddDays(1.0);
+			DateTime nextMidnight = new DateTime(nextDay.Year, nextDay.Month, nextDay.Day);
+			TimeSpan timeSpan = ((!(DateTime.Now < lastTime)) ? (nextMidnight - DateTime.Now) : (nextMidnight - lastTime));
 			remainingTime = (int)timeSpan.TotalSeconds;
 			isCountingDown = remainingTime > 0f;
 		}
@@ -165,14 +165,14 @@ public class CrossChallengeRewardDialog : DialogBase<CrossChallengeRewardContext
 
 	private void ReadData()
 	{
-		DateTime dateTime = CPlayerPrefs.GetDateTime("last_cross_challenge_time", DateTime.MinValue);
+		DateTime lastTime = CPlayerPrefs.GetDateTime("last_cross_challenge_time", DateTime.MinValue);
 		int dayNum = CPlayerPrefs.GetInt("cross_challenge_continuous_win", 1);
-		long num = TimeUtil.CalculateDays(DateTime.Now, dateTime);
-		if (num > 1)
+		long days = TimeUtil.CalculateDays(DateTime.Now, lastTime);
+		if (days > 1)
 		{
 			dayNum = 1;
 		}
-		else if (num == 1)
+		else if (days == 1)
 		{
 			dayNum++;
 		}
@@ -208,34 +208,34 @@ public class CrossChallengeRewardDialog : DialogBase<CrossChallengeRewardContext
 
 	private void AddCoins(int value)
 	{
-		int num = 60;
+		int coins = 60;
 		switch (value)
 		{
 		case 1:
-			num = 60;
+			coins = 60;
 			break;
 		case 2:
-			num = 70;
+			coins = 70;
 			break;
 		case 3:
-			num = 80;
+			coins = 80;
 			break;
 		case 4:
-			num = 100;
+			coins = 100;
 			break;
 		case 5:
-			num = 140;
+			coins = 140;
 			break;
 		case 6:
-			num = 180;
+			coins = 180;
 			break;
 		case 7:
-			num = 300;
+			coins = 300;
 			break;
 		}
 		if (value >= 1 && value <= totalDays)
 		{
-			willAddAmount += num;
+			willAddAmount += coins;
 			Sequence sequence = DOTween.Sequence();
 			sequence.AppendInterval(0.5f);
 			sequence.OnComplete(delegate
@@ -259,32 +259,32 @@ public class CrossChallengeRewardDialog : DialogBase<CrossChallengeRewardContext
 	private void ClaimReward(int amount, bool animated = false)
 	{
 		DateTime dateTime = CPlayerPrefs.GetDateTime("last_cross_challenge_time", DateTime.MinValue);
-		int num = CPlayerPrefs.GetInt("cross_challenge_continuous_win", 1);
-		bool num2 = false;
-		long num3 = TimeUtil.CalculateDays(DateTime.Now, dateTime);
-		if (num3 > 1)
+		int dayNum = CPlayerPrefs.GetInt("cross_challenge_continuous_win", 1);
+		bool changed = false;
+		long days = TimeUtil.CalculateDays(DateTime.Now, dateTime);
+		if (days > 1)
 		{
 			dateTime = DateTime.Now;
-			num = 1;
-			num2 = true;
+			dayNum = 1;
+			changed = true;
 		}
-		else if (num3 == 1)
+		else if (days == 1)
 		{
 			dateTime = DateTime.Now;
-			if (num >= totalDays)
+			if (dayNum >= totalDays)
 			{
-				num = 1;
+				dayNum = 1;
 			}
 			else
 			{
-				num++;
+				dayNum++;
 			}
-			num2 = true;
+			changed = true;
 		}
-		if (num2)
+		if (changed)
 		{
 			CPlayerPrefs.SetDateTime("last_cross_challenge_time", dateTime);
-			CPlayerPrefs.SetInt("cross_challenge_continuous_win", num);
+			CPlayerPrefs.SetInt("cross_challenge_continuous_win", dayNum);
 			CPlayerPrefs.Save();
 		}
 		if (animated)
