@@ -49,10 +49,10 @@ public class ChallengRewardArea : MonoBehaviour
 	{
 		RewardData rewardData = new RewardData();
 		this.rewardData = rewardData;
-		int num = rewardData.ReadData();
-		// num is 1 to 7 for a day to pay and 0 or -1 otherwise; AddCoins pays nothing outside 1 to
+		int day = rewardData.ReadData();
+		// day is 1 to 7 for a day to pay and 0 or -1 otherwise; AddCoins pays nothing outside 1 to
 		// 7.
-		this.AddCoins(num);
+		this.AddCoins(day);
 		for (int i = 0; i < this.rewardImages.Length; i++)
 		{
 			// Progress is the saved streak day, so on day 4 images 0 to 3 show as collected.
