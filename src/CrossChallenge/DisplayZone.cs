@@ -139,9 +139,9 @@ namespace CrossChallenge {
 
             if (swipedWords.ContainsKey(checkWord))
             {
-                var num = swipedWords[checkWord];
+                var count = swipedWords[checkWord];
                 swipedWords.Remove(checkWord);
-                swipedWords.Add(checkWord, num+1);
+                swipedWords.Add(checkWord, count+1);
             }
             else
             {
@@ -368,9 +368,9 @@ namespace CrossChallenge {
                 var first = hintable[0];
                 crossLayout.ShowHint(first);
                 OnHintAfter(hintCost);
-                var list = hintable.FindAll(x => crossLayout.IsAnswerAllShown(x));
-                if (list.Count > 0) {
-                    Combo += list.Count;
+                var shownAnswers = hintable.FindAll(x => crossLayout.IsAnswerAllShown(x));
+                if (shownAnswers.Count > 0) {
+                    Combo += shownAnswers.Count;
                     UpdateProgress();//保存进度
                     ShowComplimentByCombo(true);
                 } else {
@@ -449,14 +449,14 @@ namespace CrossChallenge {
         }
 
         public string GetGuideWord() {
-            var hs = crossLayout.GetHintableAnswers();
-            if (CollectionHelper.IsNullOrEmpty(hs)) {
+            var hintable = crossLayout.GetHintableAnswers();
+            if (CollectionHelper.IsNullOrEmpty(hintable)) {
                 return null;
             }
-            var word = hs[0];
-            for (var i = 1; i < hs.Count; i++) {
-                if (word.Length > hs[i].Length) {
-                    word = hs[i];
+            var word = hintable[0];
+            for (var i = 1; i < hintable.Count; i++) {
+                if (word.Length > hintable[i].Length) {
+                    word = hintable[i];
                 }
             }
             return word;
