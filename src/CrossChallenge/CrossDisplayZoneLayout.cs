@@ -57,10 +57,10 @@ namespace CrossChallenge
 		{
 		    cellsCount = 0;
 			cellSize = parentTransform.rect.width / (levelprogressInfo.NumX + (levelprogressInfo.NumX - 1) * CELL_GAP);
-			var _height = Mathf.Min(parentTransform.rect.height / (levelprogressInfo.NumY + (levelprogressInfo.NumY - 1) * CELL_GAP), MAX_CELL_SIZE);
-			if (_height < cellSize)
+			var height = Mathf.Min(parentTransform.rect.height / (levelprogressInfo.NumY + (levelprogressInfo.NumY - 1) * CELL_GAP), MAX_CELL_SIZE);
+			if (height < cellSize)
 			{
-				cellSize = _height;
+				cellSize = height;
 			}
 
 			startFromX = (parentTransform.rect.width - (1 + CELL_GAP) * cellSize * (levelprogressInfo.NumX - 1)) * 0.5f;
@@ -75,8 +75,8 @@ namespace CrossChallenge
 						cell = MonoUtil.instance.cellPooler.Get();
 						cell.SetInfo(t);
 						cell.myRectTransform.SetParent(parentTransform, false);
-						var _size = new Vector2(cellSize, cellSize);
-						cell.SetSize(_size);
+						var size = new Vector2(cellSize, cellSize);
+						cell.SetSize(size);
 						cell.canvasGroup.alpha = 1;
 						wordCells[t.Y, t.X] = cell;
 					    cellsCount++;
@@ -84,17 +84,17 @@ namespace CrossChallenge
 				}
 			}
 
-			foreach (var var in CrossGameData.GetLevelInfoByOrder(levelprogressInfo.Order).AnswerInfos)
+			foreach (var answer in CrossGameData.GetLevelInfoByOrder(levelprogressInfo.Order).AnswerInfos)
 			{
 				var cellInfo = new CellInfo
 				{
-					X = var.PosX,
-					Y = var.PosY,
-					Direction = var.Direction,
+					X = answer.PosX,
+					Y = answer.PosY,
+					Direction = answer.Direction,
 					Cells = new List<LetterCell>()
 				};
 				int incX = 0, incY = 0;
-				if (Direction.Horizontal == var.Direction)
+				if (Direction.Horizontal == answer.Direction)
 				{
 					incX = 1;
 				}
@@ -103,7 +103,7 @@ namespace CrossChallenge
 					incY = 1;
 				}
 
-				var len = var.Word.Length;
+				var len = answer.Word.Length;
 				for (var j = 0; j < len; ++j)
 				{
 					var x = cellInfo.X + j * incX;
@@ -111,9 +111,9 @@ namespace CrossChallenge
 					cellInfo.Cells.Add(wordCells[y, x]);
 				}
 
-				if (!answerCells.ContainsKey(var.Word))
+				if (!answerCells.ContainsKey(answer.Word))
 				{
-					answerCells.Add(var.Word, cellInfo);
+					answerCells.Add(answer.Word, cellInfo);
 				}
 			}
 		}
@@ -145,8 +145,7 @@ namespace CrossChallenge
 			KillAnim();
 			int posYMax = levelprogressInfo.NumY - 1;
 			int posXMax = levelprogressInfo.NumX - 1;
-			float cellsToShowCount = cellsCount;
-			var step = 0.5f / cellsToShowCount;
+			var step = 0.5f / cellsCount;
 			_sequence = DOTween.Sequence();
 			for (var i = posXMax; i >= 0; i--)
 			{
@@ -155,8 +154,8 @@ namespace CrossChallenge
 					var wordCell = wordCells[j, i];
 					if (null != wordCell)
 					{
-						var _anchY = wordCell.myRectTransform.anchoredPosition.y;
-						_sequence.Insert((posXMax + posYMax - i - j) * step, wordCell.transform.DOLocalMoveY(_anchY - 300, 0.5f));
+						var anchoredY = wordCell.myRectTransform.anchoredPosition.y;
+						_sequence.Insert((posXMax + posYMax - i - j) * step, wordCell.transform.DOLocalMoveY(anchoredY - 300, 0.5f));
 						_sequence.Insert((posXMax + posYMax - j - i) * step, wordCell.canvasGroup.DOFade(0, 0.5f));
 					}
 				}
@@ -193,11 +192,11 @@ namespace CrossChallenge
 		public List<string> GetHintableAnswers()
 		{
 			var result = new List<string>();
-			foreach (var var in answerCells)
+			foreach (var pair in answerCells)
 			{
-				if (var.Value.Cells.Exists(x => null != x && !x.IsShown))
+				if (pair.Value.Cells.Exists(x => null != x && !x.IsShown))
 				{
-					result.Add(var.Key);
+					result.Add(pair.Key);
 				}
 			}
 
@@ -238,7 +237,7 @@ namespace CrossChallenge
 			}
 
 			//以下操作要和之前的交互提示联动，即关联的字母格子同时加红色动效，只有1个空格子时也同时开始淡出
-			foreach (var var in CollectionHelper.FindAll(answerCells,
+			foreach (var pair in CollectionHelper.FindAll(answerCells,
 				x => x != cellInfo && cellInfo.Cross(x) && x.Cells.Exists(y => y == targetCell && !y.IsShown)))
 			{
 				if (hintList.Count >= 2)
@@ -247,7 +246,7 @@ namespace CrossChallenge
 				}
 				else
 				{
-					hintList[0].ShowHintLast(var.Value.Cells, true);
+					hintList[0].ShowHintLast(pair.Value.Cells, true);
 				}
 			}
 		}
