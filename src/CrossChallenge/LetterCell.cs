@@ -189,8 +189,8 @@ namespace CrossChallenge
             tweener.InsertCallback(0.3f, ShowParticles);
             tweener.OnComplete(() =>
             {
-                isAnimating = false;;
-            });;
+                isAnimating = false;
+            });
         }
 
         public ShowType GetShowType()
@@ -268,8 +268,8 @@ namespace CrossChallenge
 
         public void PlayHintAnim()
         {
-            Sequence content = DOTween.Sequence();
-            content.AppendCallback(() =>
+            Sequence sequence = DOTween.Sequence();
+            sequence.AppendCallback(() =>
             {
                 lightMask.gameObject.SetActive(true);
                 lightning.gameObject.SetActive(true);
@@ -279,8 +279,8 @@ namespace CrossChallenge
                 main.startLifetime = new ParticleSystem.MinMaxCurve(1.4f * sizeScale, 2.2f * sizeScale);
             });
             
-            content.AppendInterval(0.24f);
-            content.AppendCallback(() =>
+            sequence.AppendInterval(0.24f);
+            sequence.AppendCallback(() =>
             {
                 alphabet.LetterScaleAnim();
                 lightMask.gameObject.SetActive(false);
