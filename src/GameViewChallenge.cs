@@ -208,7 +208,7 @@ public class GameViewChallenge : MonoBehaviour
             else
             {
                 answerState.WordState = WordState.WRONG_ANSWER;
-                CheckUserAnswerB(userAnswer, correctAnswer, answerState);
+                CheckWrongAnswerLetters(userAnswer, correctAnswer, answerState);
             }
         }
         else // Illegal
@@ -219,34 +219,34 @@ public class GameViewChallenge : MonoBehaviour
         return answerState;
     }
 
-    private void CheckUserAnswerB(string userAnswer, string correctAnswer, UserAnswerState result)
+    private void CheckWrongAnswerLetters(string userAnswer, string correctAnswer, UserAnswerState result)
     {
-        string unexitLetr = string.Empty;
-        string cLetr = string.Empty;
+        string absentLetters = string.Empty;
+        string presentLetters = string.Empty;
         
         for (int i = 0; i < userAnswer.Length; i++)
         {
             if (correctAnswer.Contains(userAnswer[i]))
             {
                 result.PutCharState(i, ColorState.YELLOW);
-                cLetr += userAnswer[i];
+                presentLetters += userAnswer[i];
             }
             else
             {
                 result.PutCharState(i, ColorState.GRAY);
-                unexitLetr += userAnswer[i];
+                absentLetters += userAnswer[i];
             }
         }
 
         
-        if (!string.IsNullOrEmpty(unexitLetr))
+        if (!string.IsNullOrEmpty(absentLetters))
         {
-            currentUselessLetter = unexitLetr;
+            currentUselessLetter = absentLetters;
         }
 
-        if (!string.IsNullOrEmpty(cLetr))
+        if (!string.IsNullOrEmpty(presentLetters))
         {
-            operatingZone.SetCorrectLetters(cLetr, false);
+            operatingZone.SetCorrectLetters(presentLetters, false);
 
             // 当前用户答案中正确字母是否等于正确答案长度，正确字母变绿
             if (operatingZone.GetCorrectLettersCount() == correctAnswer.Length)
@@ -457,8 +457,8 @@ public class GameViewChallenge : MonoBehaviour
             Reg.PlatformAPI.PerformHapticFeedback();
         }
 
-        ClueDialogContext myDialog = new ClueDialogContext("Not a legal word!");
-        DialogManager.ShowDialog(DialogType.Clue, myDialog, DialogShowOption.STACK);
+        ClueDialogContext context = new ClueDialogContext("Not a legal word!");
+        DialogManager.ShowDialog(DialogType.Clue, context, DialogShowOption.STACK);
         UserBehaviour.Instance.RecordIllegalLevel(currentOrder, CurrentStory);
     }
     #endregion
@@ -489,28 +489,28 @@ public class GameViewChallenge : MonoBehaviour
             return;
         }
         SoundHelper.Button();
-        int v;
+        int removeCount;
         int count = progressInfo.LevelProgressInfo.useBombCount;
         if (count == 0)
         {
             // first show 2
             if (uselessLetter.Length > 2)
             {
-                v = uselessLetter.Length - 2;
+                removeCount = uselessLetter.Length - 2;
             }
             else
             {
-                v = 1;
+                removeCount = 1;
             }
         }
         else
         {
-            v = 1;
+            removeCount = 1;
         }
-        string useSting = uselessLetter.Substring(0, v);
+        string lettersToRemove = uselessLetter.Substring(0, removeCount);
         if (CurrencyManager.GetFreeBombCount() > 0)
         {
-            operatingZone.SetUserlessLetters(useSting, true);
+            operatingZone.SetUserlessLetters(lettersToRemove, true);
             CurrencyManager.SubFreeBomb();
             progressInfo.LevelProgressInfo.useBombCount++;
             ChallengeGameData.SaveProgress();
@@ -520,7 +520,7 @@ public class GameViewChallenge : MonoBehaviour
         }
         else if(CurrencyManager.DiamondCount >= 60)
         {
-            operatingZone.SetUserlessLetters(useSting, true);
+            operatingZone.SetUserlessLetters(lettersToRemove, true);
             CurrencyManager.SubDiamond(60);
             progressInfo.LevelProgressInfo.useBombCount++;
             ChallengeGameData.SaveProgress();
