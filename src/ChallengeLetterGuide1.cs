@@ -112,8 +112,7 @@ public class ChallengeLetterGuide1 : GuideObject
         base.DoAction();
         ChallengeGameData.GetLevelInfoByOrder(1, 1);
 
-        int stepId = guideRecord.StepId;
-        switch (stepId)
+        switch (guideRecord.StepId)
         {
             case 1:
                 // Input is blocked for 0.8 seconds as the step begins, while the highlight setup

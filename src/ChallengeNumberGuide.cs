@@ -29,8 +29,7 @@ public class ChallengeNumberGuide : GuideObject
     protected override void DoAction()
     {
         base.DoAction();
-        int stepId = guideRecord.StepId;
-        switch (stepId)
+        switch (guideRecord.StepId)
         {
             case 1:
                 
