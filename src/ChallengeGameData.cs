@@ -39,8 +39,7 @@ public static class ChallengeGameData {
 
 	public static bool ContinueToPlay() {
 		var lastChallengePlayTime = CPlayerPrefs.GetDateTime("last_challenge_time", DateTime.MinValue);
-		var timeSpan = GameData.TimeSpace(DateTime.Now, lastChallengePlayTime);
-		return timeSpan > 0;
+		return GameData.TimeSpace(DateTime.Now, lastChallengePlayTime) > 0;
 	}
 	
 	public static void OnWin(int day, int level) {
