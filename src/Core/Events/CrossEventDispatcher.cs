@@ -178,16 +178,16 @@ namespace Core.Events
         private void AddEventListenerByPriority(List<Listener> listeners, Listener listener)
         {
             int count = listeners.Count;
-            int size = count;
+            int index = count;
             for (int i = 0; i < count; i++)
             {
                 if (listeners[i].Priority < listener.Priority)
                 {
-                    size = i;
+                    index = i;
                     break;
                 }
             }
-            listeners.Insert(size, listener);
+            listeners.Insert(index, listener);
         }
     }
 
