@@ -22,24 +22,24 @@ namespace CrossChallenge
         // get one item from pool
         public virtual T Get()
         {
-            T obj;
+            T item;
            
             // if pool contains an item
             if (pooler.Count > 0)
             {
                 // then get it
-                obj = pooler.Pop();
+                item = pooler.Pop();
             }
             else
             {
                 // else create one
-                obj = builder.BuildItem();
+                item = builder.BuildItem();
             }
             
             // reset it
-            builder.ResetItem(obj);
+            builder.ResetItem(item);
             
-            return obj;
+            return item;
         }
         
         // recycle one item and put it back to the pool
