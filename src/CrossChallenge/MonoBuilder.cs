@@ -4,16 +4,16 @@ namespace CrossChallenge
 {
     public class MonoBuilder<T> : IObjectBuilder<T> where T : MonoBehaviour
     {
-        protected T gameObject;
+        protected T prefab;
 
-        public MonoBuilder(T gameObject)
+        public MonoBuilder(T prefab)
         {
-            this.gameObject = gameObject;
+            this.prefab = prefab;
         }
 
         public T BuildItem()
         {
-            return Object.Instantiate(gameObject);
+            return Object.Instantiate(prefab);
         }
 
         public void ResetItem(T item)
@@ -29,15 +29,15 @@ namespace CrossChallenge
 
     public class MonoGameObjectBuilder : IObjectBuilder<GameObject>
     {
-        protected GameObject gameObject;
+        protected GameObject prefab;
         
-        public MonoGameObjectBuilder(GameObject gameObject)
+        public MonoGameObjectBuilder(GameObject prefab)
         {
-            this.gameObject = gameObject;
+            this.prefab = prefab;
         }
         public GameObject BuildItem()
         {
-            return Object.Instantiate(gameObject);
+            return Object.Instantiate(prefab);
         }
 
         public void ResetItem(GameObject item)
