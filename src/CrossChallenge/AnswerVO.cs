@@ -14,14 +14,13 @@ namespace CrossChallenge {
 
 		public static AnswerVO CreateWithJson(JSONNode answerJson)
 		{
-            var vo = new AnswerVO()
+            return new AnswerVO()
             {
                 PosX = answerJson["posX"],
                 PosY = answerJson["posY"],
                 Word = Transfer(answerJson["word"]),
                 Direction = answerJson["dir"] == "H" ? Direction.Horizontal : answerJson["dir"] == "V" ? Direction.Vertical : Direction.None
             };
-            return vo;
 		}
 
 		public string Word { get; private set; }
