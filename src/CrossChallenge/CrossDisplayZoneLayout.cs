@@ -65,20 +65,20 @@ namespace CrossChallenge
 
 			startFromX = (parentTransform.rect.width - (1 + CELL_GAP) * cellSize * (levelprogressInfo.NumX - 1)) * 0.5f;
 			startFromY = ((1 + CELL_GAP) * cellSize * (levelprogressInfo.NumY - 1) - parentTransform.rect.height) * 0.5f;
-			foreach (var t in levelprogressInfo.LetterInfos)
+			foreach (var letterInfo in levelprogressInfo.LetterInfos)
 			{
-				if (t != null)
+				if (letterInfo != null)
 				{
-					var cell = wordCells[t.Y, t.X];
+					var cell = wordCells[letterInfo.Y, letterInfo.X];
 					if (null == cell)
 					{
 						cell = MonoUtil.instance.cellPooler.Get();
-						cell.SetInfo(t);
+						cell.SetInfo(letterInfo);
 						cell.myRectTransform.SetParent(parentTransform, false);
 						var size = new Vector2(cellSize, cellSize);
 						cell.SetSize(size);
 						cell.canvasGroup.alpha = 1;
-						wordCells[t.Y, t.X] = cell;
+						wordCells[letterInfo.Y, letterInfo.X] = cell;
 					    cellsCount++;
 					}
 				}
