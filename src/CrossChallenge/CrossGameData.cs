@@ -24,9 +24,9 @@ namespace CrossChallenge
 
                 int index = 1;
                 int startLevelOrder = 1;
-                foreach (var chaperJson in json["chapters"].AsArray)
+                foreach (var chapterJson in json["chapters"].AsArray)
                 {
-                    var vo = ChapterInfo.CreateWithJson(chaperJson, index++, startLevelOrder);
+                    var vo = ChapterInfo.CreateWithJson(chapterJson, index++, startLevelOrder);
                     ChapterInfos.Add(vo);
                     startLevelOrder = vo.EndLevel + 1;
                 }
