@@ -23,35 +23,35 @@ public class CurrencyManager
         CurrencyManager.DiamondCount = CPlayerPrefs.GetInt("user_diamond_count", 60);
         if (CPlayerPrefs.GetBool(CurrencyManager.KEY_HADLE_DEPRECATED_COIN, false))
          return;
-        int num1 = CPlayerPrefs.GetInt("user_coin_count", 200) - 200;
-        int num2 = 0;
-        int num3 = 1;
-        while (num1 > 2000)
+        int oldCoins = CPlayerPrefs.GetInt("user_coin_count", 200) - 200;
+        int tierDiamonds = 0;
+        int tier = 1;
+        while (oldCoins > 2000)
         {
-            num1 -= 2000;
-            num2 += num3 * 20;
-            ++num3;
+            oldCoins -= 2000;
+            tierDiamonds += tier * 20;
+            ++tier;
         }
-        int num4 = num2 + num1 / 100 * num3;
-        CurrencyManager.DiamondCount = CurrencyManager.DiamondCount + num4;
+        int convertedDiamonds = tierDiamonds + oldCoins / 100 * tier;
+        CurrencyManager.DiamondCount = CurrencyManager.DiamondCount + convertedDiamonds;
         CPlayerPrefs.SetInt("user_diamond_count", CurrencyManager.DiamondCount);
         CPlayerPrefs.SetBool(CurrencyManager.KEY_HADLE_DEPRECATED_COIN, true);
         CPlayerPrefs.Save();
     }
 
-    public static void AddDiamond(int num)
+    public static void AddDiamond(int amount)
     {
-        if (num == 0)
+        if (amount == 0)
             return;
-        CurrencyManager.DiamondCount = CurrencyManager.DiamondCount + num;
+        CurrencyManager.DiamondCount = CurrencyManager.DiamondCount + amount;
         CPlayerPrefs.SetInt("user_diamond_count", CurrencyManager.DiamondCount);
         CPlayerPrefs.Save();
         Reg.EventDispatcher.DispatchEvent<int>(AppEventType.DiamondCountChanged, CurrencyManager.DiamondCount);
     }
 
-    public static void SubDiamond(int num)
+    public static void SubDiamond(int amount)
     {
-        CurrencyManager.AddDiamond(-num);
+        CurrencyManager.AddDiamond(-amount);
     }
 
     public static int GetFreeBombCount()
