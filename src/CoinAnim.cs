@@ -59,12 +59,12 @@ public class CoinAnim : MonoBehaviour
 			// The step runs in a DOTween sequence callback rather than directly in Update.
 			DOTween.Sequence().AppendCallback(delegate()
 			{
-				float num = Time.realtimeSinceStartup - this.lastTime;
+				float elapsed = Time.realtimeSinceStartup - this.lastTime;
 				int value = this.coinCanvas.GetValue();
 				// Each step closes a share of the gap equal to elapsed time over remaining time;
 				// 0.1 s into 0.5 s with a gap of 100 adds 20.
-				int value2 = (int)(num / this.countDownTime * (float)(this.numCoins - value));
-				this.countDownTime -= num;
+				int step = (int)(elapsed / this.countDownTime * (float)(this.numCoins - value));
+				this.countDownTime -= elapsed;
 				if (this.countDownTime <= 0f)
 				{
 					// When time runs out the exact target is set, so int truncation cannot leave
@@ -73,7 +73,7 @@ public class CoinAnim : MonoBehaviour
 				}
 				else
 				{
-					this.coinCanvas.SetValue(value + value2, false);
+					this.coinCanvas.SetValue(value + step, false);
 				}
 			});
 		}

@@ -51,10 +51,10 @@ public class CoinCanvas : MonoBehaviour
 		{
 			int instanceID = base.GetInstanceID();
 			// Matches by instance id, so only this instance's entry is removed.
-			int num = CoinCanvas.CoinPositions.FindIndex((CoinCanvas.Pair x) => x.instanceId == instanceID);
-			if (num >= 0)
+			int index = CoinCanvas.CoinPositions.FindIndex((CoinCanvas.Pair x) => x.instanceId == instanceID);
+			if (index >= 0)
 			{
-				CoinCanvas.CoinPositions.RemoveAt(num);
+				CoinCanvas.CoinPositions.RemoveAt(index);
 			}
 		}
 	}
