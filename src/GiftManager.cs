@@ -9,18 +9,18 @@ public class BoostObject
     public string desc;
     public int days;
 
-    public BoostObject(int id, string n, string d, int day)
+    public BoostObject(int id, string name, string desc, int days)
     {
         this.Id = id;
-        this.name = n;
-        this.desc = d;
-        this.days = day;
+        this.name = name;
+        this.desc = desc;
+        this.days = days;
     }
 }
 
 public class GiftManager
 {
-    private static GiftManager instance = (GiftManager) null;
+    private static GiftManager instance = null;
     public List<BoostObject> BoostObjects1;
     public List<BoostObject> BoostObjects2;
     public int[] canUpgradeLevels = new int[16]
@@ -66,20 +66,20 @@ public class GiftManager
 
     public BoostObject GetboostObjectbyId(int id)
     {
-        BoostObject object1 = this.GetBoostObject1(id);
-        if (object1 == null)
-            object1 = this.GetBoostObject2(id);
-        return object1;
+        BoostObject boostObject = this.GetBoostObject1(id);
+        if (boostObject == null)
+            boostObject = this.GetBoostObject2(id);
+        return boostObject;
     }
 
     public BoostObject GetBoostObject1(int id)
     {
-        return this.BoostObjects1.Find((Predicate<BoostObject>)(x => x.Id == id));
+        return this.BoostObjects1.Find(x => x.Id == id);
     }
 
     public BoostObject GetBoostObject2(int id)
     {
-        return this.BoostObjects2.Find((Predicate<BoostObject>)(x => x.Id == id));
+        return this.BoostObjects2.Find(x => x.Id == id);
     }
 
     public int GetRandomBoostObjct1()
@@ -94,8 +94,7 @@ public class GiftManager
 
     public GiftType GetWinpageGiftType()
     {
-        int num = UnityEngine.Random.Range(0, 100);
-        if (num < 68)
+        if (UnityEngine.Random.Range(0, 100) < 68)
             return this.GetRandomSpinType();
         return GiftType.Coin_25;
     }
