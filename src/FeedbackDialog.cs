@@ -79,9 +79,8 @@ public class FeedbackDialog : DialogBase<FeedbackDialogContext>
 
 	private string GetToggleValue(Toggle toggle)
 	{
-		int num = tipsToggle.IndexOf(toggle);
 		string result = "";
-		switch (num)
+		switch (tipsToggle.IndexOf(toggle))
 		{
 		case 0:
 			result = "Need more levels";

@@ -70,8 +70,7 @@ public class RateUsDialog : DialogBase<RateUsDialogContext>
 
     private void OnStarSliderChangeValue(float value)
     {
-        float f = value * 5;
-        index = Mathf.CeilToInt(f);
+        index = Mathf.CeilToInt(value * 5);
         UpdateRateStars();    
     }
 

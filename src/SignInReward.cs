@@ -144,8 +144,7 @@ public class SignInReward : MonoBehaviour
         if (mailInputField.text == null)
             return;
 
-        bool IsEmail = IsValidEmail(mailInputField.text);
-        if (!IsEmail)
+        if (!IsValidEmail(mailInputField.text))
         {
             Reg.PlatformAPI.ShowToast("Email format is incorrect。");
             return;
