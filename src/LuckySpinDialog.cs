@@ -159,8 +159,7 @@ public class LuckySpinDialog : DialogBase<DialogContext>
             {
                 diff /= deltaMax;
             }
-            float speed = SPIN_SPEED * diff;
-            SpinUpdate(speed);
+            SpinUpdate(SPIN_SPEED * diff);
             ParticleSystemUpdate(SPIN_SPEED);
         }
         else
@@ -229,15 +228,15 @@ public class LuckySpinDialog : DialogBase<DialogContext>
 		}
 
 		// init result
-		GameObject go = Instantiate(resultObjs[(int) result]);
-		go.transform.SetParent(resultContainer, false);
+		GameObject resultObject = Instantiate(resultObjs[(int) result]);
+		resultObject.transform.SetParent(resultContainer, false);
 		switch (result)
 		{
 		case LuckySpinResult.DiamondPackA:
 		case LuckySpinResult.DiamondPackB:
 		case LuckySpinResult.DiamondPackC:
 		case LuckySpinResult.DiamondPackD:
-			go.GetComponentInChildren<Text>().text = string.Format("{0}", GetDiamonds(result));
+			resultObject.GetComponentInChildren<Text>().text = string.Format("{0}", GetDiamonds(result));
 			break;
 		}
     }
@@ -309,24 +308,24 @@ public class LuckySpinDialog : DialogBase<DialogContext>
             return;
         }
 
-        int val = Random.Range(0, 100);
-        if (val < 35 && IsLuckySpinAdLoaded())
+        int roll = Random.Range(0, 100);
+        if (roll < 35 && IsLuckySpinAdLoaded())
         {
             result = LuckySpinResult.WatchAdToHint;
         }
-        else if (val < 65)
+        else if (roll < 65)
         {
             result = LuckySpinResult.DiamondPackA;
         }
-        else if (val < 85)
+        else if (roll < 85)
         {
             result = LuckySpinResult.DiamondPackB;
         }
-        else if (val < 90)
+        else if (roll < 90)
         {
             result = LuckySpinResult.DiamondPackC;
         }
-        else if (val < 95)
+        else if (roll < 95)
         {
             result = LuckySpinResult.DiamondPackD;
         }
