@@ -75,12 +75,12 @@ public class LandingRewardDialog : DialogBase<LandingRewardDialogContext>
         }
 
         GridLayoutGroup gridLayoutGroup = scrollRect.content.GetComponent<GridLayoutGroup>();
-        float vy = gridLayoutGroup.spacing.y;
-        float cy = gridLayoutGroup.cellSize.y;
+        float spacingY = gridLayoutGroup.spacing.y;
+        float cellHeight = gridLayoutGroup.cellSize.y;
         var sevenItem = Instantiate(sevenItemPrefab, scrollRect.content);
         sevenItem.Init(info, 7, landingCount);
-        RectTransform tr = sevenItem.GetComponent<RectTransform>();
-        tr.anchoredPosition = new Vector2(0, -(vy + cy / 2f));
+        RectTransform sevenItemTransform = sevenItem.GetComponent<RectTransform>();
+        sevenItemTransform.anchoredPosition = new Vector2(0, -(spacingY + cellHeight / 2f));
         closeButton.onClick.AddListener(OnReceiveClicked);
         receiveButton.onClick.AddListener(OnReceiveClicked);
 
