@@ -149,12 +149,12 @@ public class SpinRewardDialog : DialogBase<DialogContext>
     /// </summary>
     private void GenerateItemValues()
     {
-        int itemValue = GiftManager.Instance.GetRandomBoostObjct1();
-        int itemValue1 = GiftManager.Instance.GetRandomBoostObjct2();
+        int firstBoostId = GiftManager.Instance.GetRandomBoostObjct1();
+        int secondBoostId = GiftManager.Instance.GetRandomBoostObjct2();
         itemValues =
             new List<SpinRewardItemValue>() {
-                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = itemValue, chance = 5 },
-                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = itemValue1, chance = 5 },
+                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = firstBoostId, chance = 5 },
+                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = secondBoostId, chance = 5 },
                 new SpinRewardItemValue{ itemType = SpinRewardItemType.CoinPack, itemValue = 20, chance = 10 },
                 new SpinRewardItemValue{ itemType = SpinRewardItemType.CoinPack, itemValue = 30, chance = 40 },
                 new SpinRewardItemValue{ itemType = SpinRewardItemType.CoinPack, itemValue = 40, chance = 25 },

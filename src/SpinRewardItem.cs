@@ -65,8 +65,8 @@ public class SpinRewardItem : MonoBehaviour
 				questinoMarkImage.gameObject.SetActive(false);
                 break;
             case SpinRewardItemType.EscapeObject:
-				BoostObject bObject = GiftManager.Instance.GetboostObjectbyId(itemValue.itemValue);
-                sprite = Resources.Load<Sprite>("Images/spin_"+bObject.name);
+				BoostObject boostObject = GiftManager.Instance.GetboostObjectbyId(itemValue.itemValue);
+                sprite = Resources.Load<Sprite>("Images/spin_"+boostObject.name);
 				displayText = null;
 				itemImage.gameObject.SetActive(false);
 				itemText.gameObject.SetActive(false);
