@@ -95,7 +95,7 @@ public class PreludeGuide : GuideObject
             default:break;
         }
     }
-    void ShowDialog(string str) 
+    void ShowDialog(string line) 
     {
         // Clicks stay blocked while the line types; ShowButton turns them back on.
         ChangeButtonEvent(false);
@@ -113,7 +113,7 @@ public class PreludeGuide : GuideObject
                 playImage.sprite = button_Sprites[0];
                 dialogText.text = "";
                 _sequence = DOTween.Sequence();
-                _sequence.Append(dialogText.DOText(str,2).OnComplete(
+                _sequence.Append(dialogText.DOText(line,2).OnComplete(
                         () =>
                         {
                             ShowButton();
@@ -123,7 +123,7 @@ public class PreludeGuide : GuideObject
                 playImage.sprite = button_Sprites[1];
                 dialogText.text = "";
                 _sequence = DOTween.Sequence();
-                _sequence.Append(dialogText.DOText(str, 2).OnComplete(
+                _sequence.Append(dialogText.DOText(line, 2).OnComplete(
                         () =>
                         {
                             ShowButton();
@@ -133,7 +133,7 @@ public class PreludeGuide : GuideObject
                 playImage.sprite = button_Sprites[2];
                 dialogText.text = "";
                 _sequence = DOTween.Sequence();
-                _sequence.Append(dialogText.DOText(str, 1.5f).OnComplete(
+                _sequence.Append(dialogText.DOText(line, 1.5f).OnComplete(
                         () =>
                         {
                             ShowButton();
@@ -144,7 +144,7 @@ public class PreludeGuide : GuideObject
                 dialogText.text = "";
                 _sequence = DOTween.Sequence();
                 // The last line is typed with rich text turned off.
-                _sequence.Append(dialogText.DOText(str, 1.5f,false).OnComplete(
+                _sequence.Append(dialogText.DOText(line, 1.5f,false).OnComplete(
                         () =>
                         {
                             ShowButton();
@@ -236,11 +236,11 @@ public class PreludeGuide : GuideObject
         playImage.sprite = button_Sprites[index-1];
         playImage.SetNativeSize();
     }
-    void ChangeButtonEvent(bool bl_Canclick) 
+    void ChangeButtonEvent(bool canClick) 
     {
         // Toggles both the Button component and the raycast target, so while disabled the continue
         // button neither reacts to clicks nor catches them.
-        if (bl_Canclick)
+        if (canClick)
         {
             continueButton.GetComponent<Button>().enabled = true;
             continueButton.image.raycastTarget = true;
