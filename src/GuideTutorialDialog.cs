@@ -14,9 +14,9 @@ public class GuideTutorialDialogContext : DialogContext
     public string Tip { get; private set; }
     public bool isMustClick = true;
     
-    public GuideTutorialDialogContext(IGuideObject obj, Vector3 maskPosition, Vector3? handPosition, Vector3? target = null, bool mustClick = true, string tip = "", float maskScaleValue = 3, MessageTracking from = null) : base(from)
+    public GuideTutorialDialogContext(IGuideObject guideObject, Vector3 maskPosition, Vector3? handPosition, Vector3? target = null, bool mustClick = true, string tip = "", float maskScaleValue = 3, MessageTracking from = null) : base(from)
     {
-        Object = obj;
+        Object = guideObject;
         MaskPosition = maskPosition;
         MaskScaleValue = maskScaleValue;
         HandPosition = handPosition;
