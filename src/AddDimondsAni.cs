@@ -105,9 +105,9 @@ public class AddDimondsAni : MonoBehaviour
         // from the dialog's WillClose credit the diamonds only once.
         if (willAddDiamonds != 0)
         {
-            int temp = willAddDiamonds;
+            int amount = willAddDiamonds;
             willAddDiamonds = 0;
-            CurrencyManager.AddDiamond(temp);
+            CurrencyManager.AddDiamond(amount);
         }
     }
 
