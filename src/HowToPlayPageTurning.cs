@@ -30,14 +30,14 @@ public class HowToPlayPageTurning : MonoBehaviour, IPointerDownHandler, IPointer
     {
         Vector2 tEnd = Camera.main.WorldToScreenPoint(Input.mousePosition);
         endPointX = tEnd.x;
-        float x = endPointX - startPointX;
-        if (Mathf.Abs(x) > 20000f)
+        float deltaX = endPointX - startPointX;
+        if (Mathf.Abs(deltaX) > 20000f)
         {
-            if (x > 0)
+            if (deltaX > 0)
             {
                 direction = MoveDirection.Right;
             }
-            else if (x < 0)
+            else if (deltaX < 0)
             {
                 direction = MoveDirection.Left;
             }
