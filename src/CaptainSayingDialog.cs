@@ -90,24 +90,24 @@ public class CaptainSayingDialog : DialogBase<CaptainSayingDialogContext>{
                          });
     }
 
-    private float GetLettersPrintTime(float letterPrimtTime = 0.03f){
+    private float GetLettersPrintTime(float letterPrintTime = 0.03f){
         char[] message = dialogContext.Items[currentIndex].Message.ToCharArray();
         int length = 0;
-        bool isTagTeller = false;
+        bool insideTag = false;
         foreach (var m in message){
             if (m == '<')
-                isTagTeller = true;
+                insideTag = true;
             else if (m == '>')
-                isTagTeller = false;
+                insideTag = false;
 
-            if (isTagTeller)
+            if (insideTag)
                 continue;
             if (m == '>')
                 continue;
             length++;
         }
 
-        return length * letterPrimtTime;
+        return length * letterPrintTime;
     }
 
     private void OnDialogClick(){
