@@ -255,8 +255,7 @@ public class HomeController : SceneBaseController<SceneContext>
     private void OnSettingClicked()
     {
         SoundHelper.DialogAppear();
-        DialogContext context = new DialogContext("home");
-        DialogManager.ShowDialog(DialogType.SettingsDialog, context, DialogShowOption.STACK);
+        DialogManager.ShowDialog(DialogType.SettingsDialog, new DialogContext("home"), DialogShowOption.STACK);
 
         Reg.PlatformAPI.ReportEvent("home_page", "click_setting", "");
         UserBehaviorUtil.TrackUserBehavior("home", "click_setting", "");
@@ -267,8 +266,7 @@ public class HomeController : SceneBaseController<SceneContext>
     {
         FirebaseAnalyticsUtil.recordUserBehavior("Home_head_coins");
         SoundHelper.DialogAppear();
-        DialogContext context = new DialogContext("home");
-        DialogManager.ShowDialog(DialogType.ShopDialog, context, DialogShowOption.STACK);
+        DialogManager.ShowDialog(DialogType.ShopDialog, new DialogContext("home"), DialogShowOption.STACK);
         Reg.PlatformAPI.ReportEvent("home_page", "click_shop", "");
         UserBehaviorUtil.TrackUserBehavior("home", "click_shop", "");
     }
@@ -285,8 +283,7 @@ public class HomeController : SceneBaseController<SceneContext>
     protected override void GoBack()
     {
         SoundHelper.DialogAppear();
-        DialogContext context = new DialogContext("home");
-        DialogManager.ShowDialog(DialogType.QuitGameDialog, context, DialogShowOption.STACK);
+        DialogManager.ShowDialog(DialogType.QuitGameDialog, new DialogContext("home"), DialogShowOption.STACK);
         UserBehaviorUtil.TrackUserBehavior("home", "back_key", "");
     }
 
