@@ -125,8 +125,7 @@ public class SettingsDialog : DialogBase<DialogContext>
         //Rate US 点击打点
         Reg.PlatformAPI.ReportEvent("settingDialog", "rateus", "");
         SoundHelper.DialogAppear();
-        RateUsDialogContext context = new RateUsDialogContext(null, new MessageTracking() { Name = "settings" });
-        DialogManager.ShowDialog(DialogType.RateUsDialog, context, DialogShowOption.STACK);
+        DialogManager.ShowDialog(DialogType.RateUsDialog, new RateUsDialogContext(null, new MessageTracking() { Name = "settings" }), DialogShowOption.STACK);
         UserBehaviorUtil.TrackUserBehavior("setting", "rate_us", true);
         FirebaseAnalyticsUtil.recordUserBehavior("Setting_rateus");
     }
@@ -261,8 +260,7 @@ public class SettingsDialog : DialogBase<DialogContext>
     {
         Reg.PlatformAPI.ReportEvent("settingDialog", "giftcode", "");
         SoundHelper.DialogAppear();
-        var context = new DialogContext(new MessageTracking() { Name = "settings" });
-        DialogManager.ShowDialog(DialogType.GiftCodeDialog, context, DialogShowOption.STACK);
+        DialogManager.ShowDialog(DialogType.GiftCodeDialog, new DialogContext(new MessageTracking() { Name = "settings" }), DialogShowOption.STACK);
 
         UserBehaviorUtil.TrackUserBehavior("setting", "gift_code", true); 
         FirebaseAnalyticsUtil.recordUserBehavior("Setting_giftcode");
