@@ -302,9 +302,9 @@ public class SignInReward : MonoBehaviour
     private void iconAnim()
     {
         icon.rectTransform.localScale = Vector3.one;
-        Sequence s = DOTween.Sequence();
-        s.AppendInterval(1f);
-        s.AppendCallback(() =>
+        Sequence sequence = DOTween.Sequence();
+        sequence.AppendInterval(1f);
+        sequence.AppendCallback(() =>
         {
             Sequence seq = DG.Tweening.DOTween.Sequence();
             seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, 15f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
@@ -313,7 +313,7 @@ public class SignInReward : MonoBehaviour
             seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, 0f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
             seq.SetLoops(4);
         });
-        s.AppendCallback(() =>
+        sequence.AppendCallback(() =>
         {
             Sequence seq = DG.Tweening.DOTween.Sequence();
             seq.Append(icon.rectTransform.DOScale(1.1f, 0.07f));

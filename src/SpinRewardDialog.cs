@@ -74,9 +74,9 @@ public class SpinRewardDialog : DialogBase<DialogContext>
         // Starts at zero width and height (Vector3.forward) and pops to full size; SetUpdate(true)
         // runs the tween on unscaled time, matching the real-time clock used in Update.
         dialogContainer.localScale = Vector3.forward;
-        Sequence s = DOTween.Sequence();
-        s.Append(dialogContainer.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack));
-        s.SetUpdate(true);
+        Sequence popIn = DOTween.Sequence();
+        popIn.Append(dialogContainer.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack));
+        popIn.SetUpdate(true);
 
         lastTime = Time.realtimeSinceStartup;
         // The first spin is free and starts at once.
