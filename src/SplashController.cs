@@ -38,7 +38,7 @@ public class SplashController : SceneBaseController
         {
             for (int i = 0; i < dontDestroyObjects.Length; ++i)
             {
-                var go = Instantiate(dontDestroyObjects[i]) as GameObject;
+                var go = Instantiate(dontDestroyObjects[i]);
                 go.name = dontDestroyObjects[i].name;
                 DontDestroyOnLoad(go);
             }
@@ -56,9 +56,9 @@ public class SplashController : SceneBaseController
         ExtraWordsManager.Init();
         NextAnimationManager.Init();
 
-        var seq2 = DOTween.Sequence();
-        seq2.Append(bg.DOFade(0.0f, 0.6f));
-        seq2.OnComplete(
+        var fadeSeq = DOTween.Sequence();
+        fadeSeq.Append(bg.DOFade(0.0f, 0.6f));
+        fadeSeq.OnComplete(
             delegate ()
             {
                 if (UserStrategy.IsFirstLaunch())
