@@ -144,8 +144,7 @@ public class SignInReward : MonoBehaviour
         if (mailInputField.text == null)
             return;
 
-        bool IsEmail = IsValidEmail(mailInputField.text);
-        if (!IsEmail)
+        if (!IsValidEmail(mailInputField.text))
         {
             Reg.PlatformAPI.ShowToast("Email format is incorrect。");
             return;
@@ -303,9 +302,9 @@ public class SignInReward : MonoBehaviour
     private void iconAnim()
     {
         icon.rectTransform.localScale = Vector3.one;
-        Sequence s = DOTween.Sequence();
-        s.AppendInterval(1f);
-        s.AppendCallback(() =>
+        Sequence sequence = DOTween.Sequence();
+        sequence.AppendInterval(1f);
+        sequence.AppendCallback(() =>
         {
             Sequence seq = DG.Tweening.DOTween.Sequence();
             seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, 15f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
@@ -314,7 +313,7 @@ public class SignInReward : MonoBehaviour
             seq.Append(icon.rectTransform.DOLocalRotate(new Vector3(0, 0, 0f), 0.07f, RotateMode.Fast).SetEase(Ease.Linear));
             seq.SetLoops(4);
         });
-        s.AppendCallback(() =>
+        sequence.AppendCallback(() =>
         {
             Sequence seq = DG.Tweening.DOTween.Sequence();
             seq.Append(icon.rectTransform.DOScale(1.1f, 0.07f));

@@ -74,9 +74,9 @@ public class SpinRewardDialog : DialogBase<DialogContext>
         // Starts at zero width and height (Vector3.forward) and pops to full size; SetUpdate(true)
         // runs the tween on unscaled time, matching the real-time clock used in Update.
         dialogContainer.localScale = Vector3.forward;
-        Sequence s = DOTween.Sequence();
-        s.Append(dialogContainer.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack));
-        s.SetUpdate(true);
+        Sequence popIn = DOTween.Sequence();
+        popIn.Append(dialogContainer.DOScale(Vector3.one, 0.5f).SetEase(Ease.OutBack));
+        popIn.SetUpdate(true);
 
         lastTime = Time.realtimeSinceStartup;
         // The first spin is free and starts at once.
@@ -149,12 +149,12 @@ public class SpinRewardDialog : DialogBase<DialogContext>
     /// </summary>
     private void GenerateItemValues()
     {
-        int itemValue = GiftManager.Instance.GetRandomBoostObjct1();
-        int itemValue1 = GiftManager.Instance.GetRandomBoostObjct2();
+        int firstBoostId = GiftManager.Instance.GetRandomBoostObjct1();
+        int secondBoostId = GiftManager.Instance.GetRandomBoostObjct2();
         itemValues =
             new List<SpinRewardItemValue>() {
-                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = itemValue, chance = 5 },
-                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = itemValue1, chance = 5 },
+                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = firstBoostId, chance = 5 },
+                new SpinRewardItemValue{ itemType = SpinRewardItemType.EscapeObject, itemValue = secondBoostId, chance = 5 },
                 new SpinRewardItemValue{ itemType = SpinRewardItemType.CoinPack, itemValue = 20, chance = 10 },
                 new SpinRewardItemValue{ itemType = SpinRewardItemType.CoinPack, itemValue = 30, chance = 40 },
                 new SpinRewardItemValue{ itemType = SpinRewardItemType.CoinPack, itemValue = 40, chance = 25 },
