@@ -27,20 +27,20 @@ public class AppHintRewardAd
 
     static AppHintRewardAd()
     {
-        LevelClear = new AppHintRewardAd(1);
-        FreeHint = new AppHintRewardAd(4);
+        LevelClear = new AppHintRewardAd(AdViewIDConstants.LevelClear);
+        FreeHint = new AppHintRewardAd(AdViewIDConstants.FreeHint);
 
-        ChapterClear = new AppHintRewardAd(3);
+        ChapterClear = new AppHintRewardAd(AdViewIDConstants.ChapterClear);
 
-        LuckySpin = new AppHintRewardAd(5);
+        LuckySpin = new AppHintRewardAd(AdViewIDConstants.LuckySpin);
 
-        ShopAd = new AppHintRewardAd(6);
+        ShopAd = new AppHintRewardAd(AdViewIDConstants.ShopAd);
 
-        ObjectUpgrade = new AppHintRewardAd(7);
+        ObjectUpgrade = new AppHintRewardAd(AdViewIDConstants.ObjectUpgrade);
 
-        LuckySpinNotifyAd = new AppHintRewardAd(100);
+        LuckySpinNotifyAd = new AppHintRewardAd(AdViewIDConstants.LuckySpinNotify);
 
-        WelBack = new AppHintRewardAd(101);
+        WelBack = new AppHintRewardAd(AdViewIDConstants.WelBack);
     }
 
     public static void RegisterAllAdCallbacks(AndroidAdBridge adBridge)
