@@ -28,14 +28,14 @@ public static class RemoteAnalytics
         string keyFBHigh = GetRecordLog ("fb_lf", highLevel.ToString ());
         //fb
         if (!IsRecordLog (keyFB) && IsLevelFinishLogEnable () && level >= lowLevel) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_level_achieved");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_NAME_LEVEL_FINISH);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("OnLevelFinish fb log send EVENT_NAME_LEVEL_FINISH level:" + level);
             PlatformAPI.PrintLog ("OnLevelFinish fb log send EVENT_NAME_LEVEL_FINISH level:" + level);
         }
 
         if (!IsRecordLog (keyFBHigh) && IsHighLevelFinishLogEnable () && level >= highLevel) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_spent_credits");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_NAME_HIGH_LEVEL_FINISH);
             SetRecordLog (keyFBHigh);
             UnityEngine.Debug.LogError ("OnLevelFinish fb log send EVENT_NAME_HIGH_LEVEL_FINISH level:" + level);
             PlatformAPI.PrintLog ("OnLevelFinish fb log send EVENT_NAME_HIGH_LEVEL_FINISH level:" + level);
@@ -88,7 +88,7 @@ public static class RemoteAnalytics
         // the flag stays unset, so turning it on later still fires on the next call at or above
         // the threshold.
         if (!IsRecordLog (keyFB) && IsVideoAdLogEnable () && count >= fbVideoAdValue) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_add_to_wishlist");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_LEVEL_FINISH_VIDEO);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogLFVideoAdShow fb log record count:" + count);
             PlatformAPI.PrintLog ("LogLFVideoAdShow fb log record count:" + count);
@@ -128,7 +128,7 @@ public static class RemoteAnalytics
         int fbVideoAdValue = GetFBVideoAdValue2 ();
         string keyFB = GetRecordLog ("fb_rv1", fbVideoAdValue.ToString());
         if (!IsRecordLog (keyFB) && IsVideoAdLogEnable2 () && count >= fbVideoAdValue) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_achievement_unlocked");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_VIDEO_SHOWN1);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogVideoAdShow2 fb log record count:" + count);
             PlatformAPI.PrintLog ("LogVideoAdShow2 fb log record count:" + count);
@@ -161,7 +161,7 @@ public static class RemoteAnalytics
         int fbVideoAdValue = GetFBVideoAdValue3 ();
         string keyFB = GetRecordLog ("fb_rv2", fbVideoAdValue.ToString());
         if (!IsRecordLog (keyFB) && IsVideoAdLogEnable3 () && count >= fbVideoAdValue) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_search");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_VIDEO_SHOWN2);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogVideoAdShow3 fb log record count:" + count);
             PlatformAPI.PrintLog ("LogVideoAdShow3 fb log record count:" + count);
@@ -211,7 +211,7 @@ public static class RemoteAnalytics
         // nothing fires; because the check is >=, the event fires on a later login once the video
         // count reaches 2.
         if (!IsRecordLog (keyFB) && IsLoginFBLogEnable () && count >= fbLoginValue && videoCount >= 2) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_add_to_cart");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_LOGIN);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogChestClick record fb event count:" + count);
         }
@@ -238,7 +238,7 @@ public static class RemoteAnalytics
     public static void LogRateUs() {
         string keyFB = GetRecordLog ("fb_rate_us", "5");
         if (!IsRecordLog (keyFB) && IsFBRateusLogEnable ()) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_rate");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_RATE_US);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogRateUs record fb event");
             PlatformAPI.PrintLog ("LogRateUs record fb event");
@@ -262,10 +262,10 @@ public static class RemoteAnalytics
     /// 12@340.
     /// </summary>
     private static string GetFirebaseInfo() {
-        SimpleJSON.JSONObject obj = new SimpleJSON.JSONObject();
-        string str = string.Format ("{0}@{1}", GameData.CurrentLevel, CurrencyManager.DiamondCount);
-        obj.Add ("info", str);
-        return obj.ToString();
+        SimpleJSON.JSONObject jsonObject = new SimpleJSON.JSONObject();
+        string info = string.Format ("{0}@{1}", GameData.CurrentLevel, CurrencyManager.DiamondCount);
+        jsonObject.Add ("info", info);
+        return jsonObject.ToString();
     }
 
     //fb level finish
@@ -381,7 +381,7 @@ public static class RemoteAnalytics
     /// <summary>
     /// Joins prefix and threshold with an underscore, so ("adw_vas", "1") gives adw_vas_1.
     /// </summary>
-    private static string GetRecordLog(string key1,string key2){
-        return key1 + "_" + key2;
+    private static string GetRecordLog(string prefix,string threshold){
+        return prefix + "_" + threshold;
     }
 }
