@@ -35,54 +35,48 @@ public class VideoController
     {
         // Only these six ads get event delegates. LuckySpinNotifyAd and WelBack can be resolved by
         // name but are not wired here.
-        var FreeHint = AppHintRewardAd.FreeHint;
-        Init(FreeHint, AppEventType.FreeHintLoaded, AppEventType.FreeHintRewarded, AppEventType.FreeHintClosed, AppEventType.FreeHintClicked);
+        Init(AppHintRewardAd.FreeHint, AppEventType.FreeHintLoaded, AppEventType.FreeHintRewarded, AppEventType.FreeHintClosed, AppEventType.FreeHintClicked);
 
 
-        var LevelClear = AppHintRewardAd.LevelClear;
-        Init(LevelClear, AppEventType.LevelClearLoaded, AppEventType.LevelClearRewarded, AppEventType.LevelClearClosed, AppEventType.LevelClearClicked);
+        Init(AppHintRewardAd.LevelClear, AppEventType.LevelClearLoaded, AppEventType.LevelClearRewarded, AppEventType.LevelClearClosed, AppEventType.LevelClearClicked);
 
-        var ChapterClear = AppHintRewardAd.ChapterClear;
-        Init(ChapterClear, AppEventType.ChapterClearLoaded, AppEventType.ChapterClearRewarded, AppEventType.ChapterClearClosed, AppEventType.ChapterClearClicked);
+        Init(AppHintRewardAd.ChapterClear, AppEventType.ChapterClearLoaded, AppEventType.ChapterClearRewarded, AppEventType.ChapterClearClosed, AppEventType.ChapterClearClicked);
 
-        var LuckySpin = AppHintRewardAd.LuckySpin;
-        Init(LuckySpin, AppEventType.LuckySpinLoaded, AppEventType.LuckySpinRewarded, AppEventType.LuckySpinClosed, AppEventType.LuckySpinClicked);
+        Init(AppHintRewardAd.LuckySpin, AppEventType.LuckySpinLoaded, AppEventType.LuckySpinRewarded, AppEventType.LuckySpinClosed, AppEventType.LuckySpinClicked);
 
-        var ShopAd = AppHintRewardAd.ShopAd;
-        Init(ShopAd, AppEventType.ShopAdLoaded, AppEventType.ShopAdRewarded, AppEventType.ShopAdClosed, AppEventType.ShopAdClicked);
+        Init(AppHintRewardAd.ShopAd, AppEventType.ShopAdLoaded, AppEventType.ShopAdRewarded, AppEventType.ShopAdClosed, AppEventType.ShopAdClicked);
 
-        var ObjectUpgrade = AppHintRewardAd.ObjectUpgrade;
-        Init(ObjectUpgrade, AppEventType.ObjectUpgradeLoaded, AppEventType.ObjectUpgradeRewarded, AppEventType.ObjectUpgradeClosed, AppEventType.ObjectUpgradeClicked);
+        Init(AppHintRewardAd.ObjectUpgrade, AppEventType.ObjectUpgradeLoaded, AppEventType.ObjectUpgradeRewarded, AppEventType.ObjectUpgradeClosed, AppEventType.ObjectUpgradeClicked);
     }
 
     /// <summary>
     /// 尝试观看广告
     /// </summary>
-    /// <param name="sou">sou</param>
+    /// <param name="source">One of the name constants above.</param>
     /// <returns>若有视频存在 则为true，否则为false</returns>
-    public bool TryLookVideo(string sou)
+    public bool TryLookVideo(string source)
     {
         // Shows the ad only when its show-time load check passes, and returns true in that case.
         // False means nothing was shown, which includes an unrecognised source name.
         bool isSuccess = false;
 
-        if (this.IsLoaded(sou))
+        if (this.IsLoaded(source))
         {
             isSuccess = true;
 
-            AppHintRewardAd instance = this.GetVideoInstance(sou);
+            AppHintRewardAd instance = this.GetVideoInstance(source);
             instance.ShowAd();
         }
 
         return isSuccess;
     }
 
-    public bool IsLoaded(string sou)
+    public bool IsLoaded(string source)
     {
         bool result = false;
 
         // A null instance, from an unrecognised name, counts as not loaded.
-        AppHintRewardAd instance = this.GetVideoInstance(sou);
+        AppHintRewardAd instance = this.GetVideoInstance(source);
         if (instance != null)
         {
             result = instance.IsLoadedWhenShow();
@@ -92,10 +86,10 @@ public class VideoController
     }
 
 
-    AppHintRewardAd GetVideoInstance(string sou)
+    AppHintRewardAd GetVideoInstance(string source)
     {
         // Exact, case-sensitive match against the constants above.
-        switch (sou)
+        switch (source)
         {
             case freehint: 
                 return AppHintRewardAd.FreeHint;
@@ -134,28 +128,28 @@ public class VideoController
     /// Each delegate captures its own event type, so the four events stay tied to this ad.
     /// Assigning replaces any earlier handler on these properties.
     /// </summary>
-    void Init(AppHintRewardAd obj,
+    void Init(AppHintRewardAd ad,
               AppEventType video_loaded,
               AppEventType video_rewarded,
               AppEventType video_closed,
               AppEventType video_clicked)
     {
-        obj.OnVideoLoaded = delegate ()
+        ad.OnVideoLoaded = delegate ()
         {
             Reg.EventDispatcher.DispatchEvent(video_loaded);
         };
 
-        obj.OnVideoRewarded = delegate ()
+        ad.OnVideoRewarded = delegate ()
         {
             Reg.EventDispatcher.DispatchEvent(video_rewarded);
         };
 
-        obj.OnVideoClosed = delegate ()
+        ad.OnVideoClosed = delegate ()
         {
             Reg.EventDispatcher.DispatchEvent(video_closed);
         };
 
-        obj.OnVideoClicked = delegate ()
+        ad.OnVideoClicked = delegate ()
         {
             Reg.EventDispatcher.DispatchEvent(video_clicked);
         };
@@ -166,11 +160,11 @@ public class VideoController
     /// <summary>
     /// OnVideoFailure is left as it is, since Init never sets it.
     /// </summary>
-    void Destroy(AppHintRewardAd obj)
+    void Destroy(AppHintRewardAd ad)
     {
-        obj.OnVideoLoaded = null;
-        obj.OnVideoRewarded = null;
-        obj.OnVideoClosed = null;
-        obj.OnVideoClicked = null;
+        ad.OnVideoLoaded = null;
+        ad.OnVideoRewarded = null;
+        ad.OnVideoClosed = null;
+        ad.OnVideoClicked = null;
     }
 }
