@@ -13,9 +13,9 @@ public class ConfigController
         string configString = Reg.PlatformAPI.GetConfigString(false);
         if (string.IsNullOrEmpty(configString))
         {
-            return (JSONNode)null;
+            return null;
         }
-        JSONNode jsonNode = (JSONNode)null;
+        JSONNode jsonNode = null;
         try
         {
             jsonNode = JSON.Parse(configString);
@@ -23,7 +23,7 @@ public class ConfigController
         }
         catch
         {
-            jsonNode = (JSONNode)null;
+            jsonNode = null;
         }
         return jsonNode;
     }
