@@ -125,7 +125,7 @@ public class SimpleCache
             return true;
         }
 
-        int cacheTime = (int)cacheFileDic[key];
+        int cacheTime = cacheFileDic[key];
         int currentTime = TimeUtil.GetCurrentUnixTimeStamp();
         return currentTime > cacheTime;
     }
