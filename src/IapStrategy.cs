@@ -442,11 +442,11 @@ public class IapStrategy
 		{
 			return "00:00:00";
 		}
-		int num = iAPGuideEndTime - serverTimestamp;
-		int num2 = Mathf.FloorToInt((float)num / 3600f);
-		int num3 = Mathf.FloorToInt((float)(num - num2 * 60 * 60) / 60f);
-		int num4 = Mathf.FloorToInt(num - num2 * 60 * 60 - num3 * 60);
-		return $"{num2:00}:{num3:00}:{num4:00}";
+		int secondsLeft = iAPGuideEndTime - serverTimestamp;
+		int hours = Mathf.FloorToInt((float)secondsLeft / 3600f);
+		int minutes = Mathf.FloorToInt((float)(secondsLeft - hours * 60 * 60) / 60f);
+		int seconds = Mathf.FloorToInt(secondsLeft - hours * 60 * 60 - minutes * 60);
+		return $"{hours:00}:{minutes:00}:{seconds:00}";
 	}
 
 	public static bool IsInIAPGuideShowTime()
@@ -554,8 +554,8 @@ public class IapStrategy
 
 	public static void ArrivalDoor()
 	{
-		DateTime dateTime = CPlayerPrefs.GetDateTime("last_arrivedoor_time", DateTime.MinValue);
-		if ((DateTime.Now - dateTime).TotalDays >= 1.0)
+		DateTime lastArrivalTime = CPlayerPrefs.GetDateTime("last_arrivedoor_time", DateTime.MinValue);
+		if ((DateTime.Now - lastArrivalTime).TotalDays >= 1.0)
 		{
 			CPlayerPrefs.SetInt("iap_hill_times", 0);
 			CPlayerPrefs.SetInt("level_played", 0);
