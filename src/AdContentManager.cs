@@ -19,20 +19,20 @@ public class AdContentManager
             }
         }
 
-        float totolWeight = 0;
+        float totalWeight = 0;
 
         foreach (AdContent item in randomedList)
         {
             if (!Reg.PlatformAPI.IsAppInstalled(item.pkg))
             {
-                totolWeight += item.weight;
+                totalWeight += item.weight;
             }
         }
 
-        if (totolWeight == 0) return null;
+        if (totalWeight == 0) return null;
 
         int randomIndex = -1;
-        float subRand = Random.Range(0, totolWeight);
+        float subRand = Random.Range(0, totalWeight);
         for (int adConIndex = 0; adConIndex < randomedList.Count; adConIndex++){
             AdContent ac = randomedList[adConIndex];
             if (subRand < ac.weight){
