@@ -81,11 +81,11 @@ public class DownloadManager
 
     public void DeleteOldFiles()
     {
-        DirectoryInfo Dir = new DirectoryInfo(Application.persistentDataPath);
+        DirectoryInfo dir = new DirectoryInfo(Application.persistentDataPath);
 
-        if (Dir.Exists)
+        if (dir.Exists)
         {
-            FileInfo[] files = Dir.GetFiles(PREFIX + "*");
+            FileInfo[] files = dir.GetFiles(PREFIX + "*");
 
             if (files.Length > MAX_CACHE_NUM)
             {

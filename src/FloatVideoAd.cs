@@ -167,16 +167,16 @@ public class FloatVideoAd : MonoBehaviour
 
         rotation = Random.Range(0, 2) == 0 ? 8 : -8;
 
-        Sequence showSequen = DOTween.Sequence();
-        showSequen.Append(transform.DOScale(0.01f, time).SetEase(Ease.OutBack));
-        showSequen.Join(canvasGroup.DOFade(1, time).SetEase(Ease.OutBack));
-        showSequen.Join(transform.DOLocalRotate(new Vector3(0,0, rotation), time).SetEase(Ease.OutBack));
-        showSequen.OnComplete(() =>
+        Sequence showSequence = DOTween.Sequence();
+        showSequence.Append(transform.DOScale(0.01f, time).SetEase(Ease.OutBack));
+        showSequence.Join(canvasGroup.DOFade(1, time).SetEase(Ease.OutBack));
+        showSequence.Join(transform.DOLocalRotate(new Vector3(0,0, rotation), time).SetEase(Ease.OutBack));
+        showSequence.OnComplete(() =>
         {
             ResumePlaying();
             ShakeAnim();
         });
-        showSequen.SetUpdate(true);
+        showSequence.SetUpdate(true);
 
         if (adContent != null)
             Reg.PlatformAPI.ReportEvent(CATE, ACT_SHOW, adContent.appId + "_" + adContent.id);

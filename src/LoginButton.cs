@@ -8,8 +8,8 @@ public class LoginButton : MonoBehaviour
 
     private void Start()
     {
-        var evt = LoginHelper.GetLoginUserInfo();
-        if (null != evt && evt.AuthType == AuthType.Facebook)
+        var loginInfo = LoginHelper.GetLoginUserInfo();
+        if (null != loginInfo && loginInfo.AuthType == AuthType.Facebook)
         {
             gameObject.SetActive(false);
         }

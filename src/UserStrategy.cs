@@ -539,9 +539,9 @@ public class UserStrategy
 
     public static void RecordIAPGuideShowTimes()
     {
-        int CurrentLevel = GameData.CurrentLevel;
+        int currentLevel = GameData.CurrentLevel;
         // Only shows on levels 50 to 99 are counted, and the stored total is never reset here.
-        if (CurrentLevel < 100 && CurrentLevel >= 50)
+        if (currentLevel < 100 && currentLevel >= 50)
         {
             int iapTimes = CPlayerPrefs.GetInt(KEY_IAP_GUIDE_SHOW_TIMES, 0);
             iapTimes += 1;
