@@ -272,93 +272,93 @@ public static class RemoteAnalytics
     private static bool IsLevelFinishLogEnable () {
         // Remote on-switch for the low level-finish Facebook event; the high one is gated by its
         // own switch below.
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_lfz_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_LEVEL_FINISH_LOG_ENABLE);
     }
 
     private static int GetFBLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_lfz",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_LEVEL_FINISH_VALUE,50);
     }
 
     //adwords level finish
     private static int GetAdWordsLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_lfz",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_LEVEL_FINISH_VALUE,50);
     }
 
     private static bool IsHighLevelFinishLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_lf4_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_HIGH_LEVEL_FINISH_LOG_ENABLE);
     }
 
     private static int GetFBHighLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_lf4",100);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_HIGH_LEVEL_FINISH_VALUE,100);
     }
 
     //adwords level finish
     private static int GetAdWordsHighLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_lf4",100);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_HIGH_LEVEL_FINISH_VALUE,100);
     }
 
     private static bool IsVideoAdLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_fvi_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_ENABLE);
     }
 
     private static bool IsVideoAdLogEnable2() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_rv1_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_ENABLE2);
     }
 
     private static bool IsVideoAdLogEnable3() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_rv2_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_ENABLE3);
     }
 
     private static int GetFBVideoAdValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_fvi",1);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_VALUE,1);
     }
 
     private static int GetFBVideoAdValue2() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_rv1",30);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_VALUE2,30);
     }
 
     private static int GetFBVideoAdValue3() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_rv2",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_VALUE3,50);
     }
 
     private static int GetAdWordsVideoAdValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_fvi",1);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_VIDEO_AD_VALUE,1);
     }
 
     private static int GetAdWordsVideoAdValue2() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_rv1",30);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_VIDEO_AD_VALUE2,30);
     }
 
     private static int GetAdWordsVideoAdValue3() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_rv2",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_VIDEO_AD_VALUE3,50);
     }
 
     private static bool IsLoginFBLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_hsi_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_FB_LOG_ENABLE);
     }
 
     private static int GetLoginFBValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_hsi",3);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_FB_VALUE,3);
     }
 
     private static int GetLoginAdWordsValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_hsi",3);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_LOGIN_VALUE,3);
     }
 
     private static int GetLoginCountFBValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_hsv",5);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_COUNT_FB_VALUE,5);
     }
 
     private static bool IsLoginCountFBLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_hsv_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_COUNT_FB_LOG_ENABLE);
     }
 
     private static int GetLoginCountAdWordsValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_hsv",5);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_LOGIN_COUNT_VALUE,5);
     }
 
     private static bool IsFBRateusLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_ruf_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_RATEUS_ENABLE);
     }
 
     /// <summary>
