@@ -45,8 +45,8 @@ public class AppHintRewardAd
 
     public static void RegisterAllAdCallbacks(AndroidAdBridge adBridge)
     {
-        AppHintRewardAd[] appHint = new AppHintRewardAd[] { LevelClear, FreeHint, ChapterClear, LuckySpin, ShopAd, ObjectUpgrade, LuckySpinNotifyAd, WelBack };
-        foreach (AppHintRewardAd ad in appHint)
+        AppHintRewardAd[] ads = new AppHintRewardAd[] { LevelClear, FreeHint, ChapterClear, LuckySpin, ShopAd, ObjectUpgrade, LuckySpinNotifyAd, WelBack };
+        foreach (AppHintRewardAd ad in ads)
         {
             ad.RegisterCallbacks(adBridge);
         }

@@ -63,8 +63,8 @@ public class SyncData : MonoSingleton<SyncData>
 
     public void OnTimestampSynced(string time)
     {
-        var myTs = System.Convert.ToInt64(time);
-        Debug.Log("On server time synced: " + myTs + "," + TimeUtil.IsSameDay(myTs, myTs));
+        var timestamp = System.Convert.ToInt64(time);
+        Debug.Log("On server time synced: " + timestamp + "," + TimeUtil.IsSameDay(timestamp, timestamp));
         SaveTimestampAndWatch(time);
 
     }
