@@ -153,33 +153,33 @@ public class UserInfo
 		{
 			return null;
 		}
-		var jsonL = JSONNode.Parse(jsonStr);
+		var json = JSONNode.Parse(jsonStr);
 		UserInfo userInfo = new UserInfo ();
 
-		userInfo.id = jsonL ["id"];
-		userInfo.name = jsonL ["name"];
-		userInfo.currentLevel = jsonL ["currentLevel"].AsInt;
-		userInfo.wrongCount = jsonL ["wrongCount"].AsInt;
-		userInfo.illegalCount = jsonL ["illegalCount"].AsInt;
-		userInfo.useHintCount = jsonL ["useHintCount"].AsInt;
-		userInfo.useBombCount = jsonL ["useBombCount"].AsInt;
-		userInfo.AuthType = (AuthType)jsonL ["auth_type"].AsInt;
+		userInfo.id = json ["id"];
+		userInfo.name = json ["name"];
+		userInfo.currentLevel = json ["currentLevel"].AsInt;
+		userInfo.wrongCount = json ["wrongCount"].AsInt;
+		userInfo.illegalCount = json ["illegalCount"].AsInt;
+		userInfo.useHintCount = json ["useHintCount"].AsInt;
+		userInfo.useBombCount = json ["useBombCount"].AsInt;
+		userInfo.AuthType = (AuthType)json ["auth_type"].AsInt;
 		return userInfo;
 	}
 
 	public static JSONNode ConvertToJson(UserInfo userInfo)
 	{
-		var jsonL = new JSONObject ();
+		var json = new JSONObject ();
 
-		jsonL.Add ("id",userInfo.id);
-		jsonL.Add ("name", userInfo.name);
-		jsonL.Add ("currentLevel", userInfo.currentLevel);
-		jsonL.Add ("wrongCount", userInfo.wrongCount);
-		jsonL.Add ("illegalCount", userInfo.illegalCount);
-		jsonL.Add ("useHintCount", userInfo.useHintCount);
-		jsonL.Add ("useBombCount", userInfo.useBombCount);
-		jsonL.Add ("auth_type" ,(int)userInfo.AuthType);
-		return jsonL;
+		json.Add ("id",userInfo.id);
+		json.Add ("name", userInfo.name);
+		json.Add ("currentLevel", userInfo.currentLevel);
+		json.Add ("wrongCount", userInfo.wrongCount);
+		json.Add ("illegalCount", userInfo.illegalCount);
+		json.Add ("useHintCount", userInfo.useHintCount);
+		json.Add ("useBombCount", userInfo.useBombCount);
+		json.Add ("auth_type" ,(int)userInfo.AuthType);
+		return json;
 	}
 
 	public static string GetNotNullValue(string value)
