@@ -8,13 +8,13 @@ public class SelectProgressDialogContext : DialogContext
     public int bombCount;
     public System.Action cloudCallback;
     public System.Action localCallback;
-    public SelectProgressDialogContext(int _currentLevel, int _diamonds, int _bombCount, System.Action action, System.Action actionLocal) :base((MessageTracking)null)
+    public SelectProgressDialogContext(int _currentLevel, int _diamonds, int _bombCount, System.Action cloudAction, System.Action localAction) :base((MessageTracking)null)
     {
         currentLevel = _currentLevel;
         diamonds = _diamonds;
         bombCount = _bombCount;
-        cloudCallback = action;
-        localCallback = actionLocal;
+        cloudCallback = cloudAction;
+        localCallback = localAction;
     }
 }
 [RequireComponent(typeof(SpringAction))]

@@ -122,14 +122,14 @@ public class UserStrategy
     {
         // Stored as DateTime ticks. With nothing stored the current time is returned, so the first
         // launch looks as if it just happened.
-        string ft = CPlayerPrefs.GetString(PREF_KEY_FIRST_LAUNCH_TIME, null);
-        if (string.IsNullOrEmpty(ft))
+        string ticks = CPlayerPrefs.GetString(PREF_KEY_FIRST_LAUNCH_TIME, null);
+        if (string.IsNullOrEmpty(ticks))
         {
             return System.DateTime.Now;
         }
         else
         {
-            return new System.DateTime(System.Convert.ToInt64(ft));
+            return new System.DateTime(System.Convert.ToInt64(ticks));
         }
     }
 
