@@ -28,14 +28,14 @@ public static class RemoteAnalytics
         string keyFBHigh = GetRecordLog ("fb_lf", highLevel.ToString ());
         //fb
         if (!IsRecordLog (keyFB) && IsLevelFinishLogEnable () && level >= lowLevel) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_level_achieved");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_NAME_LEVEL_FINISH);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("OnLevelFinish fb log send EVENT_NAME_LEVEL_FINISH level:" + level);
             PlatformAPI.PrintLog ("OnLevelFinish fb log send EVENT_NAME_LEVEL_FINISH level:" + level);
         }
 
         if (!IsRecordLog (keyFBHigh) && IsHighLevelFinishLogEnable () && level >= highLevel) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_spent_credits");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_NAME_HIGH_LEVEL_FINISH);
             SetRecordLog (keyFBHigh);
             UnityEngine.Debug.LogError ("OnLevelFinish fb log send EVENT_NAME_HIGH_LEVEL_FINISH level:" + level);
             PlatformAPI.PrintLog ("OnLevelFinish fb log send EVENT_NAME_HIGH_LEVEL_FINISH level:" + level);
@@ -88,7 +88,7 @@ public static class RemoteAnalytics
         // the flag stays unset, so turning it on later still fires on the next call at or above
         // the threshold.
         if (!IsRecordLog (keyFB) && IsVideoAdLogEnable () && count >= fbVideoAdValue) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_add_to_wishlist");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_LEVEL_FINISH_VIDEO);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogLFVideoAdShow fb log record count:" + count);
             PlatformAPI.PrintLog ("LogLFVideoAdShow fb log record count:" + count);
@@ -128,7 +128,7 @@ public static class RemoteAnalytics
         int fbVideoAdValue = GetFBVideoAdValue2 ();
         string keyFB = GetRecordLog ("fb_rv1", fbVideoAdValue.ToString());
         if (!IsRecordLog (keyFB) && IsVideoAdLogEnable2 () && count >= fbVideoAdValue) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_achievement_unlocked");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_VIDEO_SHOWN1);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogVideoAdShow2 fb log record count:" + count);
             PlatformAPI.PrintLog ("LogVideoAdShow2 fb log record count:" + count);
@@ -161,7 +161,7 @@ public static class RemoteAnalytics
         int fbVideoAdValue = GetFBVideoAdValue3 ();
         string keyFB = GetRecordLog ("fb_rv2", fbVideoAdValue.ToString());
         if (!IsRecordLog (keyFB) && IsVideoAdLogEnable3 () && count >= fbVideoAdValue) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_search");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_VIDEO_SHOWN2);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogVideoAdShow3 fb log record count:" + count);
             PlatformAPI.PrintLog ("LogVideoAdShow3 fb log record count:" + count);
@@ -211,7 +211,7 @@ public static class RemoteAnalytics
         // nothing fires; because the check is >=, the event fires on a later login once the video
         // count reaches 2.
         if (!IsRecordLog (keyFB) && IsLoginFBLogEnable () && count >= fbLoginValue && videoCount >= 2) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_add_to_cart");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_LOGIN);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogChestClick record fb event count:" + count);
         }
@@ -238,7 +238,7 @@ public static class RemoteAnalytics
     public static void LogRateUs() {
         string keyFB = GetRecordLog ("fb_rate_us", "5");
         if (!IsRecordLog (keyFB) && IsFBRateusLogEnable ()) {
-            PlatformAPI.RecordFbAppEvent ("fb_mobile_rate");
+            PlatformAPI.RecordFbAppEvent (AppEventConstants.EVENT_RATE_US);
             SetRecordLog (keyFB);
             UnityEngine.Debug.LogError ("LogRateUs record fb event");
             PlatformAPI.PrintLog ("LogRateUs record fb event");
@@ -262,103 +262,103 @@ public static class RemoteAnalytics
     /// 12@340.
     /// </summary>
     private static string GetFirebaseInfo() {
-        SimpleJSON.JSONObject obj = new SimpleJSON.JSONObject();
-        string str = string.Format ("{0}@{1}", GameData.CurrentLevel, CurrencyManager.DiamondCount);
-        obj.Add ("info", str);
-        return obj.ToString();
+        SimpleJSON.JSONObject jsonObject = new SimpleJSON.JSONObject();
+        string info = string.Format ("{0}@{1}", GameData.CurrentLevel, CurrencyManager.DiamondCount);
+        jsonObject.Add ("info", info);
+        return jsonObject.ToString();
     }
 
     //fb level finish
     private static bool IsLevelFinishLogEnable () {
         // Remote on-switch for the low level-finish Facebook event; the high one is gated by its
         // own switch below.
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_lfz_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_LEVEL_FINISH_LOG_ENABLE);
     }
 
     private static int GetFBLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_lfz",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_LEVEL_FINISH_VALUE,50);
     }
 
     //adwords level finish
     private static int GetAdWordsLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_lfz",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_LEVEL_FINISH_VALUE,50);
     }
 
     private static bool IsHighLevelFinishLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_lf4_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_HIGH_LEVEL_FINISH_LOG_ENABLE);
     }
 
     private static int GetFBHighLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_lf4",100);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_HIGH_LEVEL_FINISH_VALUE,100);
     }
 
     //adwords level finish
     private static int GetAdWordsHighLevelFinishValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_lf4",100);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_HIGH_LEVEL_FINISH_VALUE,100);
     }
 
     private static bool IsVideoAdLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_fvi_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_ENABLE);
     }
 
     private static bool IsVideoAdLogEnable2() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_rv1_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_ENABLE2);
     }
 
     private static bool IsVideoAdLogEnable3() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_rv2_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_ENABLE3);
     }
 
     private static int GetFBVideoAdValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_fvi",1);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_VALUE,1);
     }
 
     private static int GetFBVideoAdValue2() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_rv1",30);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_VALUE2,30);
     }
 
     private static int GetFBVideoAdValue3() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_rv2",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_FB_VIDEO_AD_VALUE3,50);
     }
 
     private static int GetAdWordsVideoAdValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_fvi",1);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_VIDEO_AD_VALUE,1);
     }
 
     private static int GetAdWordsVideoAdValue2() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_rv1",30);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_VIDEO_AD_VALUE2,30);
     }
 
     private static int GetAdWordsVideoAdValue3() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_rv2",50);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_VIDEO_AD_VALUE3,50);
     }
 
     private static bool IsLoginFBLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_hsi_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_FB_LOG_ENABLE);
     }
 
     private static int GetLoginFBValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_hsi",3);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_FB_VALUE,3);
     }
 
     private static int GetLoginAdWordsValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_hsi",3);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_LOGIN_VALUE,3);
     }
 
     private static int GetLoginCountFBValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_fb_hsv",5);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_COUNT_FB_VALUE,5);
     }
 
     private static bool IsLoginCountFBLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_hsv_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_LOGIN_COUNT_FB_LOG_ENABLE);
     }
 
     private static int GetLoginCountAdWordsValue() {
-        return PlatformAPI.GetValueByRemoteKey ("evt_aw_hsv",5);
+        return PlatformAPI.GetValueByRemoteKey (FirebaseRemoteKeys.KEY_ADWORDS_LOGIN_COUNT_VALUE,5);
     }
 
     private static bool IsFBRateusLogEnable() {
-        return PlatformAPI.IsFucEnableByRemoteKey ("evt_fb_ruf_on");
+        return PlatformAPI.IsFucEnableByRemoteKey (FirebaseRemoteKeys.KEY_FB_RATEUS_ENABLE);
     }
 
     /// <summary>
@@ -381,7 +381,7 @@ public static class RemoteAnalytics
     /// <summary>
     /// Joins prefix and threshold with an underscore, so ("adw_vas", "1") gives adw_vas_1.
     /// </summary>
-    private static string GetRecordLog(string key1,string key2){
-        return key1 + "_" + key2;
+    private static string GetRecordLog(string prefix,string threshold){
+        return prefix + "_" + threshold;
     }
 }

@@ -122,14 +122,14 @@ public class UserStrategy
     {
         // Stored as DateTime ticks. With nothing stored the current time is returned, so the first
         // launch looks as if it just happened.
-        string ft = CPlayerPrefs.GetString(PREF_KEY_FIRST_LAUNCH_TIME, null);
-        if (string.IsNullOrEmpty(ft))
+        string ticks = CPlayerPrefs.GetString(PREF_KEY_FIRST_LAUNCH_TIME, null);
+        if (string.IsNullOrEmpty(ticks))
         {
             return System.DateTime.Now;
         }
         else
         {
-            return new System.DateTime(System.Convert.ToInt64(ft));
+            return new System.DateTime(System.Convert.ToInt64(ticks));
         }
     }
 
@@ -539,9 +539,9 @@ public class UserStrategy
 
     public static void RecordIAPGuideShowTimes()
     {
-        int CurrentLevel = GameData.CurrentLevel;
+        int currentLevel = GameData.CurrentLevel;
         // Only shows on levels 50 to 99 are counted, and the stored total is never reset here.
-        if (CurrentLevel < 100 && CurrentLevel >= 50)
+        if (currentLevel < 100 && currentLevel >= 50)
         {
             int iapTimes = CPlayerPrefs.GetInt(KEY_IAP_GUIDE_SHOW_TIMES, 0);
             iapTimes += 1;
