@@ -284,7 +284,7 @@ public class GameView : MonoBehaviour {
         }
 
         if (UserStrategy.ShouldLoadInterstialAd(currentLevelOrder)) {
-            AppInterstialAd.LoadAd(2);
+            AppInterstialAd.LoadAd(AdViewIDConstants.Interstitial);
         }
     }
 
@@ -1000,7 +1000,7 @@ public class GameView : MonoBehaviour {
     /// </summary>
     void PreLoadFloatVideoAds() {
         //检查是否需要显示Interstitial视频广告
-        if (!UserStrategy.ShouldShowInterstialAd(GameData.CurrentLevel) || !AppInterstialAd.isAdLoadedWhenShow(2)) {
+        if (!UserStrategy.ShouldShowInterstialAd(GameData.CurrentLevel) || !AppInterstialAd.isAdLoadedWhenShow(AdViewIDConstants.Interstitial)) {
             GameObject go = FloatVideoAd.createObject(gameObject);
             if (go) {
                 floatVideoAd = go.GetComponent<FloatVideoAd>();
